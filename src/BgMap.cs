@@ -2659,7 +2659,7 @@ public class BgMap {
             m_map_color.r = 1f;
             m_map_color.g = 1f;
             m_map_color.b = 1f;
-            GS.FillRect(0f, 0f, 2649f, 960f, 540f, m_map_color);
+            GS.FillRect(0f, 0f, 2649, 960f, 540f, m_map_color);
         } else {
             SetColor(m_map_color);
         }
@@ -3170,7 +3170,7 @@ public class BgMap {
                 // A white flash, sin(4° x frame), so 45 frames rise from 0 to 1 and back, then
                 // repeat.
                 float num4 = Mathf.Sin(4f * (float)m_event_state * 3.14159274f / 180f) * 1f;
-                GS.FillRect(0f, 0f, 2591f, 960f, 540f, new Color(1f, 1f, 1f, num4));
+                GS.FillRect(0f, 0f, 2591, 960f, 540f, new Color(1f, 1f, 1f, num4));
                 if (m_event_state == 45) {
                     m_event_state = 0;
                 } else {
@@ -3181,7 +3181,7 @@ public class BgMap {
                 // Waits 356 frames, then flashes while advancing two steps per frame up to 446.
                 if (m_event_state >= 356) {
                     float num5 = Mathf.Sin((float)(4 * (m_event_state - 356)) * 3.14159274f / 180f) * 1f;
-                    GS.FillRect(0f, 0f, 2591f, 960f, 540f, new Color(1f, 1f, 1f, num5));
+                    GS.FillRect(0f, 0f, 2591, 960f, 540f, new Color(1f, 1f, 1f, num5));
                     m_event_state++;
                 }
                 if (m_event_state >= 446) {
@@ -3192,7 +3192,7 @@ public class BgMap {
                 break;
             case 25:
                 // Covers a 320-pixel strip every frame while the state is non-zero.
-                GS.FillRect(0f, 0f, 5000f, 320f, 540f, Color.black);
+                GS.FillRect(0f, 0f, 5000, 320f, 540f, Color.black);
                 m_event_state++;
                 break;
         }

@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using SonyNP;
 
-using RandomEncounter = Work.Battle.RandomEncounter;
 
 public partial class Core {
 	/// <summary>
@@ -1011,7 +1009,7 @@ public partial class Core {
 
 		r1 = r4;
 
-		people[no].peo_c_tbl_adrs = (int)people_chara_tblvct [r1];
+		people[no].peo_c_tbl_adrs = people_chara_tblvct [r1];
 		people[no].people_obj_put_type = (int)obj_chara_kazu [r4];
 		people[no].party_member = -1;
 	}
@@ -1069,7 +1067,7 @@ public partial class Core {
 
 		r1 = r4;
 
-		people[no].peo_c_tbl_adrs = (int)people_chara_tblvct [r1];
+		people[no].peo_c_tbl_adrs = people_chara_tblvct [r1];
 		people[no].people_obj_put_type = (int)obj_chara_kazu [r4];
 		people[no].party_member = -1;
 	}

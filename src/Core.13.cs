@@ -1,4 +1,3 @@
-using Constants;
 using System;
 using UnityEngine;
 
@@ -1600,7 +1599,7 @@ public partial class Core{
 			Work.sound[1] = Work.partydata[679];
 			Work.sound[2] = NEWIVENT_DEBUG;
 			Work.sound[0] = 20;	// コマンド番号
-			akao_routine_r();
+			velsatec_routine_r();
 			
 			effect_max_r();
 			

@@ -120,12 +120,12 @@ public partial class Core
 		if (Work.partydata[679] != ivent_no[1])
 		{
 			Work.sound[0] = NEWIVENT_CHECK_CONTENTS;
-			akao_routine();
+			velsatec_routine();
 			Work.sound[2] = NEWIVENT_DEBUG;
 			Work.sound[1] = ivent_no[1];
 			Work.partydata[679] = ivent_no[1];
 			Work.sound[0] = 16;
-			akao_routine();
+			velsatec_routine();
 		}
 		effect_max();
 		return;

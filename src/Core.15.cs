@@ -2,7 +2,6 @@ using System;
 
 using UnityEngine;
 
-using Mighty;
 
 public partial class Core
 {

@@ -717,7 +717,7 @@ public partial class Core
 					// 使っているため修道院の曲に戻ってしまう為、
 					// 曲の変わり目の為の音をならす
 					Work.sound[0] = 240;
-					akao_routine_r();
+					velsatec_routine_r();
 					// ゲーム開始時
 					work_a[0] = 0x1FFC;
 				}
@@ -753,12 +753,12 @@ public partial class Core
 				// 0xFF turns off the voice track for these BGM calls.
 				Work.sound[2] = 0xFF;//世界没BGM音声データあるけどなし
 				Work.sound[0] = 16;
-				akao_routine_r();
+				velsatec_routine_r();
 
 				Work.sound[0] = 130;//世界没BGM音声データ
 				Work.sound[1] = 0x00;
 				Work.sound[2] = 0xFF;//なしなので音声Off
-				akao_routine_r();
+				velsatec_routine_r();
 
 				drawinit();
 				meswin[0].w = 0;

@@ -613,13 +613,13 @@ public partial class Core
 	}
 	
 	/// <summary>
-	/// The menu routines pick up their arguments from menu_io before welviro_routine runs, so
+	/// The menu routines pick up their arguments from menu_io before tono_routine runs, so
 	/// menu_io must be filled before menu_type is set.
 	/// </summary>
 	public void call_tonos_routine (int no)
 	{
 		Main.menu.menu_type = no;
-		welviro_routine();
+		tono_routine();
 		increment_adrs();
 	}
 	
@@ -699,7 +699,7 @@ public partial class Core
 	public void koutei_select2 ()
 	{
 		Main.menu.menu_type = 13;
-		welviro_proc_set();
+		tono_proc_set();
 	}
 	
 	public void ending_01 ()
@@ -736,13 +736,13 @@ public partial class Core
 	
 	public void  welviro_r_once_make_scr()
 	{
-		welviro_proc_set();
+		tono_proc_set();
 	}
 	
 	public void souko_call ()
 	{
 		Main.menu.menu_type = 5;
-		welviro_proc_set();
+		tono_proc_set();
 		Sys.setFade(0x96);
 	}
 	
@@ -751,14 +751,14 @@ public partial class Core
 		mess_adrs++;
 		Main.menu.menu_io[0] = mestbl[mess_type][mess_adrs] & 0xff;
 		Main.menu.menu_type = 17;
-		welviro_proc_set();
+		tono_proc_set();
 		Sys.setFade(0x96);
 	}
 	
 	public void doujou_waza ()
 	{
 		Main.menu.menu_type = 14;
-		welviro_proc_set();
+		tono_proc_set();
 		Sys.setFade(0x96);
 	}
 	
@@ -799,7 +799,7 @@ public partial class Core
 	public void koutei_select4 ()
 	{
 		Main.menu.menu_type = 27;
-		welviro_proc_set();
+		tono_proc_set();
 	}
 	
 	public void select_koukou ()
@@ -950,7 +950,7 @@ public partial class Core
 	public void cal_welviro_koutei ()
 	{
 		Main.menu.menu_type = 2;
-		welviro_proc_set();
+		tono_proc_set();
 	}
 	
 	//確認用

@@ -1,5 +1,4 @@
 using System;
-using Debug = UnityEngine.Debug;
 
 public partial class Core
 {

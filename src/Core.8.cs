@@ -1083,7 +1083,7 @@ public partial class Core
         Work.sound[0] = 24;
         Work.sound[1] = no;
         Work.sound[2] = 128;
-        akao_routine();
+        velsatec_routine();
     }
 
 

@@ -347,7 +347,7 @@ public partial class Core
       Work.sound[1] = soundNo;
       Work.sound[2] = 128;
       Work.sound[0] = 24;
-      this.akao_routine();
+      this.velsatec_routine();
     }
     for (int row = 0; row < this.work_b[1]; ++row)
     {
@@ -613,7 +613,7 @@ public partial class Core
         Work.sound[2] = 0;
         Work.sound[1] = 32;
         Work.sound[0] = 128;
-        this.akao_routine_r();
+        this.velsatec_routine_r();
       }
     }
     if (this.work_a[0] == 1310 || this.work_a[0] == 1311 || this.work_a[0] == 1312)

@@ -1255,7 +1255,7 @@ public partial class Effect
 		eveswi = 32;
 		// Clears bits 0x40 and 0x80.
 		hdmaswi &= -193;
-		GS.FillRect(0f, 0f, 8000f, 960f, 540f, Color.black);
+		GS.FillRect(0f, 0f, 8000, 960f, 540f, Color.black);
 		m_btl_bg.Load("map/btl_d27c", -1);
 	}
 

@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 
-using SonyNP;
 
 public partial class Effect {
     /// <summary>

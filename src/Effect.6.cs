@@ -1,5 +1,4 @@
 using System;
-using MonoLib;
 using UnityEngine;
 
 public partial class Effect

@@ -16,7 +16,7 @@ public class PauseButton
 		m_sprite.SetPriority(8100);
 		m_sprite.SetTexture(m_texture);
 		m_sprite.SetScale(0.5f);
-		m_sprite.SetFlip(Util.Sprite.FLIP_HORIZONTAL);
+		m_sprite.SetFlip(Util.FLIP_HORIZONTAL);
 		Vector2 pos = Vector2.zero;
 		Vector2 size = Vector2.zero;
 		size.x = m_texture.width * 0.5f;

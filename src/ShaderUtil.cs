@@ -123,8 +123,8 @@ public static class ShaderUtil
     /// </summary>
     public static void SetDefault(Material mtl)
     {
-        mtl.SetInt("_BlendSrc", (int)BlendMode.SourceAlpha);
-        mtl.SetInt("_BlendDst", (int)BlendMode.OneMinusSourceAlpha);
+        mtl.SetInt("_BlendSrc", (int)BlendMode.SrcAlpha);
+        mtl.SetInt("_BlendDst", (int)BlendMode.OneMinusSrcAlpha);
         mtl.SetInt("_DepthTest", (int)CompareFunction.LessEqual);
         mtl.SetInt("_BlendOp", (int)BlendOp.Add);
         mtl.SetInt("_DepthWrite", 1);
@@ -169,18 +169,18 @@ public static class ShaderUtil
             mtl.SetInt("_BlendOp", (int)BlendOp.Add);
             break;
         case Blend.NORMAL:
-            mtl.SetInt("_BlendSrc", (int)BlendMode.SourceAlpha);
-            mtl.SetInt("_BlendDst", (int)BlendMode.OneMinusSourceAlpha);
+            mtl.SetInt("_BlendSrc", (int)BlendMode.SrcAlpha);
+            mtl.SetInt("_BlendDst", (int)BlendMode.OneMinusSrcAlpha);
             mtl.SetInt("_BlendOp", (int)BlendOp.Add);
             break;
         case Blend.ADD:
-            mtl.SetInt("_BlendSrc", (int)BlendMode.SourceAlpha);
+            mtl.SetInt("_BlendSrc", (int)BlendMode.SrcAlpha);
             // Additive: src*srcAlpha + dst.
             mtl.SetInt("_BlendDst", (int)BlendMode.One);
             mtl.SetInt("_BlendOp", (int)BlendOp.Add);
             break;
         case Blend.SUB:
-            mtl.SetInt("_BlendSrc", (int)BlendMode.SourceAlpha);
+            mtl.SetInt("_BlendSrc", (int)BlendMode.SrcAlpha);
             mtl.SetInt("_BlendDst", (int)BlendMode.One);
             // ReverseSubtract computes dst - src*srcAlpha, darkening what is already drawn.
             mtl.SetInt("_BlendOp", (int)BlendOp.ReverseSubtract);

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.Rendering;
 using System.Collections.Generic;
-using UT;
 using Sony.NP;
 
 public class Simple : MonoBehaviour {
@@ -606,7 +605,7 @@ public class Simple : MonoBehaviour {
 			
 			if(m_listbox.Update()==true)
 			{
-				uint idx = BgMap.m_floor_list[m_listbox.m_selected].org_id;
+				uint idx = (uint)BgMap.m_floor_list[m_listbox.m_selected].org_id;
 				// org_id 0 means the floor has no numbered id, so it is loaded by name. "m01out1"
 				// is the exception, which loads by id 0.
 				if(idx==0 && m_listbox.m_items[m_listbox.m_selected]!="m01out1")

@@ -265,13 +265,13 @@ public class SpriteStudioCursor
 		m_Cursor.m_MainPosY = Y;
 
 		//カーソルの座標を変更する
-		if (Anaylzer.Data.basePointLR == (int)CSpriteAnalyze.eBasePointType.LEFT_BOTTOM)
+		if (Anaylzer.Data.basePointLR == (int)BasePointType.RIGHT)
 		{ 
 			X = (int)(rect.x + rect.width);
 			Y = (int)rect.y;
 		}
 		else
-		if (Anaylzer.Data.basePointLR == (int)CSpriteAnalyze.eBasePointType.MIDDLE_BOTTOM)
+		if (Anaylzer.Data.basePointLR == (int)BasePointType.CENTER)
 		{ 
 			X = (int)(rect.x + rect.width/2);
 			Y = (int)rect.y;

@@ -86,27 +86,27 @@ public class UiField
 			m_spriteMenuButton.SetPriority(4500);
 			m_spriteMenuButton.SetTexture(m_textureMenuButton);
 			m_spriteMenuButton.SetScale(0.5f);
-			m_spriteMenuButton.SetFlip(Util.Sprite.FLIP_HORIZONTAL);
+			m_spriteMenuButton.SetFlip(Util.FLIP_HORIZONTAL);
 			m_spriteWorldButton = new Util.Sprite(false);
 			m_spriteWorldButton.SetPriority(4500);
 			m_spriteWorldButton.SetTexture(m_textureMenuButton);
 			m_spriteWorldButton.SetScale(0.5f);
-			m_spriteWorldButton.SetFlip(Util.Sprite.FLIP_HORIZONTAL);
+			m_spriteWorldButton.SetFlip(Util.FLIP_HORIZONTAL);
 			m_spriteMapNameFlame = new Util.Sprite(false);
 			m_spriteMapNameFlame.SetPriority(4500);
 			m_spriteMapNameFlame.SetTexture(m_textureMapNameFlame);
 			m_spriteMapNameFlame.SetScale(0.5f);
-			m_spriteMapNameFlame.SetFlip(Util.Sprite.FLIP_HORIZONTAL);
+			m_spriteMapNameFlame.SetFlip(Util.FLIP_HORIZONTAL);
 			m_spriteDashButton = new Util.Sprite(false);
 			m_spriteDashButton.SetPriority(4500);
 			m_spriteDashButton.SetTexture(m_textureDashButton);
 			m_spriteDashButton.SetScale(0.5f);
-			m_spriteDashButton.SetFlip(Util.Sprite.FLIP_HORIZONTAL);
+			m_spriteDashButton.SetFlip(Util.FLIP_HORIZONTAL);
 			m_spriteStopButton = new Util.Sprite(false);
 			m_spriteStopButton.SetPriority(4500);
 			m_spriteStopButton.SetTexture(m_textureStopButton);
 			m_spriteStopButton.SetScale(0.5f);
-			m_spriteStopButton.SetFlip(Util.Sprite.FLIP_HORIZONTAL);
+			m_spriteStopButton.SetFlip(Util.FLIP_HORIZONTAL);
 
 
 			// Draws the stop button 100 units above the dash button. SetRect uses the same offset,

@@ -63,7 +63,7 @@ class UiVirtualPad
 				m_sprite[i].SetPriority(4500);
 				m_sprite[i].SetTexture(m_texture[i]);
 				m_sprite[i].SetScale(m_scale);
-				m_sprite[i].SetFlip(Util.Sprite.FLIP_HORIZONTAL);
+				m_sprite[i].SetFlip(Util.FLIP_HORIZONTAL);
 				m_isVisible[i] = (i%2)==0 ? true : false;
 			}
 

@@ -553,6 +553,21 @@ public class Work
 	public const int PARTY_MAX = 2081;
 
 	/// <summary>
+	/// The partydata slots the field UI reads. MODE is the dash mode: bit 0 hides the virtual pad
+	/// and bit 1 puts the dash button on the right. FLOOR is the hero's map (low 9 bits).
+	/// </summary>
+	public enum UserData
+	{
+		MODE = PARTY_dashmode,
+		FLOOR = PARTY_hero_map
+	}
+
+	/// <summary>
+	/// flash_in_on_message fades in from the colour (QUEST_DATA_SEG + 0x23, 0, 0): full red.
+	/// </summary>
+	public const int QUEST_DATA_SEG = 0xDC;
+
+	/// <summary>
 	/// These names reuse indices already named above. 816 is also PARTY_s_dummy and 818 is also
 	/// PARTY_ss_dummy, so a write through either name changes the same slot.
 	/// </summary>

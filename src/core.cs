@@ -1,12 +1,6 @@
 using System.Collections.Generic;
-using Defines;
 using UnityEngine;
 using UnityEngine.UI;
-using Util;
-using enums;
-using AssetBundles;
-using yield_vs_coroutine;
-using Conf;
 
 public partial class Core
 {

@@ -1,0 +1,980 @@
+using System.Text;
+using UnityEngine;
+
+/// <summary>
+/// メニュー (Main.menu)。menu_type を決めて init を呼び、以後毎フレーム sync を呼ぶ（0 で終了）。
+/// ・画面のある型: 0 フィールドメニュー（パーティ・アイテム・セーブ）, 22 タイトル（ニューゲーム・コンティニュー）
+/// ・タイトルの流れの型: 101 と 18 はすぐ終わる (18 は menu_io[0]=1 でタイトルへ), 23 はオートセーブして終わる
+/// ・init の中で終わる型 (呼び出し側は while (sync() != 0);): 3 プレイ時間, 4 仲間入り, 6 並び替え,
+///   7〜10 HP/JP/WP/LP 全快, 11 死んだ仲間を詰める, 12 装備を外す, 15 LP-1, 16 LP 最大値+1,
+///   20/21 技/術を詰める, 24 持ち物を倉庫へ, 28 アイテムを倉庫へ, 41 裏の技を表へ, 42 LP 再計算
+/// まだ書かれていない型 (店・倉庫・道場・皇帝継承・エンディング等) は何もせず sync が 0 を返す。
+/// セーブの 1 スロットは AutoSave.save が詰める形 (2533 バイト, 印 0x38 と和)。
+/// </summary>
+public class Menu
+{
+	public int menu_type;
+	public int[] menu_io = new int[16];
+	public int mwk1;
+
+	private const int SLOT_SIZE = 2533;
+	private const int SAVE_LEN = 10133;
+
+	// 画面
+	private const int PAGE_MAIN = 0;
+	private const int PAGE_PARTY = 1;
+	private const int PAGE_STATUS = 2;
+	private const int PAGE_ITEM = 3;
+	private const int PAGE_SAVE = 4;
+	private const int PAGE_TITLE = 5;
+	private const int PAGE_LOAD = 6;
+
+	// キー (InputManager.GetMenuInput の値)
+	private const int KEY_LEFT = 65536;
+	private const int KEY_UP = 131072;
+	private const int KEY_RIGHT = 262144;
+	private const int KEY_DOWN = 524288;
+	private const int KEY_OK = 1048577;
+	private const int KEY_CANCEL = 4194304;
+
+	private const string ROW = "menu_row_";
+	private const int ROW_MAX = 11;
+	private const int ITEM_ROWS = 8;
+	private const int X0 = 250;
+
+	private static readonly Color32 COL_TEXT = new Color32(51, 0, 51, 255);
+	private static readonly Color32 COL_CURSOR = new Color32(176, 32, 32, 255);
+	private static readonly Color32 COL_OFF = new Color32(136, 136, 136, 255);
+
+	// 1 バイト列に入れてセーブされる 16 ビット値: 乗り物 4 台の位置 (マップ, 座標) と戻りジャンプ
+	private static readonly int[] word_cell = { 4, 6, 9, 11, 14, 16, 19, 21, 680, 682 };
+
+	// ページの見出し (command_menu シート, 0 はなし)
+	private static readonly int[] page_head = { 300, 301, 307, 302, 318, 0, 316 };
+
+	private int proc;		// 0 開始, 1 操作中, 2 フェードアウトして終了
+	private int page;
+	private int cursor;
+	private int top;		// アイテム一覧の先頭
+	private int member;		// ステータスを見ている仲間
+	private string note = string.Empty;
+	private string[] rows = new string[ROW_MAX];
+	private bool[] row_ok = new bool[ROW_MAX];
+	private int row_cnt;
+	private int[] item_slot = new int[32];
+	private int item_count;
+	private Window win;
+
+	// スロットの見出しを作るための展開先
+	private int[][] tmp_member = Util.IntArray2(6, 256);
+	private int[] tmp_party = new int[2081];
+
+	public void init()
+	{
+		proc = 0;
+		switch (menu_type)
+		{
+			case 0:
+				open(PAGE_MAIN);
+				break;
+			case 22:
+				open(PAGE_TITLE);
+				break;
+			case 18:
+				menu_io[0] = 1;
+				break;
+			case 23:
+				AutoSave.save();
+				break;
+			case 3:
+				time_tick();
+				break;
+			case 4:
+				_npc_set();
+				break;
+			case 6:
+				narabikae(menu_io[0], menu_io[1]);
+				break;
+			case 7:
+				full(14, 16);
+				break;
+			case 8:
+				full(20, 21);
+				break;
+			case 9:
+				full(22, 23);
+				break;
+			case 10:
+				full(18, 19);
+				break;
+			case 11:
+				_dead_work_pless();
+				break;
+			case 12:
+				eq_item_off();
+				break;
+			case 15:
+				lp_1_dec();
+				break;
+			case 16:
+				lp_item_max();
+				break;
+			case 20:
+				tumeru(61);
+				break;
+			case 21:
+				tumeru(69);
+				break;
+			case 24:
+				party_item_off();
+				break;
+			case 28:
+				Work.partydata[421 + menu_io[0]] += menu_io[1];
+				break;
+			case 41:
+				waza_out2in();
+				break;
+			case 42:
+				all_lp_recal();
+				break;
+		}
+	}
+
+	public int sync()
+	{
+		switch (menu_type)
+		{
+			case 0:
+			case 22:
+				return screen_sync();
+		}
+		return 0;
+	}
+
+	//------------------------------------------------------------
+	// 名前
+	//------------------------------------------------------------
+
+	/// <summary>
+	/// namestr の名前 (type は Data.NAMESTR_*)。英語版の画面はメッセージシートの名前を使う。
+	/// </summary>
+	public string get_name(int type, int no)
+	{
+		return RSDebug.getName(type, no);
+	}
+
+	/// <summary>
+	/// 最後の皇帝の名前。partydata[688..695] に 1 文字 1 コード (Window.fonttbl) で入り、
+	/// 0x50 か 0 で終わる。呼び出しは -1 (今の名前) だけ。
+	/// </summary>
+	public string get_lastempname(int no)
+	{
+		string s = string.Empty;
+		for (int i = 688; i < 696; i++)
+		{
+			int c = Work.partydata[i];
+			if (c == 0x50 || c == 0) break;
+			s += Window.fonttbl.Substring(c, 1);
+		}
+		return s;
+	}
+
+	/// <summary>
+	/// クラス名 (job_name_menu シート, id = クラス番号 + 1)。
+	/// </summary>
+	public static string GetClassName(int no)
+	{
+		return MsgDataManager.GetMenuMsg(11, no + 1);
+	}
+
+	/// <summary>
+	/// 追加クラスのパレット番号 256..271 を pcpal のスロットにする。pcpal は 272 スロットで、
+	/// 追加クラスの 16 色はその最後の 16 スロットにそのまま並ぶ。
+	/// </summary>
+	public int get_new_class_id(int id)
+	{
+		return id;
+	}
+
+	private static string member_name(int[] w)
+	{
+		return MsgDataManager.GetMenuMsg(0, (w[0] & 0x7FFF) + 1);
+	}
+
+	private static string item_name(int id)
+	{
+		return MsgDataManager.GetMenuMsg(6, id + 1);
+	}
+
+	// item_mes: アイテムごとの 16 ビットの位置、その先に 0 で終わる文
+	private static string item_text(int id)
+	{
+		int p = Data.item_mes[id * 2] + Data.item_mes[id * 2 + 1] * 256;
+		int e = p;
+		while (Data.item_mes[e] != 0) e++;
+		return Encoding.UTF8.GetString(Data.item_mes, p, e - p);
+	}
+
+	private static string msg(int id)
+	{
+		return MsgDataManager.GetMenuMsg(4, id);
+	}
+
+	//------------------------------------------------------------
+	// 仲間
+	//------------------------------------------------------------
+
+	/// <summary>
+	/// 新しいゲームの作業: Work を空にして、標準の技とアイテム、initial_data の値と仲間を入れる。
+	/// </summary>
+	public void roma2_work_init()
+	{
+		int i, n, p;
+		byte[] d = Data.initial_data;
+		for (i = 0; i < 6; i++)
+		{
+			System.Array.Clear(Work.memberdata[i], 0, 256);
+		}
+		System.Array.Clear(Work.partydata, 0, Work.partydata.Length);
+		// 持ち物と人の記録は 0xFF が空き
+		for (i = 0; i < 32; i++)
+		{
+			Work.partydata[33 + i * 2] = 0xFF;
+			Work.partydata[794 + i * 24] = 0xFF;
+		}
+		for (i = 0; i < Data.standard_waza_bit.Length; i++)
+		{
+			Work.partydata[257 + i] = Data.standard_waza_bit[i];
+		}
+		// 標準アイテムはビットの立った番号を 1 つずつ (ビットは上位から)
+		n = 0;
+		for (i = 0; i < Data.standard_item_bit.Length * 8; i++)
+		{
+			if ((Data.standard_item_bit[i / 8] & (0x80 >> (i & 7))) != 0)
+			{
+				add_item(i, 1);
+			}
+		}
+		p = 0;
+		for (n = d[p++]; n > 0; n--, p += 4)
+		{
+			Work.partydata[d[p] + d[p + 1] * 256] = d[p + 2] + d[p + 3] * 256;
+		}
+		for (n = d[p++]; n > 0; n--, p += 10)
+		{
+			menu_io[0] = d[p];
+			menu_io[1] = d[p + 1];
+			_npc_set();
+			for (i = 0; i < 8; i++)
+			{
+				Work.memberdata[Work.partydata[24] - 1][77 + i] = d[p + 2 + i];
+			}
+		}
+	}
+
+	/// <summary>
+	/// menu_io[0] + menu_io[1] * 256 の人 (0x8000 は皇帝) を仲間の最後に加える。
+	/// 技能レベルはパーティのレベル、HP/LP/WP/JP は表の最大値で満タン、装備はなし。
+	/// </summary>
+	public void _npc_set()
+	{
+		int[] w = Work.memberdata[Work.partydata[24]];
+		int i, adr;
+		System.Array.Clear(w, 0, 256);
+		adr = npc_data_set(w, menu_io[0] + menu_io[1] * 256);
+		byte[] tbl = npc_table(w[0]);
+		w[14] = w[16] = tbl[adr + 6];
+		w[18] = w[19] = tbl[adr + 4];
+		w[22] = w[23] = tbl[adr + 7];
+		w[20] = w[21] = tbl[adr + 8];
+		for (i = 0; i < 11; i++)
+		{
+			w[24 + i] = Work.partydata[385 + i];
+		}
+		for (i = 61; i < 85; i++)
+		{
+			w[i] = 0xFF;
+		}
+		status_set(w);
+		Work.partydata[24]++;
+	}
+
+	// 武器ごとのレベル (35〜48: 剣 大剣 斧 棍棒 槍 小剣 弓 体術 火 水 風 土 天 冥) の元になる技能 (24〜34)
+	private static readonly int[] weapon_lev = { 24, 24, 24, 25, 26, 26, 27, 28, 29, 30, 31, 32, 33, 34 };
+
+	/// <summary>
+	/// セーブされない今の値: 武器ごとのレベルは斬・打・突・射…の技能から、今の能力 (97〜102) は素の能力 (128〜133)。
+	/// </summary>
+	private static void status_set(int[] w)
+	{
+		for (int i = 0; i < weapon_lev.Length; i++)
+		{
+			w[35 + i] = w[weapon_lev[i]];
+		}
+		for (int i = 0; i < 6; i++)
+		{
+			w[97 + i] = w[128 + i];
+		}
+	}
+
+	private static byte[] npc_table(int value)
+	{
+		int no = value & 0x7FFF;
+		if (no >= 288) return Data.new_npc_data;
+		if (no >= 256) return Data.snpc_data;
+		return Data.npc_data;
+	}
+
+	/// <summary>
+	/// 人の表からセーブされない値を読む (RSDebug.npc_data_set と同じ)。0〜255 は npc_data (10 バイト),
+	/// 256〜287 は snpc_data (43 バイト), 288〜 は new_npc_data (10 バイト)。戻り値は表の位置。
+	/// </summary>
+	private static int npc_data_set(int[] w, int value)
+	{
+		int no = value & 0x7FFF;
+		int adr, st = 9;
+		byte[] tbl = npc_table(value);
+		w[0] = value;
+		w[2] = Data.get_obj_number(w);
+		if (no >= 288)
+		{
+			adr = (no - 288) * 10;
+		}
+		else if (no >= 256)
+		{
+			adr = (no - 256) * 43;
+			st = 41;
+			w[2] = (value & 0xFF) + 32;
+		}
+		else
+		{
+			adr = no * 10;
+		}
+		w[3] = tbl[adr];
+		// 1 バイトに 4 ビットずつ 2 つ、下位が先
+		for (int i = 0; i < 3; i++)
+		{
+			w[128 + i * 2] = tbl[adr + 1 + i] & 15;
+			w[129 + i * 2] = tbl[adr + 1 + i] >> 4;
+		}
+		w[103] = tbl[adr + 5];
+		w[9] = tbl[adr + st];
+		return adr;
+	}
+
+	/// <summary>
+	/// LP が 0 の仲間を抜いて詰める。先頭 (皇帝) は残す。
+	/// </summary>
+	public void _dead_work_pless()
+	{
+		int n = Work.partydata[24];
+		int j = 0;
+		for (int i = 0; i < n; i++)
+		{
+			if (i > 0 && Work.memberdata[i][18] == 0) continue;
+			if (i != j) System.Array.Copy(Work.memberdata[i], Work.memberdata[j], 256);
+			j++;
+		}
+		for (int i = j; i < n; i++)
+		{
+			System.Array.Clear(Work.memberdata[i], 0, 256);
+		}
+		Work.partydata[24] = j;
+	}
+
+	/// <summary>
+	/// 持ち物か装備に mwk1 のアイテムがあれば 1。
+	/// </summary>
+	public int item_have_chk()
+	{
+		for (int i = 0; i < 32; i++)
+		{
+			if (Work.partydata[33 + i * 2] == mwk1 && Work.partydata[34 + i * 2] > 0) return 1;
+		}
+		for (int n = 0; n < Work.partydata[24]; n++)
+		{
+			for (int i = 77; i < 85; i++)
+			{
+				if (Work.memberdata[n][i] == mwk1) return 1;
+			}
+		}
+		return 0;
+	}
+
+	// 持ち物に加える。同じものがあれば数を足し、なければ空きへ、空きもなければ倉庫へ。
+	private static void add_item(int id, int cnt)
+	{
+		int i, e = -1;
+		for (i = 0; i < 32; i++)
+		{
+			if (Work.partydata[33 + i * 2] == id)
+			{
+				Work.partydata[34 + i * 2] += cnt;
+				return;
+			}
+			if (e < 0 && Work.partydata[33 + i * 2] == 0xFF) e = i;
+		}
+		if (e < 0)
+		{
+			Work.partydata[421 + id] += cnt;
+			return;
+		}
+		Work.partydata[33 + e * 2] = id;
+		Work.partydata[34 + e * 2] = cnt;
+	}
+
+	// 3: プレイ時間を 1 フレーム進める。[1562] 時 (99 まで), [1563] 分, [1564] 秒, [1565] フレーム
+	private static void time_tick()
+	{
+		int[] p = Work.partydata;
+		if (++p[1565] < 1000 / Sys.frametime) return;
+		p[1565] = 0;
+		if (++p[1564] < 60) return;
+		p[1564] = 0;
+		if (++p[1563] < 60) return;
+		if (p[1562] == 99)
+		{
+			p[1563] = 59;
+			return;
+		}
+		p[1563] = 0;
+		p[1562]++;
+	}
+
+	// 6: 仲間 a と b を入れ替える
+	private static void narabikae(int a, int b)
+	{
+		int[] t = Work.memberdata[a];
+		Work.memberdata[a] = Work.memberdata[b];
+		Work.memberdata[b] = t;
+	}
+
+	// 7〜10: menu_io[0] の仲間 (1 から, 0 は全員) の値 now を最大値 max にする
+	private void full(int now, int max)
+	{
+		for (int i = 0; i < Work.partydata[24]; i++)
+		{
+			if (menu_io[0] == 0 || menu_io[0] == i + 1)
+			{
+				Work.memberdata[i][now] = Work.memberdata[i][max];
+			}
+		}
+	}
+
+	// 12: 全員の装備を外して倉庫へ
+	private static void eq_item_off()
+	{
+		for (int n = 0; n < Work.partydata[24]; n++)
+		{
+			for (int i = 77; i < 85; i++)
+			{
+				if (Work.memberdata[n][i] == 0xFF) continue;
+				Work.partydata[421 + Work.memberdata[n][i]]++;
+				Work.memberdata[n][i] = 0xFF;
+			}
+		}
+	}
+
+	// 15: 全員の LP を 1 減らす
+	private static void lp_1_dec()
+	{
+		for (int i = 0; i < Work.partydata[24]; i++)
+		{
+			if (Work.memberdata[i][18] > 0) Work.memberdata[i][18]--;
+		}
+	}
+
+	// 16: menu_io[0] の仲間 (1 から, 0 は全員) の LP 最大値を 1 上げ、LP も 1 足す
+	private void lp_item_max()
+	{
+		for (int i = 0; i < Work.partydata[24]; i++)
+		{
+			if (menu_io[0] == 0 || menu_io[0] == i + 1)
+			{
+				Work.memberdata[i][19]++;
+				Work.memberdata[i][18]++;
+			}
+		}
+	}
+
+	// 20/21: menu_io[0] + menu_io[1] * 256 の人の技 (61〜) か術 (69〜) の 8 枠の空き (0xFF) を詰める
+	private void tumeru(int adr)
+	{
+		int no = menu_io[0] + menu_io[1] * 256;
+		for (int n = 0; n < Work.partydata[24]; n++)
+		{
+			int[] w = Work.memberdata[n];
+			if ((w[0] & 0x7FFF) != (no & 0x7FFF)) continue;
+			int j = adr;
+			for (int i = adr; i < adr + 8; i++)
+			{
+				if (w[i] != 0xFF) w[j++] = w[i];
+			}
+			while (j < adr + 8) w[j++] = 0xFF;
+		}
+	}
+
+	// 24: 持ち物を全部倉庫へ
+	private static void party_item_off()
+	{
+		for (int i = 0; i < 32; i++)
+		{
+			int id = Work.partydata[33 + i * 2];
+			if (id == 0xFF) continue;
+			Work.partydata[421 + id] += Work.partydata[34 + i * 2];
+			Work.partydata[33 + i * 2] = 0xFF;
+			Work.partydata[34 + i * 2] = 0;
+		}
+	}
+
+	// 41: 裏の技・見切り (321〜, 353〜) を表 (257〜, 289〜) に移す
+	private static void waza_out2in()
+	{
+		for (int i = 0; i < 64; i++)
+		{
+			Work.partydata[257 + i] |= Work.partydata[321 + i];
+			Work.partydata[321 + i] = 0;
+		}
+	}
+
+	// 42: 全員の LP 最大値を人の表から読み直し、LP をそれ以下にする
+	private static void all_lp_recal()
+	{
+		for (int i = 0; i < Work.partydata[24]; i++)
+		{
+			int[] w = Work.memberdata[i];
+			int adr = npc_data_set(w, w[0]);
+			w[19] = npc_table(w[0])[adr + 4];
+			if (w[18] > w[19]) w[18] = w[19];
+		}
+	}
+
+	//------------------------------------------------------------
+	// セーブ・ロード
+	//------------------------------------------------------------
+
+	/// <summary>
+	/// スロットが読めるか: 印 0x38 と、33636 に 2530 バイトを足した和 (下位 16 ビット)。
+	/// </summary>
+	public static bool slot_ok(byte[] buf, int ofs)
+	{
+		int sum = 33636;
+		for (int i = 0; i < 2530; i++)
+		{
+			sum += buf[ofs + i];
+		}
+		return buf[ofs + 2530] == 0x38 && (sum & 0xFFFF) == buf[ofs + 2531] + buf[ofs + 2532] * 256;
+	}
+
+	/// <summary>
+	/// セーブ no (0〜3) に今の Work を書く。AutoSave.save で autodata に詰めてからスロットへ写すので、
+	/// オートセーブも同じ内容になる。
+	/// </summary>
+	public static void save(int no)
+	{
+		AutoSave.save();
+		System.Array.Copy(Work.autodata, 1, Work.savedata, 1 + no * SLOT_SIZE, SLOT_SIZE);
+		Work.savedata[0] = (byte)no;
+		Sys.writeScratchpad(0, 0, Work.savedata, SAVE_LEN);
+	}
+
+	/// <summary>
+	/// AutoSave.save の逆: buf の ofs からのスロットを Work に戻す。セーブされない値 (能力など) は
+	/// 人の表から読み直し、HP は最大値にする。
+	/// </summary>
+	public static void load(byte[] buf, int ofs)
+	{
+		unpack(buf, ofs, Work.memberdata, Work.partydata);
+		for (int i = 0; i < Work.partydata[24]; i++)
+		{
+			int[] w = Work.memberdata[i];
+			npc_data_set(w, w[0]);
+			status_set(w);
+			w[14] = w[16];
+		}
+	}
+
+	private static void unpack(byte[] buf, int ofs, int[][] member, int[] party)
+	{
+		for (int per = 0; per < 6; per++)
+		{
+			System.Array.Clear(member[per], 0, 256);
+			ofs = unpack_table(AutoSave.save_adr_table1, buf, ofs, member[per], null);
+		}
+		System.Array.Clear(party, 0, party.Length);
+		unpack_table(AutoSave.save_adr_table2, buf, ofs, party, member[0]);
+		foreach (int a in word_cell)
+		{
+			party[a] += party[a + 1] * 256;
+			party[a + 1] = 0;
+		}
+	}
+
+	// 表の組 (種類, バイト数, 位置): 種類 1 は 1 バイトずつ、それ以外はバイト数分で 1 つの値 (下位から)。
+	// パーティの 0x88 は先頭の仲間の値。
+	private static int unpack_table(int[] tbl, byte[] buf, int ofs, int[] dst, int[] leader)
+	{
+		for (int t = 0; tbl[t + 1] != 0; t += 3)
+		{
+			int len = tbl[t + 1];
+			int adr = tbl[t + 2];
+			if (leader != null && adr == 0x88)
+			{
+				leader[adr] = buf[ofs++];
+			}
+			else if (tbl[t] == 1)
+			{
+				for (int i = 0; i < len; i++)
+				{
+					dst[adr + i] = buf[ofs++];
+				}
+			}
+			else
+			{
+				int v = 0;
+				for (int i = 0; i < len; i++)
+				{
+					v |= buf[ofs++] << (i * 8);
+				}
+				dst[adr] = v;
+			}
+		}
+		return ofs;
+	}
+
+	// スロット no (0〜3, 4 はオートセーブ) の見出し。読めなければ選べない。
+	private void slot_row(int row, int no)
+	{
+		byte[] buf = (no == 4) ? Work.autodata : Work.savedata;
+		int ofs = (no == 4) ? 1 : 1 + no * SLOT_SIZE;
+		string head = (no == 4) ? msg(312) : msg(309) + " " + (no + 1);
+		row_ok[row] = slot_ok(buf, ofs);
+		if (!row_ok[row])
+		{
+			// 印がなければ空き、印があって和が合わなければ壊れている
+			rows[row] = head + "  " + msg(buf[ofs + 2530] == 0x38 ? 313 : 310);
+			return;
+		}
+		unpack(buf, ofs, tmp_member, tmp_party);
+		BgMap.FloorInfo floor = BgMap.GetFloorInfoSave(tmp_party[0] & 0x1FF, no);
+		rows[row] = head + "  " + member_name(tmp_member[0]) + "  " + MsgDataManager.GetMenuMsg(1, floor.name_id)
+			+ "  " + play_time(tmp_party);
+	}
+
+	private static string play_time(int[] p)
+	{
+		return p[1562].ToString("00") + ":" + p[1563].ToString("00");
+	}
+
+	//------------------------------------------------------------
+	// 画面 (0 フィールドメニュー, 22 タイトル)
+	//------------------------------------------------------------
+
+	private void open(int no)
+	{
+		MenuBackground.SetVisible(true);
+		SpriteStudioManager.m_MenuButton.IsVisibleCloseButton(no != PAGE_TITLE);
+		win = new Window(0);
+		win.set(8, 8, 224, 224, 200, 200, 0);
+		win.create(Sys.img[1], 0, 0);
+		set_page(no);
+	}
+
+	private void close()
+	{
+		MenuBackground.SetVisible(false);
+		SpriteStudioManager.m_MenuButton.IsVisibleCloseButton(false);
+		SpriteStudioManager.m_MenuButton.IsVisibleLeftButton(false);
+		SpriteStudioManager.m_MenuButton.IsVisibleRightButton(false);
+		for (int i = 0; i < ROW_MAX; i++)
+		{
+			InputManager.remove_touch_rect(ROW + i);
+		}
+		win = null;
+	}
+
+	private void set_page(int no)
+	{
+		page = no;
+		cursor = 0;
+		top = 0;
+		note = string.Empty;
+		SpriteStudioManager.m_MenuButton.IsVisibleLeftButton(no == PAGE_STATUS);
+		SpriteStudioManager.m_MenuButton.IsVisibleRightButton(no == PAGE_STATUS);
+		make_rows();
+	}
+
+	// 今のページの行を作る
+	private void make_rows()
+	{
+		int i, n;
+		row_cnt = 0;
+		switch (page)
+		{
+			case PAGE_MAIN:
+				for (i = 0; i < 4; i++) add_row(msg(301 + i), true);
+				break;
+			case PAGE_PARTY:
+				for (i = 0; i < Work.partydata[24]; i++)
+				{
+					int[] w = Work.memberdata[i];
+					add_row(member_name(w) + "  HP " + w[16] + "  LP " + w[18] + "/" + w[19], true);
+				}
+				break;
+			case PAGE_ITEM:
+				n = 0;
+				for (i = 0; i < 32; i++)
+				{
+					if (Work.partydata[33 + i * 2] != 0xFF && Work.partydata[34 + i * 2] > 0) item_slot[n++] = i;
+				}
+				for (i = top; i < n && i < top + ITEM_ROWS; i++)
+				{
+					int s = item_slot[i];
+					add_row(item_name(Work.partydata[33 + s * 2]) + "  x" + Work.partydata[34 + s * 2], true);
+				}
+				if (n == 0) note = msg(308);
+				item_count = n;
+				break;
+			case PAGE_SAVE:
+				for (i = 0; i < 4; i++)
+				{
+					slot_row(i, i);
+					row_ok[i] = true;
+				}
+				row_cnt = 4;
+				break;
+			case PAGE_TITLE:
+				// 読めるスロットが 1 つもなければコンティニューは選べない
+				bool any = slot_ok(Work.autodata, 1);
+				for (i = 0; i < 4; i++)
+				{
+					any |= slot_ok(Work.savedata, 1 + i * SLOT_SIZE);
+				}
+				add_row(msg(314), true);
+				add_row(msg(315), any);
+				break;
+			case PAGE_LOAD:
+				slot_row(0, 4);
+				for (i = 0; i < 4; i++) slot_row(i + 1, i);
+				row_cnt = 5;
+				break;
+		}
+	}
+
+	private void add_row(string s, bool ok)
+	{
+		rows[row_cnt] = s;
+		row_ok[row_cnt] = ok;
+		row_cnt++;
+	}
+
+	private int screen_sync()
+	{
+		if (proc == 0)
+		{
+			Sys.setFade(-250);
+			proc = 1;
+		}
+		else if (proc == 1 && !Sys.fadeflg)
+		{
+			if (page == PAGE_STATUS) status_input();
+			else
+			{
+				int sel = list_input();
+				if (sel == -2) cancel();
+				else if (sel >= 0) decide(sel);
+			}
+		}
+		else if (proc == 2 && !Sys.fadeflg)
+		{
+			close();
+			return 0;
+		}
+		draw();
+		return 1;
+	}
+
+	private void end()
+	{
+		proc = 2;
+		Sys.setFade(250);
+	}
+
+	// 一覧の入力。決定した行, -1 なし, -2 キャンセル
+	private int list_input()
+	{
+		string btn = InputManager.get_button_name_touch_up(0);
+		int key = InputManager.GetMenuInput(false);
+		if (btn.StartsWith(ROW))
+		{
+			int i = int.Parse(btn.Substring(ROW.Length));
+			if (i < row_cnt)
+			{
+				cursor = i;
+				return i;
+			}
+		}
+		if (key == KEY_CANCEL || btn == MENU_BUTTON_ID.menu_close.ToString()) return -2;
+		if (row_cnt == 0) return -1;
+		if (key == KEY_OK) return cursor;
+		if (key == KEY_UP) cursor--;
+		if (key == KEY_DOWN) cursor++;
+		// アイテムは 8 行ずつずらして見る
+		if (page == PAGE_ITEM && (cursor < 0 || cursor >= row_cnt))
+		{
+			int t = top + (cursor < 0 ? -ITEM_ROWS : ITEM_ROWS);
+			if (t >= 0 && t < item_count)
+			{
+				top = t;
+				make_rows();
+				cursor = (cursor < 0) ? row_cnt - 1 : 0;
+				return -1;
+			}
+		}
+		cursor = (cursor + row_cnt) % row_cnt;
+		return -1;
+	}
+
+	private void status_input()
+	{
+		string btn = InputManager.get_button_name_touch_up(0);
+		int key = InputManager.GetMenuInput(false);
+		int n = Work.partydata[24];
+		if (key == KEY_CANCEL || btn == MENU_BUTTON_ID.menu_close.ToString())
+		{
+			set_page(PAGE_PARTY);
+			cursor = member;
+		}
+		else if (key == KEY_LEFT || btn == MENU_BUTTON_ID.menu_chara_kirikae_left.ToString()) member = (member + n - 1) % n;
+		else if (key == KEY_RIGHT || btn == MENU_BUTTON_ID.menu_chara_kirikae_right.ToString()) member = (member + 1) % n;
+	}
+
+	private void decide(int sel)
+	{
+		if (!row_ok[sel])
+		{
+			note = msg(317);
+			return;
+		}
+		switch (page)
+		{
+			case PAGE_MAIN:
+				if (sel == 0) set_page(PAGE_PARTY);
+				else if (sel == 1) set_page(PAGE_ITEM);
+				else if (sel == 2) set_page(PAGE_SAVE);
+				else end();
+				break;
+			case PAGE_PARTY:
+				member = sel;
+				set_page(PAGE_STATUS);
+				break;
+			case PAGE_SAVE:
+				save(sel);
+				make_rows();
+				note = msg(311);
+				break;
+			case PAGE_TITLE:
+				if (sel == 0)
+				{
+					roma2_work_init();
+					menu_io[0] = 0;
+					end();
+				}
+				else set_page(PAGE_LOAD);
+				break;
+			case PAGE_LOAD:
+				if (sel == 0) load(Work.autodata, 1);
+				else load(Work.savedata, 1 + (sel - 1) * SLOT_SIZE);
+				menu_io[0] = 1;
+				end();
+				break;
+		}
+	}
+
+	private void cancel()
+	{
+		switch (page)
+		{
+			case PAGE_MAIN:
+				end();
+				break;
+			case PAGE_TITLE:
+				// タイトルの前の画面へ
+				menu_io[0] = 2;
+				end();
+				break;
+			case PAGE_LOAD:
+				set_page(PAGE_TITLE);
+				cursor = 1;
+				break;
+			case PAGE_PARTY:
+			case PAGE_ITEM:
+			case PAGE_SAVE:
+				int back = page;
+				set_page(PAGE_MAIN);
+				cursor = (back == PAGE_PARTY) ? 0 : (back == PAGE_ITEM) ? 1 : 2;
+				break;
+		}
+	}
+
+	//------------------------------------------------------------
+	// 描画
+	//------------------------------------------------------------
+
+	private static void put(string s, int x, int y, Color32 col)
+	{
+		GS.DrawString(s, x, y, GS.PRIORITY_TEXT, col, GS.FontEffect.SHADOW);
+	}
+
+	private void draw()
+	{
+		int i, y;
+		win.draw();
+		if (page_head[page] != 0) put(msg(page_head[page]), X0, 30, COL_TEXT);
+		if (page == PAGE_STATUS)
+		{
+			draw_status(Work.memberdata[member]);
+		}
+		for (i = 0; i < row_cnt; i++)
+		{
+			y = 86 + i * 36;
+			InputManager.add_touch_rect(X0 - 20, y, 480, 36, ROW + i);
+			if (page == PAGE_ITEM)
+			{
+				MenuIcon.Draw(Data.item_menu_data[Work.partydata[33 + item_slot[top + i] * 2]], X0 - 40, y);
+			}
+			put((i == cursor ? "> " : "  ") + rows[i], X0, y, !row_ok[i] ? COL_OFF : (i == cursor) ? COL_CURSOR : COL_TEXT);
+		}
+		if (page == PAGE_MAIN)
+		{
+			put(msg(305) + " " + Work.partydata[25] + "   " + msg(306) + " " + play_time(Work.partydata), X0, 400, COL_TEXT);
+			put(MsgDataManager.GetMenuMsg(1, BgMap.GetFloorInfo(Work.partydata[0] & 0x1FF).name_id), X0, 436, COL_TEXT);
+		}
+		if (page == PAGE_ITEM && row_cnt > 0)
+		{
+			put(item_text(Work.partydata[33 + item_slot[top + cursor] * 2]), X0, 400, COL_TEXT);
+		}
+		put(note, X0, 470, COL_CURSOR);
+	}
+
+	// ステータス: 名前とクラス, HP/LP/WP/JP, 能力, 装備
+	private void draw_status(int[] w)
+	{
+		string eq = string.Empty;
+		for (int i = 77; i < 85; i++)
+		{
+			if (w[i] != 0xFF) eq += item_name(w[i]) + " ";
+		}
+		string[] line = {
+			member_name(w) + "  " + GetClassName(w[2]),
+			"HP " + w[14] + "/" + w[16] + "  LP " + w[18] + "/" + w[19],
+			"WP " + w[22] + "/" + w[23] + "  JP " + w[20] + "/" + w[21],
+			msg(321) + " " + w[128] + "  " + msg(322) + " " + w[129] + "  " + msg(323) + " " + w[131] + "  " + msg(324) + " " + w[133],
+			msg(325) + " " + eq,
+		};
+		for (int i = 0; i < line.Length; i++)
+		{
+			put(line[i], X0, 86 + i * 36, COL_TEXT);
+		}
+	}
+}

@@ -1,0 +1,10 @@
+// Stands in for the Sony NP toolkit's ResultCode: the last error a service reports.
+namespace Sony.NP
+{
+	public class ResultCode
+	{
+		public string className;
+		public ErrorCode lastError = ErrorCode.NP_OK;
+		public int lastErrorSCE;
+	}
+}

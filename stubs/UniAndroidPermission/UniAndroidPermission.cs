@@ -1,0 +1,50 @@
+// Stands in for the UniAndroidPermission plug-in (Android runtime permissions). A permission is
+// held when the device setting ANDROID_PERMISSION_GRANTED=1 says so or when the user allowed it
+// in this run. RequestPremission opens the system's permission prompt; the player answers it
+// with Answer.
+using System;
+using System.Collections.Generic;
+
+public class UniAndroidPermission
+{
+	static readonly List<AndroidPermission> granted = new List<AndroidPermission>();
+
+	// The open prompt, for the player to show.
+	public static bool IsAsking;
+	public static AndroidPermission Asked;
+	static Action onAllow;
+	static Action onDeny;
+
+	public static bool IsPermitted(AndroidPermission permission)
+	{
+		return granted.Contains(permission) || Environment.GetEnvironmentVariable("ANDROID_PERMISSION_GRANTED") == "1";
+	}
+
+	public static void RequestPremission(AndroidPermission permission, Action onAllow = null, Action onDeny = null)
+	{
+		Asked = permission;
+		UniAndroidPermission.onAllow = onAllow;
+		UniAndroidPermission.onDeny = onDeny;
+		IsAsking = true;
+		UnityEngine.Debug.Log("[permission] allow " + permission + "?");
+	}
+
+	// Host side: the user allows or denies the asked permission.
+	public static void Answer(bool allow)
+	{
+		if (!IsAsking)
+		{
+			return;
+		}
+		IsAsking = false;
+		if (allow && !granted.Contains(Asked))
+		{
+			granted.Add(Asked);
+		}
+		Action callback = allow ? onAllow : onDeny;
+		if (callback != null)
+		{
+			callback();
+		}
+	}
+}

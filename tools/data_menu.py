@@ -1,0 +1,125 @@
+"""Menu's data: the new-game party, the people table, a few items and their names and texts.
+
+Every number is little-endian. "Item" is an item code 0..255 (0xFF = none); code ranges follow
+Battle's tables: weapons 0..95, armour 96..191, the rest 192..255.
+
+name_en.bin (Data.namestr, at most 11790 bytes; Data.get_nameAdd, Window.draw_name):
+  header: 7 categories (Data.NAMESTR_*) x 4 bytes = 24-bit offset of the category's entry 0, 0.
+  then fixed-width entries (Data.namestr_size: 10 10 8 8 10 10 10 bytes); entry n of a category
+  is at offset + n * width. A name is glyph codes (index into Window.fonttbl, one byte for
+  80..255), padded with 80, the code that ends a name.
+  Categories and their entry counts here: submap 128, item 256, npc 304 (256 people, 16 special,
+  32 added: get_nameAdd folds 288.. down to 272..), monster 256, waza 256, class 56, form 32.
+item_mes_en.bin (Data.item_mes): 256 x u16 offset of item n's text, then the texts (UTF-8), each
+  ending in a 0 byte. Items with no text point at an empty one.
+Blocks of table.bin:
+  npc_data (10 bytes per person 0..255): 0 id (bit 7 = woman), 1 strength | dexterity << 4,
+    2 force | magic << 4, 3 agility | endurance << 4, 4 LP max, 5 technique aptitude
+    (MEMBER_waza_getting), 6 HP max, 7 WP max, 8 JP max, 9 status5.
+  snpc_data (43 bytes per special person 256..287): bytes 0..8 as npc_data, 41 status5 (none here).
+  new_npc_data (10 bytes per added person 288..): as npc_data (none here).
+  initial_data (the new game, Menu.roma2_work_init): n, then n x (u16 partydata index, u16 value);
+    then m members, each u16 person number (bit 15 = emperor) and 8 items worn
+    (MEMBER_weapon0..3, armor0..3).
+  standard_item_bit (32 bytes): bit 0x80 >> (code & 7) of byte code / 8 set = the new party
+    carries one of that item.
+  standard_waza_bit (32 bytes): the techniques known at a new game, copied to partydata[257..]
+    (PARTY_waza_flag).
+  item_menu_data (256 bytes): MenuIcon.Icon of each item in the menu's item list.
+"""
+import os
+import re
+import struct
+
+ROOT = os.path.dirname(os.path.dirname(os.path.abspath(__file__)))
+
+HERO = 0          # person number of the hero (class 0, colour 0; name: player_list 1)
+SWORD, VEST, POTION = 0, 96, 224
+
+# person: (name, id, strength, dexterity, force, magic, agility, endurance, LP, waza_getting,
+#          HP, WP, JP, status5)
+PEOPLE = {HERO: ("Hero", 0x00, 8, 7, 5, 4, 6, 8, 10, 3, 60, 10, 5, 0)}
+CLASSES = {0: "Fighter"}
+# item: (name, icon, text)
+ITEMS = {
+	SWORD: ("Sword", 0, "A plain sword."),
+	VEST: ("Vest", 1, "A plain vest."),
+	POTION: ("Potion", 2, "Restores some HP."),
+}
+NEW_GAME = {25: 100, 678: 1, 385: 1}   # partydata: money, dash mode, slash skill level
+NEW_PARTY = [(HERO | 0x8000, [SWORD, 0xFF, 0xFF, 0xFF, VEST, 0xFF, 0xFF, 0xFF])]
+STANDARD_ITEMS = [POTION]
+
+
+def _fonttbl():
+	src = open(os.path.join(ROOT, "src", "Window.cs"), encoding="utf-8").read()
+	raw = re.search(r'public static string fonttbl = "((?:[^"\\]|\\.)*)";', src).group(1)
+	return re.sub(r'\\u([0-9a-fA-F]{4})|\\(.)', lambda m: chr(int(m.group(1), 16)) if m.group(1) else m.group(2), raw)
+
+
+FONT = _fonttbl()
+
+
+def glyphs(s, width):
+	out = bytes(FONT.index(ch, 81) for ch in s)
+	assert len(out) <= width and all(c < 256 for c in out), s
+	return out.ljust(width, b"\x50")
+
+
+def name_en():
+	counts = [128, 256, 304, 256, 256, 56, 32]
+	widths = [10, 10, 8, 8, 10, 10, 10]
+	names = [{}, {k: v[0] for k, v in ITEMS.items()}, {k: v[0] for k, v in PEOPLE.items()}, {}, {},
+		CLASSES, {}]
+	head, body = b"", b""
+	for cnt, w, table in zip(counts, widths, names):
+		head += struct.pack("<I", 28 + len(body))
+		body += b"".join(glyphs(table.get(n, ""), w) for n in range(cnt))
+	data = head + body
+	assert len(data) <= 11790
+	return data
+
+
+def item_mes():
+	offs, texts = [], b"\0"
+	for n in range(256):
+		t = ITEMS[n][2].encode() if n in ITEMS else b""
+		offs.append(512 + (len(texts) if t else 0))
+		if t:
+			texts += t + b"\0"
+	return struct.pack("<256H", *offs) + texts
+
+
+def npc_data():
+	out = bytearray(256 * 10)
+	for n, (_, pid, st, dx, fo, mg, ag, en, lp, wg, hp, wp, jp, s5) in PEOPLE.items():
+		out[n * 10:n * 10 + 10] = bytes([pid, st | dx << 4, fo | mg << 4, ag | en << 4, lp, wg, hp, wp, jp, s5])
+	return bytes(out)
+
+
+def initial_data():
+	out = bytes([len(NEW_GAME)]) + b"".join(struct.pack("<HH", k, v) for k, v in NEW_GAME.items())
+	out += bytes([len(NEW_PARTY)])
+	for person, worn in NEW_PARTY:
+		out += struct.pack("<H", person) + bytes(worn)
+	return out
+
+
+def bits(codes):
+	out = bytearray(32)
+	for c in codes:
+		out[c // 8] |= 0x80 >> (c & 7)
+	return bytes(out)
+
+
+BLOCKS = {
+	"npc_data": npc_data(),
+	"initial_data": initial_data(),
+	"standard_item_bit": bits(STANDARD_ITEMS),
+	"standard_waza_bit": bits([]),
+	"item_menu_data": bytes(ITEMS[n][1] if n in ITEMS else 0 for n in range(256)),
+}
+FILES = {
+	"name_en.bin": name_en(),
+	"item_mes_en.bin": item_mes(),
+}

@@ -1,0 +1,55 @@
+#!/usr/bin/env python3
+"""Makes the blank placeholder sound banks under Assets/Resources/Sound (what CSound and
+SoundManager load with Resources.Load("Sound/BGM/<name>") and ("Sound/Battle_se/<name>")).
+
+Run from the project's root: python3 tools/mksound.py
+The file names are read from CSoundData.BGMFileName / SEFileName in src/SdLibAPI.cs, by the
+numbers Sound.setBgm / Sound.setSe are given. Each bank is written as <name>.bytes (a TextAsset).
+
+Bank layout (little-endian), read only by the native stand-in stubs/sdlib_android:
+  0  char[4]  "SDSB"
+  4  uint32   length of its one sound in milliseconds (it is silence)
+  8  uint32   loop flag (1: plays until stopped)
+"""
+import os, re, struct
+
+ROOT = os.path.dirname(os.path.dirname(os.path.abspath(__file__)))
+OUT = os.path.join(ROOT, "Assets", "Resources", "Sound")
+
+# BGM numbers the shipped content plays: 16 title (Core.3.cs), 3 field map, 13 battle.
+BGM = [3, 13, 16]
+# Effect numbers: 1 battle effect, 0x2D menu (Core.6.cs), 212 cursor (SpriteStudioCursor.cs).
+SE = [1, 0x2D, 212]
+
+BGM_MS, SE_MS = 60000, 500
+
+
+def names(src, array):
+	body = re.search(array + r"\s*=\s*new string\[\]\s*\{(.*?)\};", src, re.S).group(1)
+	body = re.sub(r"//[^\n]*", "", body)
+	return re.findall(r'"([^"]*)"', body)
+
+
+def bank(ms, loop):
+	return b"SDSB" + struct.pack("<II", ms, loop)
+
+
+def main():
+	src = open(os.path.join(ROOT, "src", "SdLibAPI.cs"), encoding="utf-8").read()
+	files = {}
+	bgm = names(src, "BGMFileName")
+	for n in BGM:
+		files["BGM/" + bgm[n]] = bank(BGM_MS, 1)
+	se = names(src, "SEFileName")
+	for n in SE:
+		files["Battle_se/" + se[n]] = bank(SE_MS, 0)
+	for name, data in sorted(files.items()):
+		p = os.path.join(OUT, name + ".bytes")
+		os.makedirs(os.path.dirname(p), exist_ok=True)
+		with open(p, "wb") as f:
+			f.write(data)
+		print(p)
+
+
+if __name__ == "__main__":
+	main()
