@@ -5,8 +5,8 @@ using System;
 /// The field map: the legacy map tables that Core reads (maptbl, scrtbl, scrpack), the unpacking
 /// of one packed layer, and the HD map (m_bg_map) that draws the field and answers for walls,
 /// events, doors and chests. Core unpacks the tiles and places the people itself
-/// (jump_here_on_2, map_tenkai); the layouts of the three tables are written in
-/// tools/data_map.py, which makes them.
+/// (jump_here_on_2, map_tenkai); the layouts of the tables are written in tools/data_map.py,
+/// which makes them.
 /// </summary>
 public class Map
 {
@@ -27,6 +27,9 @@ public class Map
 
 	// 圧縮マップ: [u16 エントリ数][エントリ数×u32 オフセット][データ]
 	public byte[] scrpack;
+
+	// チップの地形属性: チップセットごとに 192 チップ×4 バイト
+	public byte[] map_attribute;
 
 	// 展開の状態 (map_tenkai がマップごとに 0 にする)
 	public int counter_tenkai;
@@ -53,11 +56,12 @@ public class Map
 			scrtbl[i] = (b[i * 2] & 255) + (b[i * 2 + 1] & 255) * 256;
 		}
 		scrpack = readJarfile("scrpack");
+		map_attribute = readJarfile("map_attribute");
 		m_bg_map = new BgMap();
 	}
 
 	/// <summary>
-	/// Copies the map resource entry name out of the shared buffer.
+	/// Reads the map resource entry name (through the shared buffer).
 	/// </summary>
 	private byte[] readJarfile(string name)
 	{
@@ -68,11 +72,17 @@ public class Map
 	}
 
 	/// <summary>
-	/// 新フィールド生成: loads the HD map of map number no (its .bg, .atr and pages).
+	/// 新フィールド生成: gives Core the chip attributes of the map's chip set (maptbl.chip), which
+	/// set_map_attributeXX writes into the HD map where chips change (chests, doors), and loads
+	/// the HD map of map number no (its .bg, .atr and pages).
 	/// </summary>
 	public void dataSet(int no)
 	{
 		mapno = no;
+		for (int i = 0; i < 192 * 4; i++)
+		{
+			Main.core.map_attribute[i] = map_attribute[maptbl.chip * 192 * 4 + i] & 255;
+		}
 		m_bg_map.Load(no);
 	}
 

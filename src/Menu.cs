@@ -51,6 +51,8 @@ public class Menu
 
 	// ページの見出し (command_menu シート, 0 はなし)
 	private static readonly int[] page_head = { 300, 301, 307, 302, 318, 0, 316 };
+	// フィールドメニューの行が開くページ (最後の行は閉じる)
+	private static readonly int[] main_page = { PAGE_PARTY, PAGE_ITEM, PAGE_SAVE };
 
 	private int proc;		// 0 開始, 1 操作中, 2 フェードアウトして終了
 	private int page;
@@ -71,7 +73,6 @@ public class Menu
 
 	public void init()
 	{
-		proc = 0;
 		switch (menu_type)
 		{
 			case 0:
@@ -252,7 +253,9 @@ public class Menu
 		{
 			if ((Data.standard_item_bit[i / 8] & (0x80 >> (i & 7))) != 0)
 			{
-				add_item(i, 1);
+				Work.partydata[33 + n * 2] = i;
+				Work.partydata[34 + n * 2] = 1;
+				n++;
 			}
 		}
 		p = 0;
@@ -281,12 +284,6 @@ public class Menu
 		int[] w = Work.memberdata[Work.partydata[24]];
 		int i, adr;
 		System.Array.Clear(w, 0, 256);
-		adr = npc_data_set(w, menu_io[0] + menu_io[1] * 256);
-		byte[] tbl = npc_table(w[0]);
-		w[14] = w[16] = tbl[adr + 6];
-		w[18] = w[19] = tbl[adr + 4];
-		w[22] = w[23] = tbl[adr + 7];
-		w[20] = w[21] = tbl[adr + 8];
 		for (i = 0; i < 11; i++)
 		{
 			w[24 + i] = Work.partydata[385 + i];
@@ -295,7 +292,12 @@ public class Menu
 		{
 			w[i] = 0xFF;
 		}
-		status_set(w);
+		adr = npc_data_set(w, menu_io[0] + menu_io[1] * 256);
+		byte[] tbl = npc_table(w[0]);
+		w[14] = w[16] = tbl[adr + 6];
+		w[18] = w[19] = tbl[adr + 4];
+		w[22] = w[23] = tbl[adr + 7];
+		w[20] = w[21] = tbl[adr + 8];
 		Work.partydata[24]++;
 	}
 
@@ -326,7 +328,7 @@ public class Menu
 	}
 
 	/// <summary>
-	/// 人の表からセーブされない値を読む (RSDebug.npc_data_set と同じ)。0〜255 は npc_data (10 バイト),
+	/// 人の表からセーブされない値を読み (RSDebug.npc_data_set と同じ)、今の値も合わせる。0〜255 は npc_data (10 バイト),
 	/// 256〜287 は snpc_data (43 バイト), 288〜 は new_npc_data (10 バイト)。戻り値は表の位置。
 	/// </summary>
 	private static int npc_data_set(int[] w, int value)
@@ -359,6 +361,7 @@ public class Menu
 		}
 		w[103] = tbl[adr + 5];
 		w[9] = tbl[adr + st];
+		status_set(w);
 		return adr;
 	}
 
@@ -399,28 +402,6 @@ public class Menu
 			}
 		}
 		return 0;
-	}
-
-	// 持ち物に加える。同じものがあれば数を足し、なければ空きへ、空きもなければ倉庫へ。
-	private static void add_item(int id, int cnt)
-	{
-		int i, e = -1;
-		for (i = 0; i < 32; i++)
-		{
-			if (Work.partydata[33 + i * 2] == id)
-			{
-				Work.partydata[34 + i * 2] += cnt;
-				return;
-			}
-			if (e < 0 && Work.partydata[33 + i * 2] == 0xFF) e = i;
-		}
-		if (e < 0)
-		{
-			Work.partydata[421 + id] += cnt;
-			return;
-		}
-		Work.partydata[33 + e * 2] = id;
-		Work.partydata[34 + e * 2] = cnt;
 	}
 
 	// 3: プレイ時間を 1 フレーム進める。[1562] 時 (99 まで), [1563] 分, [1564] 秒, [1565] フレーム
@@ -556,7 +537,7 @@ public class Menu
 	/// <summary>
 	/// スロットが読めるか: 印 0x38 と、33636 に 2530 バイトを足した和 (下位 16 ビット)。
 	/// </summary>
-	public static bool slot_ok(byte[] buf, int ofs)
+	private static bool slot_ok(byte[] buf, int ofs)
 	{
 		int sum = 33636;
 		for (int i = 0; i < 2530; i++)
@@ -582,14 +563,13 @@ public class Menu
 	/// AutoSave.save の逆: buf の ofs からのスロットを Work に戻す。セーブされない値 (能力など) は
 	/// 人の表から読み直し、HP は最大値にする。
 	/// </summary>
-	public static void load(byte[] buf, int ofs)
+	private static void load(byte[] buf, int ofs)
 	{
 		unpack(buf, ofs, Work.memberdata, Work.partydata);
 		for (int i = 0; i < Work.partydata[24]; i++)
 		{
 			int[] w = Work.memberdata[i];
 			npc_data_set(w, w[0]);
-			status_set(w);
 			w[14] = w[16];
 		}
 	}
@@ -672,11 +652,15 @@ public class Menu
 
 	private void open(int no)
 	{
+		proc = 0;
 		MenuBackground.SetVisible(true);
 		SpriteStudioManager.m_MenuButton.IsVisibleCloseButton(no != PAGE_TITLE);
-		win = new Window(0);
-		win.set(8, 8, 224, 224, 200, 200, 0);
-		win.create(Sys.img[1], 0, 0);
+		if (win == null)
+		{
+			win = new Window(0);
+			win.set(8, 8, 224, 224, 200, 200, 0);
+			win.create(Sys.img[1], 0, 0);
+		}
 		set_page(no);
 	}
 
@@ -690,7 +674,6 @@ public class Menu
 		{
 			InputManager.remove_touch_rect(ROW + i);
 		}
-		win = null;
 	}
 
 	private void set_page(int no)
@@ -859,9 +842,7 @@ public class Menu
 		switch (page)
 		{
 			case PAGE_MAIN:
-				if (sel == 0) set_page(PAGE_PARTY);
-				else if (sel == 1) set_page(PAGE_ITEM);
-				else if (sel == 2) set_page(PAGE_SAVE);
+				if (sel < main_page.Length) set_page(main_page[sel]);
 				else end();
 				break;
 			case PAGE_PARTY:
@@ -912,7 +893,7 @@ public class Menu
 			case PAGE_SAVE:
 				int back = page;
 				set_page(PAGE_MAIN);
-				cursor = (back == PAGE_PARTY) ? 0 : (back == PAGE_ITEM) ? 1 : 2;
+				cursor = System.Array.IndexOf(main_page, back);
 				break;
 		}
 	}

@@ -4,6 +4,7 @@ FILES
   script_en.bin        Core.mestbl[0] (Core.init, falloc). Layout below.
   move_data_tbl.bin    Core.move_data_tbl (Core.init). People's movement scripts.
   etc/story_record.bin RecordData.Init (ChunkFile). The story record entries.
+  menu/sspj/okuri.ssb  the message window's page cursor: a blank placeholder.
 BLOCKS
   tbox_event           table.bin: chest number -> event (Core.search_ivent).
   new_contens blocks   the add-on places' tables; empty, the add-ons stay locked (Sys.pcf = 0).
@@ -39,7 +40,7 @@ import os, re, struct
 ROOT = os.path.dirname(os.path.dirname(os.path.abspath(__file__)))
 
 # ---- ids shared with the other areas (see /work/notes/CONTENT.md) ----
-CHEST_ITEM = 1        # Menu: item id the chest gives (koukan_work[16] -> item_menu sheet id+1)
+CHEST_ITEM = 224      # Menu: the Potion (koukan_work[16] -> item_menu sheet id+1)
 SHOP_NO = 0           # Menu: shop number for menu 17 (menu_io[0])
 FIGHT_BATTLE = 1      # Battle: special battle 1 (event 25), the fighter's battle
 JUMP_ADDON = 0x3FE    # Map: jump to the add-on place (taken only when paid)
@@ -87,7 +88,10 @@ GET_ITEM = 0x42    # get_item_sep w, target ok, target bag full, target 99 held:
 END_ALL = 0x43     # all_message_end_code: end every nested message
 SP = 0x4F          # sp_effect_code sub [operands]
 SP_RESET = 0x0B    # routine_reset: back to the title
-SP_SUCCESSION = 0x18  # koutei_select: choose heirs -> menu 2 (or 27 with none)
+SP_FADE_IN = 0x0C  # fade_in_on_message: fade the field in (a battle leaves it black, fade_now 1)
+SP_SUCCESSION = 0x18  # koutei_select: choose heirs -> menu 2 (or 27 with none); needs Menu's
+                      # Data.emp_kind_0 / emp_kind_tbl
+SP_SUCCESSION_HUMAN = 0x52  # koutei_select4: menu 27
 SP_DOJO = 0x27     # doujou_waza: menu 14
 SP_SET_CHEST = 0x2E   # set_taka_f: the chest just opened stays open
 SP_CLOSE_CHEST = 0x30  # put_close_takara: shut the chest just opened again
@@ -177,11 +181,11 @@ MESSAGES = {
 	M_FIGHTER: if_flag(F_FIGHTER, 1, 1, M_FIGHTER_DONE) + text("Fighter: Care to test\nyour blade on me?\n")
 		+ yes_no(JUMP_SEL, M_FIGHT, M_FIGHT_NO),
 	M_FIGHT: cmd(CLOSE) + text("Then have at you!") + cmd(PAUSE, CLOSE) + ev(25, FIGHT_BATTLE) + ev(*EV_ONCE_ON)
-		+ cmd(SET_FLAG, F_FIGHTER, 1) + text("Fighter: Well fought!"),
+		+ cmd(SP, SP_FADE_IN, SET_FLAG, F_FIGHTER, 1) + text("Fighter: Well fought!"),
 	M_FIGHTER_DONE: text("Fighter: You fight\nwell, friend."),
 	M_FIGHT_NO: cmd(CLOSE) + text("Fighter: Maybe later."),
 	# the start map's monster, if Map gives it event 0x0A00: normal battle, then it stays away
-	M_MONSTER: ev(24, 0x10) + ev(*EV_ONCE_ON) + cmd(SET_FLAG, 250, 1, END),
+	M_MONSTER: ev(24, 0x10) + ev(*EV_ONCE_ON) + cmd(SP, SP_FADE_IN, SET_FLAG, 250, 1, END),
 	# the sealed gate: Sys.pcf bit 0x20 (koukan_work[0] = 0) opens it; unpaid the call is skipped
 	M_GATE: cmd(WORK1, 0, 0) + ev(*EV_CHECK_CONTENTS) + call(M_GATE_OPEN) + text("The old gate is sealed.\nIt will not open."),
 	M_GATE_OPEN: jump_map(JUMP_ADDON) + cmd(END_ALL),
@@ -190,7 +194,7 @@ MESSAGES = {
 	M_STORAGE: text("Keeper: I will mind\nyour things.") + cmd(PAUSE, SP, SP_STORAGE) + text("Take care."),
 	M_DOJO: text("Master: Train with me.") + cmd(PAUSE, SP, SP_DOJO) + text("Train hard."),
 	M_PRIEST: text("Priest: Shall the crown\npass to an heir?\n") + yes_no(JUMP_SEL, M_CROWN, M_CROWN_NO),
-	M_CROWN: cmd(CLOSE, SP, SP_SUCCESSION) + text("Long live the Emperor!"),
+	M_CROWN: cmd(CLOSE, SP, SP_SUCCESSION_HUMAN) + text("Long live the Emperor!"),
 	M_CROWN_NO: cmd(CLOSE) + text("Priest: As you wish."),
 	M_SAGE: text("Sage: Would you see how\nthe tale ends?\n") + yes_no(JUMP_SEL, M_ENDING, M_ENDING_NO),
 	M_ENDING: cmd(CLOSE) + b"".join(cmd(SP, e) for e in SP_ENDING) + cmd(SP, SP_RESET),
@@ -234,8 +238,18 @@ def story_record():
 	return chunk("HTBL", h) + chunk("STBL", s) + b"\0\0\0\0"
 
 
+def blank_ssb(anim):
+	"""A SpriteStudio file with no parts and one empty animation (SSObject.Load)."""
+	head = chunk("SDIC", b"") + b"".join(chunk(c, struct.pack("<i", 0)) for c in ("SVTX", "STEX", "SMTL"))
+	name = anim.encode() + b"\0"
+	pos = len(head) + 8 + 4 + len(name) + 4
+	return head + chunk("SANM", struct.pack("<i", 1) + name + struct.pack("<i", pos)
+		+ chunk("SFRM", struct.pack("<ii", 1, 0)) + b"\0\0\0\0") + b"\0\0\0\0"
+
+
 FILES = {
 	"script_en.bin": script(),
+	"menu/sspj/okuri.ssb": blank_ssb("anime_1"),	# the message window's page cursor (Window.drawCursor2)
 	"move_data_tbl.bin": move_data(),
 	"etc/story_record.bin": story_record(),
 }

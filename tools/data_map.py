@@ -23,6 +23,9 @@ Map resource entries (Sys.file[199].getJarfile(name), top-level files of data/):
            followed by a count n (1..255) and gives n cells of that code.
            Tile cells: the legacy chip number (byte +3 of a Core map cell). hv cells: bits 2-4 go
            to the tile word's top bits, bit 0 marks an event cell, bit 1 the dark area.
+  map_attribute  per chip set (maptbl.chip) 192 chips x 4 bytes: the three attribute bytes of
+           the chip (as ATCO below) and one unused; Map.dataSet gives the set to Core, whose
+           set_map_attributeXX writes them into the HD map where a chip changes (chests, doors).
 
 HD map files (BgMap, chunk files: 4 ASCII id, u32 size, data):
   map/<name>.bg   MHDR 12 x int32 (width, height, chip_w, chip_h, tex_w, tex_h, ntex, nlayer,
@@ -36,10 +39,13 @@ HD map files (BgMap, chunk files: 4 ASCII id, u32 size, data):
   etc/jump_data.bin JUMP 1024 x (u16 map word: number | direction << 12, u16 x | y << 8).
   common/t_box_red_1_{cl,op}.bg: the chest (floor tbox_type 0), one chip each.
   map/btl_plain.bg: the battle stage of both maps (floor btl_id 1).
+  NNN.gif: field character sheets (Sys.file[NNN], slot Data.sd_tbl[obj * 2]) of the hero and
+                  the map's people: 104 x 52 dots, a 16-colour global table (ImageEfx patches it).
 
 Shipped maps (ids in /work/notes/CONTENT.md):
   12 "start": room x 24..38, y 24..34; the hero starts at (31, 30) (jump 0x3FF); exit (31, 35)
-     -> jump 1; person (27, 27); chest (35, 26); monster (35, 32).
+     -> jump 1; the sealed gate (39, 30); the people, the chest (35, 26) and the monster
+     (35, 32) below.
   13 "second": room x 26..36, y 26..32; arrival (31, 26) (jump 1); exit (31, 25) -> jump 2,
      which returns to (31, 34) on map 12.
 """
@@ -73,8 +79,36 @@ JPEG = (b"\xff\xd8"
 	+ b"\xff\xda" + struct.pack(">HB", 8, 1) + b"\1\0" + b"\0\x3f\0"
 	+ b"\x3f"  # DC code 0 (difference 0), AC code 0 (end of block), padded with ones
 	+ b"\xff\xd9")
-GIF = (b"GIF89a" + struct.pack("<HH", 1, 1) + b"\x80\0\0" + b"\0\0\0\xff\xff\xff"
-	+ b"\x2c" + struct.pack("<HHHH", 0, 0, 1, 1) + b"\0" + b"\x02\x02\x44\x01\0\x3b")
+def gif(w, h, colours):
+	"""A GIF89a of w x h pixels of colour 0 with a global table of colours (a power of 2) grey
+	entries. The LZW codes are all single pixels, with a clear code every 12 so that the code size
+	stays at min + 1 bits."""
+	bits = max(2, (colours - 1).bit_length())
+	clear, size = 1 << bits, bits + 1
+	codes = []
+	for i in range(w * h):
+		if i % 12 == 0:
+			codes.append(clear)
+		codes.append(0)
+	codes.append(clear + 1)
+	acc = n = 0
+	data = bytearray()
+	for c in codes:
+		acc |= c << n
+		n += size
+		while n >= 8:
+			data.append(acc & 255)
+			acc >>= 8
+			n -= 8
+	if n:
+		data.append(acc)
+	blocks = b"".join(bytes((len(data[i:i + 255]),)) + bytes(data[i:i + 255]) for i in range(0, len(data), 255))
+	return (b"GIF89a" + struct.pack("<HHBBB", w, h, 0x80 | (colours.bit_length() - 2), 0, 0)
+		+ bytes((128,) * 3 * colours)
+		+ b"\x2c" + struct.pack("<HHHHB", 0, 0, w, h, 0) + bytes((bits,)) + blocks + b"\0\x3b")
+
+
+GIF = gif(1, 1, 2)
 
 
 def bg_file(width, height, chips):
@@ -112,7 +146,7 @@ def pack_layer(tiles, hv, fin=TILE_FLOOR, fout=TILE_WALL):
 
 
 def person(x, y, direction, obj, event, kind, flag, rng, move=0):
-	"""An objtbl record that sets every field."""
+	"""An objtbl record that sets every field (move pattern 0: Events' "stand still")."""
 	return [0x3E, flag | rng << 8, x | direction << 6, y, obj, event, kind << 6, move]
 
 
@@ -121,27 +155,42 @@ def jump_event(no):
 	return (16 + (no >> 8)) | (no & 255) << 8
 
 
+PERSON, MONSTER = 32, 33     # object numbers (sheets data/032.gif, 033.gif)
+TALK, TOUCH = 0, 1
+ALWAYS = (0, 0x0F)           # shown for every value of flag 0
+
 MAPS = [
 	dict(no=12, name="start", disp="Start", name_id=1, room=(24, 24, 38, 34),
-		exits=[((31, 35), jump_event(1))],
+		# map events: the exit (a jump) and the sealed gate in the right wall (Events' 0x4800)
+		events=[((31, 35), jump_event(1)), ((39, 30), 0x4800)],
 		people=[
-			# the person: talk event 0/1 (script 0x001), always shown
-			person(27, 27, 0, 32, 0x0100, 0, 0, 0x0F),
-			# the monster: touch event 24/0 (normal battle, Battle.event_num 0), shown while
-			# flag 250 is 0
-			person(35, 32, 0, 33, 0x0018, 1, 250, 0x00),
+			# (x, y, direction, object, event word, talk/touch, flag, range); the event words
+			# are Events' message scripts (CONTENT.md)
+			(27, 27, 0, PERSON, 0x0100, TALK) + ALWAYS,   # elder
+			(35, 32, 0, MONSTER, 0x0A00, TOUCH, 250, 0),  # monster: gone once flag 250 is set
+			(28, 32, 3, PERSON, 0x4400, TALK) + ALWAYS,   # fighter
+			(25, 24, 0, PERSON, 0x5000, TALK) + ALWAYS,   # shopkeeper
+			(27, 24, 0, PERSON, 0x5100, TALK) + ALWAYS,   # storekeeper
+			(29, 24, 0, PERSON, 0x5200, TALK) + ALWAYS,   # dojo master
+			(33, 24, 0, PERSON, 0x5300, TALK) + ALWAYS,   # priest
+			(37, 24, 0, PERSON, 0x5400, TALK) + ALWAYS,   # sage
 		],
 		chests=[(35, 26)], boxno=0),
 	dict(no=13, name="second", disp="Second", name_id=3, room=(26, 26, 36, 32),
-		exits=[((31, 25), jump_event(2))], people=[], chests=[], boxno=0),
+		events=[((31, 25), jump_event(2))], people=[], chests=[], boxno=0),
 ]
 
 # jump number: (map number, direction 0 down / 1 up / 2 left / 3 right, x, y)
 JUMPS = {
 	0x3FF: (12, 0, 31, 30),  # new game (Core.3.cs first_routine)
+	0x3FE: (13, 0, 31, 29),  # the sealed gate, when paid (Events)
 	1: (13, 0, 31, 26),      # start map exit
 	2: (12, 1, 31, 34),      # second map exit
 }
+
+# field character sheets (slot Data.sd_tbl[obj * 2] = obj for these): the hero (Menu's obj 0)
+# and the map's people, 4 x 2 cells of 26 dots, 16 colours (ImageEfx patches the palette)
+SHEETS = (0, PERSON, MONSTER)
 
 BATTLE_STAGE = "btl_plain"
 
@@ -152,13 +201,13 @@ def build():
 	for m in MAPS:
 		x0, y0, x1, y1 = m["room"]
 		inside = lambda x, y: x0 <= x <= x1 and y0 <= y <= y1
-		exits = dict(m["exits"])
-		floor = lambda x, y: inside(x, y) or (x, y) in exits
+		events = dict(m["events"])
+		floor = lambda x, y: inside(x, y) or (x, y) in events
 		cells = [(x, y) for y in range(64) for x in range(64)]
 
-		# legacy layers: BG1 walls and floor with the exits flagged, BG2 empty
+		# legacy layers: BG1 walls and floor with the event cells flagged, BG2 empty
 		bg1 = [TILE_FLOOR if floor(x, y) else TILE_WALL for x, y in cells]
-		hv1 = [1 if (x, y) in exits else 0 for x, y in cells]
+		hv1 = [1 if (x, y) in events else 0 for x, y in cells]
 		tbl[m["no"]] = len(entries)
 		entries.append(pack_layer(bg1, hv1))
 		entries.append(pack_layer([TILE_FLOOR] * 4096, [0] * 4096))
@@ -172,7 +221,7 @@ def build():
 			attr += bytes((0 if floor(x, y) else WALL, 0, 0))
 		for x, y in m["chests"]:
 			attr[(y * 64 + x) * 3] = WALL
-		atev = b"".join(struct.pack("<hhi", x, y, ev) for (x, y), ev in m["exits"])
+		atev = b"".join(struct.pack("<hhi", x, y, ev) for (x, y), ev in m["events"])
 		files["map/%s.atr" % m["name"]] = (chunk("ATHD", struct.pack("<hh", 0, 0))
 			+ chunk("ATEV", atev) + chunk("ATCO", bytes(attr)))
 		flor += struct.pack("<5h", m["no"], 0, 1, 1, m["name_id"]) + cstr(m["name"]) + cstr(m["disp"])
@@ -180,8 +229,8 @@ def build():
 		# maptbl entry
 		ident = (0x20 if m["people"] else 0) | (0x08 if m["chests"] else 0)
 		e = u16s(ident, 0, 0, m["name_id"], 0, 0, 0, 0, 0, 0, 0, 0)
-		e += u16s(len(m["people"]), *[w for p in m["people"] for w in p])
-		e += u16s(0xFFFF, len(m["exits"]), *[ev for _, ev in m["exits"]])
+		e += u16s(len(m["people"]), *[w for p in m["people"] for w in person(*p)])
+		e += u16s(0xFFFF, len(m["events"]), *[ev for _, ev in m["events"]])
 		e += u16s(len(m["chests"]), CHEST_CELL, m["boxno"], *[v for c in m["chests"] for v in c])
 		e += u16s(0, 0, 0, 0, 0)
 		m["entry"] = e
@@ -192,6 +241,11 @@ def build():
 		offs[m["no"]] = 2 + 4 * count + len(body)
 		body += m["entry"]
 	files["maptbl"] = struct.pack("<H%dI" % count, count, *offs) + body
+
+	atr = bytearray(192 * 4)  # chip set 0
+	for chip in (TILE_WALL, CHEST_CELL, CHEST_CELL + 1):
+		atr[chip * 4] = WALL
+	files["map_attribute"] = bytes(atr)
 
 	files["scrtbl"] = u16s(*[tbl.get(i // 2, 0) + i % 2 for i in range(count * 2)])
 
@@ -216,6 +270,8 @@ def build():
 		files.update(pages(box))
 	files["map/%s.bg" % BATTLE_STAGE] = bg_file(960, 540, [0] * (27 * 15))
 	files.update(pages("map/" + BATTLE_STAGE))
+	for obj in SHEETS:
+		files["%03d.gif" % obj] = gif(104, 52, 16)
 	return files
 
 

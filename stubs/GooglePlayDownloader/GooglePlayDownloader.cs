@@ -1,8 +1,8 @@
 // Stands in for the Google Play expansion-file (OBB) downloader plug-in. The expansion folder is
 // the one the setting OBB_PATH names (unset: no shared storage, so no folder); the main expansion
-// file is a file main.<version>.obb there. FetchOBB starts a download that takes DownloadSeconds;
-// its progress is logged as the game asks for the file, and at the end a blank main.1.obb is
-// written into the folder. No network is used.
+// file is a file main.<version>.obb there. FetchOBB starts a download that takes DownloadSeconds
+// of the player's time; its progress is logged as the game asks for the file, and at the end a
+// blank main.1.obb is written into the folder. No network is used.
 using System;
 using System.IO;
 using UnityEngine;
@@ -14,13 +14,13 @@ public class GooglePlayDownloader
 	// The download, for the player to show: running, and how far (0 to 1).
 	public static bool downloading;
 	public static float progress;
-	static DateTime started;
+	static float started;
 	static int loggedStep;
 
 	public static string GetExpansionFilePath()
 	{
 		Poll();
-		return Environment.GetEnvironmentVariable("OBB_PATH");
+		return Folder();
 	}
 
 	public static string GetMainOBBPath(string expansionFilePath)
@@ -42,9 +42,15 @@ public class GooglePlayDownloader
 		}
 		downloading = true;
 		progress = 0f;
-		started = DateTime.Now;
+		started = Time.time;
 		loggedStep = 0;
 		Debug.Log("[obb] download started");
+	}
+
+	static string Folder()
+	{
+		string dir = Environment.GetEnvironmentVariable("OBB_PATH");
+		return string.IsNullOrEmpty(dir) ? null : dir;
 	}
 
 	static void Poll()
@@ -53,7 +59,7 @@ public class GooglePlayDownloader
 		{
 			return;
 		}
-		progress = Math.Min(1f, (float)(DateTime.Now - started).TotalSeconds / DownloadSeconds);
+		progress = Math.Min(1f, (Time.time - started) / DownloadSeconds);
 		int step = (int)(progress * 10f);
 		if (step > loggedStep)
 		{
@@ -63,7 +69,7 @@ public class GooglePlayDownloader
 		if (progress >= 1f)
 		{
 			downloading = false;
-			string dir = Environment.GetEnvironmentVariable("OBB_PATH");
+			string dir = Folder();
 			if (dir != null)
 			{
 				Directory.CreateDirectory(dir);

@@ -183,7 +183,9 @@ int SdSoundSystem_CreateSound(int bankID, int soundIndex)
 	Bank *b = find_bank(bankID);
 	if (b == NULL || soundIndex != 0) return 0;
 	for (int i = 0; i < MAX_SOUND; i++) {
-		if (sounds[i].id == 0 || (advance(&sounds[i]), sounds[i].id == 0)) {
+		if (sounds[i].id != 0)
+			advance(&sounds[i]);
+		if (sounds[i].id == 0) {
 			Sound *s = &sounds[i];
 			memset(s, 0, sizeof *s);
 			s->bank = bankID;

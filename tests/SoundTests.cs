@@ -1,0 +1,41 @@
+// Sound: the tunes and effects the game plays through SoundManager on the native stand-in.
+using System.Reflection;
+using Xunit;
+
+public class SoundTests
+{
+	// The native sound a CSound plays.
+	static int NativeSound(CSound sound)
+	{
+		return (int)typeof(CSound).GetField("m_SoundID", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(sound);
+	}
+
+	[Fact]
+	public void SetBgmStartsATuneAndTheNextOneReplacesIt()
+	{
+		Harness.ToTitle();
+		CSound title = SoundManager.m_SoundList_BGM.GetSound(0);
+		Assert.Equal("Sound/BGM/016_title.akb", title.GetFileName());
+		int titleSound = NativeSound(title);
+		Assert.Equal(1, SdLibAPI.SdSoundSystem_SoundCtrl_IsExist(titleSound));
+
+		Sound.setBgm(3);
+		Player.Frame();
+		CSound field = SoundManager.m_SoundList_BGM.GetSound(0);
+		Assert.Equal("Sound/BGM/003_mura1.akb", field.GetFileName());
+		Assert.Equal(1, SdLibAPI.SdSoundSystem_SoundCtrl_IsExist(NativeSound(field)));
+		Assert.Equal(0, SdLibAPI.SdSoundSystem_SoundCtrl_IsExist(titleSound));
+	}
+
+	[Fact]
+	public void PausingTheAppPausesTheTuneAndResumingResumesIt()
+	{
+		Harness.ToTitle();
+		int tune = NativeSound(SoundManager.m_SoundList_BGM.GetSound(0));
+		Harness.Type("pause");
+		Assert.Equal(1, SdLibAPI.SdSoundSystem_SoundCtrl_IsPaused(tune));
+		Harness.Type("resume");
+		Assert.Equal(0, SdLibAPI.SdSoundSystem_SoundCtrl_IsPaused(tune));
+		Assert.Equal(1, SdLibAPI.SdSoundSystem_SoundCtrl_IsExist(tune));
+	}
+}
