@@ -430,15 +430,18 @@ public class Menu
 		Work.memberdata[b] = t;
 	}
 
-	// 7〜10: menu_io[0] の仲間 (1 から, 0 は全員) の値 now を最大値 max にする
+	// menu_io[0] が仲間 i を指すか (1 から数える, 0 は全員)
+	private bool chosen(int i)
+	{
+		return menu_io[0] == 0 || menu_io[0] == i + 1;
+	}
+
+	// 7〜10: 選ばれた仲間の値 now を最大値 max にする
 	private void full(int now, int max)
 	{
 		for (int i = 0; i < Work.partydata[24]; i++)
 		{
-			if (menu_io[0] == 0 || menu_io[0] == i + 1)
-			{
-				Work.memberdata[i][now] = Work.memberdata[i][max];
-			}
+			if (chosen(i)) Work.memberdata[i][now] = Work.memberdata[i][max];
 		}
 	}
 
@@ -465,16 +468,14 @@ public class Menu
 		}
 	}
 
-	// 16: menu_io[0] の仲間 (1 から, 0 は全員) の LP 最大値を 1 上げ、LP も 1 足す
+	// 16: 選ばれた仲間の LP 最大値を 1 上げ、LP も 1 足す
 	private void lp_item_max()
 	{
 		for (int i = 0; i < Work.partydata[24]; i++)
 		{
-			if (menu_io[0] == 0 || menu_io[0] == i + 1)
-			{
-				Work.memberdata[i][19]++;
-				Work.memberdata[i][18]++;
-			}
+			if (!chosen(i)) continue;
+			Work.memberdata[i][19]++;
+			Work.memberdata[i][18]++;
 		}
 	}
 

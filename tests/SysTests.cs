@@ -3,9 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using Xunit;
 
-// Sys is static game state, so these tests share the "game" collection and never run alongside
-// other tests of the game's state.
-[Collection("game")]
 public class SysTests
 {
 	const int RIGHT = 1 << 18;   // Display_KEY_RIGHT

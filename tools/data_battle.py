@@ -24,6 +24,8 @@ Files under data/:
   monster/m001.ssb m002.ssb (types 0, 1) and m266.ssb (Monster.Load's fallback), effect/hosei.ssb:
                      SSObject chunks with no vertex, texture or material and one empty frame
   etc/kage.png, etc/dot_mask0..4.png   1×1 transparent PNG
+  168.gif            Sys.file[168], the damage number font whose palette Effect.dam_roll sets: a
+                     1×1 GIF with a 16-colour global table
 
 The content: monster type 0 (the main monster: 30 HP) and type 1 (the sub monster: 12 HP), group 1
 (and group 0, which the start map has) = type 0 + type 1 at every rank; special battle 1 = formation 1 = two of type 1.
@@ -99,6 +101,12 @@ def blank_png():
 		+ part(b"IDAT", zlib.compress(b"\0\0\0\0\0")) + part(b"IEND", b""))
 
 
+# 1x1 pixel of colour 0, 16 grey colours; LZW (code size 5): clear 16, pixel 0, end 17.
+def blank_gif():
+	return (b"GIF89a" + struct.pack("<HHBBB", 1, 1, 0x83, 0, 0) + bytes([128] * 48)
+		+ b"\x2c" + struct.pack("<HHHHB", 0, 0, 1, 1, 0) + bytes([4, 2, 0x10, 0x44, 0]) + b"\x3b")
+
+
 BLOCKS = {
 	"weapon_data": weapon_data,
 	"armor_data": armor_data,
@@ -129,6 +137,7 @@ FILES = {
 	"monster/m266.ssb": blank_ssb(),
 	"effect/hosei.ssb": blank_ssb(),
 	"etc/kage.png": blank_png(),
+	"168.gif": blank_gif(),
 }
 for i in range(5):
 	FILES["etc/dot_mask%d.png" % i] = blank_png()

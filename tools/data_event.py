@@ -161,11 +161,11 @@ M_CHEST_OK, M_CHEST_FULL = 0x806, 0x807
 
 MESSAGES = {
 	# new game: the hero stands on the start map (jump 0x3FF) and is told where he is
-	M_OPENING: cmd(SET_FLAG, F_ARRIVED, 1, WAIT, 30) + text("You have come to a\nquiet village at the\nedge of the Empire.")
-		+ cmd(PAUSE, NL) + text("Talk to the people here\nto begin your journey."),
+	M_OPENING: cmd(SET_FLAG, F_ARRIVED, 1, WAIT, 30)
+		+ text("You have come to a\nquiet village at the\nedge of the Empire.\nTalk to its people."),
 	M_DEMO: text("Long ago, emperors\nguarded this land from\nthe Seven Heroes.") + cmd(PAUSE, CLOSE) + ev(*EV_END_DEMO) + cmd(END),
-	M_ARRIVAL: cmd(SET_FLAG, F_ARRIVED, 1),
-	M_PAUSE: b"",
+	M_ARRIVAL: cmd(SET_FLAG, F_ARRIVED, 1),	# Core runs it after a battle while flag 73 is 0
+	M_PAUSE: b"",	# the pause key runs event 8/9 (Core.4.cs debug_message_put): nothing to say
 	# chest: event 27 put the item id in koukan_work[16]
 	M_CHEST: text("You found ") + cmd(ITEM_NAME, 16) + text("!") + cmd(GET_ITEM, 16)
 		+ target(M_CHEST_OK) + target(M_CHEST_FULL) + target(M_CHEST_FULL),
@@ -177,14 +177,16 @@ MESSAGES = {
 	M_ELDER_YES: cmd(CLOSE, SET_FLAG, F_ELDER, 1) + text("Thank you! The people\nhere will aid you."),
 	M_ELDER_NO: cmd(CLOSE, SET_FLAG, F_ELDER, 2) + text("I see. Come back if\nyou change your mind."),
 	M_ELDER_AGAIN: text("Elder: Thank you for\nyour help, friend."),
-	# the fighter: a battle (event 25), then F_FIGHTER
+	# the fighter: a battle (event 25), then F_FIGHTER. A battle ends on a black screen with
+	# fade_now set (Core.3.cs), so the script lets events run again and fades the field in.
 	M_FIGHTER: if_flag(F_FIGHTER, 1, 1, M_FIGHTER_DONE) + text("Fighter: Care to test\nyour blade on me?\n")
 		+ yes_no(JUMP_SEL, M_FIGHT, M_FIGHT_NO),
 	M_FIGHT: cmd(CLOSE) + text("Then have at you!") + cmd(PAUSE, CLOSE) + ev(25, FIGHT_BATTLE) + ev(*EV_ONCE_ON)
 		+ cmd(SP, SP_FADE_IN, SET_FLAG, F_FIGHTER, 1) + text("Fighter: Well fought!"),
 	M_FIGHTER_DONE: text("Fighter: You fight\nwell, friend."),
 	M_FIGHT_NO: cmd(CLOSE) + text("Fighter: Maybe later."),
-	# the start map's monster, if Map gives it event 0x0A00: normal battle, then it stays away
+	# the start map's monster (touch, event 0x0A00): normal battle 0x10 (Battle: main + one sub),
+	# then flag 250, which keeps it off the map from the next visit on (Map's objtbl)
 	M_MONSTER: ev(24, 0x10) + ev(*EV_ONCE_ON) + cmd(SP, SP_FADE_IN, SET_FLAG, 250, 1, END),
 	# the sealed gate: Sys.pcf bit 0x20 (koukan_work[0] = 0) opens it; unpaid the call is skipped
 	M_GATE: cmd(WORK1, 0, 0) + ev(*EV_CHECK_CONTENTS) + call(M_GATE_OPEN) + text("The old gate is sealed.\nIt will not open."),
