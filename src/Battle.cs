@@ -299,7 +299,7 @@ public class Battle
 	/// <summary>
 	/// The damage rule: attack minus defence, at least 1.
 	/// </summary>
-	public static int damage(int attack, int defence)
+	static int damage(int attack, int defence)
 	{
 		int d = attack - defence;
 		return (d < 1) ? 1 : d;
@@ -308,7 +308,7 @@ public class Battle
 	/// <summary>
 	/// The battle-count band 0..7 of a count.
 	/// </summary>
-	public static int get_rank(int count)
+	static int get_rank(int count)
 	{
 		int r = 0;
 		while (r < bc_rank.Length && count >= bc_rank[r])
@@ -318,7 +318,7 @@ public class Battle
 		return r;
 	}
 
-	public static bool standing(int no)
+	static bool standing(int no)
 	{
 		return Work.memberdata[no][Work.MEMBER_hp] > 0 && Work.memberdata[no][Work.MEMBER_lp] > 0;
 	}
@@ -327,7 +327,7 @@ public class Battle
 	/// A member's defence: armour (item codes 96..191, armor_data byte 11) and shields (192 up,
 	/// shield_data byte 2, low 3 bits) added as Core.16 adds them.
 	/// </summary>
-	public static int member_defence(int no)
+	static int member_defence(int no)
 	{
 		int d = 0;
 		for (int i = 0; i < 4; i++)
@@ -380,7 +380,7 @@ public class Battle
 	/// Monster slot acts from its mon_act record on a random standing member. Fills the mbox action
 	/// layout for tag 2 and returns the damage dealt, or -1 when no member is standing.
 	/// </summary>
-	public int monster_attack(int slot)
+	int monster_attack(int slot)
 	{
 		int n = 0;
 		int i;

@@ -686,7 +686,7 @@ public partial class Core
 					break;
 				}
 				work_c[0] = v;
-				work_b[0] = v / 8 + 184;
+				work_b[0] = v / 8 + 203;
 				if (get_flag_atai(work_b[0]) >= 8) {
 					break;
 				}
@@ -866,8 +866,9 @@ public partial class Core
 		else if (pre_emp_number < 256) {
 			Debug.Log("既存のキャラが皇帝");
 			
-			// Recovers the class flag index from the ID, e.g. ID 19 gives 19 / 8 + 184 = 186.
-			name_counter_number = pre_emp_number / 8 + 184;
+			// Recovers the class flag index from the ID (the inverse of lab01_sub), e.g. ID 19 gives
+			// 19 / 8 + 203 = 205.
+			name_counter_number = pre_emp_number / 8 + 203;
 			work01[0] = name_counter_number;
 			counter_0 = 0;
 			name_counter = get_flag_atai(name_counter_number);

@@ -3,12 +3,14 @@ using UnityEngine;
 
 /// <summary>
 /// メニュー (Main.menu)。menu_type を決めて init を呼び、以後毎フレーム sync を呼ぶ（0 で終了）。
-/// ・画面のある型: 0 フィールドメニュー（パーティ・アイテム・セーブ）, 22 タイトル（ニューゲーム・コンティニュー）
+/// ・画面のある型: 0 フィールドメニュー（パーティ・アイテム・セーブ）, 22 タイトル（ニューゲーム・コンティニュー）,
+///   17 店 (menu_io[0] の店), 5 倉庫, 14 道場 (技を付け外す), 2/13 皇帝継承 (menu_io[i*2] の候補 menu_io[8] 人から選ぶ),
+///   27 皇帝継承 (皇帝 256 か女帝 257), 29〜32 エンディング (文のページ: 29/30 結び, 31 歴代皇帝, 32 スタッフ)
 /// ・タイトルの流れの型: 101 と 18 はすぐ終わる (18 は menu_io[0]=1 でタイトルへ), 23 はオートセーブして終わる
 /// ・init の中で終わる型 (呼び出し側は while (sync() != 0);): 3 プレイ時間, 4 仲間入り, 6 並び替え,
 ///   7〜10 HP/JP/WP/LP 全快, 11 死んだ仲間を詰める, 12 装備を外す, 15 LP-1, 16 LP 最大値+1,
 ///   20/21 技/術を詰める, 24 持ち物を倉庫へ, 28 アイテムを倉庫へ, 41 裏の技を表へ, 42 LP 再計算
-/// まだ書かれていない型 (店・倉庫・道場・皇帝継承・エンディング等) は何もせず sync が 0 を返す。
+/// まだ書かれていない型 (1 等) は何もせず sync が 0 を返す。
 /// セーブの 1 スロットは AutoSave.save が詰める形 (2533 バイト, 印 0x38 と和)。
 /// </summary>
 public class Menu
@@ -28,6 +30,14 @@ public class Menu
 	private const int PAGE_SAVE = 4;
 	private const int PAGE_TITLE = 5;
 	private const int PAGE_LOAD = 6;
+	private const int PAGE_SHOP = 7;
+	private const int PAGE_STORAGE = 8;
+	private const int PAGE_DEPOSIT = 9;
+	private const int PAGE_WITHDRAW = 10;
+	private const int PAGE_DOJO = 11;
+	private const int PAGE_WAZA = 12;
+	private const int PAGE_HEIR = 13;
+	private const int PAGE_TEXT = 14;
 
 	// キー (InputManager.GetMenuInput の値)
 	private const int KEY_LEFT = 65536;
@@ -50,7 +60,7 @@ public class Menu
 	private static readonly int[] word_cell = { 4, 6, 9, 11, 14, 16, 19, 21, 680, 682 };
 
 	// ページの見出し (command_menu シート, 0 はなし)
-	private static readonly int[] page_head = { 300, 301, 307, 302, 318, 0, 316 };
+	private static readonly int[] page_head = { 300, 301, 307, 302, 318, 0, 316, 330, 331, 332, 333, 334, 335, 336, 0 };
 	// フィールドメニューの行が開くページ (最後の行は閉じる)
 	private static readonly int[] main_page = { PAGE_PARTY, PAGE_ITEM, PAGE_SAVE };
 
@@ -63,8 +73,11 @@ public class Menu
 	private string[] rows = new string[ROW_MAX];
 	private bool[] row_ok = new bool[ROW_MAX];
 	private int row_cnt;
-	private int[] item_slot = new int[32];
+	private int[] item_slot = new int[256];	// 一覧の中身: 持ち物の枠, アイテム, 技, 皇帝の候補
 	private int item_count;
+	private int shop;			// 店の番号
+	private string[] text;		// エンディングのページ
+	private int text_no;
 	private Window win;
 
 	// スロットの見出しを作るための展開先
@@ -80,6 +93,44 @@ public class Menu
 				break;
 			case 22:
 				open(PAGE_TITLE);
+				break;
+			case 17:
+				shop = menu_io[0];
+				open(PAGE_SHOP);
+				break;
+			case 5:
+				open(PAGE_STORAGE);
+				break;
+			case 14:
+				open(PAGE_DOJO);
+				break;
+			case 2:
+			case 13:
+				item_count = menu_io[8];
+				for (int i = 0; i < item_count; i++) item_slot[i] = menu_io[i * 2];
+				open(PAGE_HEIR);
+				break;
+			case 27:
+				item_count = 2;
+				item_slot[0] = 256;
+				item_slot[1] = 257;
+				open(PAGE_HEIR);
+				break;
+			case 29:
+				text = new string[] { msg(345) };
+				open(PAGE_TEXT);
+				break;
+			case 30:
+				text = new string[] { msg(346) };
+				open(PAGE_TEXT);
+				break;
+			case 31:
+				text = history();
+				open(PAGE_TEXT);
+				break;
+			case 32:
+				text = Data.staff;
+				open(PAGE_TEXT);
 				break;
 			case 18:
 				menu_io[0] = 1;
@@ -147,6 +198,16 @@ public class Menu
 		{
 			case 0:
 			case 22:
+			case 17:
+			case 5:
+			case 14:
+			case 2:
+			case 13:
+			case 27:
+			case 29:
+			case 30:
+			case 31:
+			case 32:
 				return screen_sync();
 		}
 		return 0;
@@ -199,7 +260,13 @@ public class Menu
 
 	private static string member_name(int[] w)
 	{
-		return MsgDataManager.GetMenuMsg(0, (w[0] & 0x7FFF) + 1);
+		return person_name(w[0]);
+	}
+
+	// 人の番号 (0x8000 は皇帝) の名前
+	private static string person_name(int value)
+	{
+		return MsgDataManager.GetMenuMsg(0, (value & 0x7FFF) + 1);
 	}
 
 	private static string item_name(int id)
@@ -281,7 +348,13 @@ public class Menu
 	/// </summary>
 	public void _npc_set()
 	{
-		int[] w = Work.memberdata[Work.partydata[24]];
+		npc_set(Work.memberdata[Work.partydata[24]], menu_io[0] + menu_io[1] * 256);
+		Work.partydata[24]++;
+	}
+
+	// w を人 value の新しい仲間にする
+	private static void npc_set(int[] w, int value)
+	{
 		int i, adr;
 		System.Array.Clear(w, 0, 256);
 		for (i = 0; i < 11; i++)
@@ -292,13 +365,12 @@ public class Menu
 		{
 			w[i] = 0xFF;
 		}
-		adr = npc_data_set(w, menu_io[0] + menu_io[1] * 256);
+		adr = npc_data_set(w, value);
 		byte[] tbl = npc_table(w[0]);
 		w[14] = w[16] = tbl[adr + 6];
 		w[18] = w[19] = tbl[adr + 4];
 		w[22] = w[23] = tbl[adr + 7];
 		w[20] = w[21] = tbl[adr + 8];
-		Work.partydata[24]++;
 	}
 
 	// 武器ごとのレベル (35〜48: 剣 大剣 斧 棍棒 槍 小剣 弓 体術 火 水 風 土 天 冥) の元になる技能 (24〜34)
@@ -648,14 +720,139 @@ public class Menu
 	}
 
 	//------------------------------------------------------------
-	// 画面 (0 フィールドメニュー, 22 タイトル)
+	// 店・倉庫・道場・皇帝継承・エンディング
+	//------------------------------------------------------------
+
+	/// <summary>
+	/// 持ち物に 1 つ足す (Core.get_item_sep と同じく、数 0 の最初の枠か同じアイテムの枠へ, 99 まで)。
+	/// 足せなければ false。
+	/// </summary>
+	private static bool bag_add(int id)
+	{
+		for (int i = 0; i < 32; i++)
+		{
+			int n = Work.partydata[34 + i * 2];
+			if (n != 0 && Work.partydata[33 + i * 2] != id) continue;
+			if (n >= 99) return false;
+			Work.partydata[33 + i * 2] = id;
+			Work.partydata[34 + i * 2]++;
+			return true;
+		}
+		return false;
+	}
+
+	// 持ち物の枠 slot から 1 つ減らす。空いた枠は後ろを詰める (数 0 の枠で探すのを止めるため)
+	private static void bag_remove(int slot)
+	{
+		if (--Work.partydata[34 + slot * 2] > 0) return;
+		for (int i = slot; i < 31; i++)
+		{
+			Work.partydata[33 + i * 2] = Work.partydata[35 + i * 2];
+			Work.partydata[34 + i * 2] = Work.partydata[36 + i * 2];
+		}
+		Work.partydata[33 + 31 * 2] = 0xFF;
+		Work.partydata[34 + 31 * 2] = 0;
+	}
+
+	// item_value: アイテムごとの 16 ビットの値段
+	private static int price(int id)
+	{
+		return Data.item_value[id * 2] + Data.item_value[id * 2 + 1] * 256;
+	}
+
+	// 17: 店 shop の品を 1 つ買う。お金が足りないか持ちきれなければ買えない
+	private void buy(int id)
+	{
+		if (Work.partydata[25] < price(id)) note = msg(337);
+		else if (!bag_add(id)) note = msg(338);
+		else
+		{
+			Work.partydata[25] -= price(id);
+			note = msg(339);
+		}
+	}
+
+	// 技 t をパーティが覚えているか (partydata[257..] のビット, 上位から)
+	private static bool waza_known(int t)
+	{
+		return (Work.partydata[257 + t / 8] & (0x80 >> (t & 7))) != 0;
+	}
+
+	// 14: 仲間 w の技の 8 枠 (61〜68) に技 t があれば外して詰め、なければ空き (0xFF) に付ける
+	private void waza_set(int[] w, int t)
+	{
+		int j = System.Array.IndexOf(w, t, 61, 8);
+		if (j >= 0)
+		{
+			for (; j < 68; j++) w[j] = w[j + 1];
+			w[68] = 0xFF;
+			return;
+		}
+		j = System.Array.IndexOf(w, 0xFF, 61, 8);
+		if (j < 0) note = msg(342);
+		else w[j] = t;
+	}
+
+	/// <summary>
+	/// 2/13/27: 人 no が新しい皇帝として先頭の仲間になる。前の皇帝の装備は引き継ぐ。
+	/// 0〜255 は partydata[697..] に皇帝になった印を付ける (Core.what_emp_flag)。皇帝 256 と女帝 257 の名前は
+	/// namestr から partydata[688..695] へ (get_lastempname)。選ばれた人は menu_io[0] + menu_io[1] * 256 に返す。
+	/// </summary>
+	private void succeed(int no)
+	{
+		int[] w = Work.memberdata[0];
+		int[] worn = new int[8];
+		System.Array.Copy(w, 77, worn, 0, 8);
+		npc_set(w, 0x8000 | no);
+		System.Array.Copy(worn, 0, w, 77, 8);
+		if (no < 256)
+		{
+			Work.partydata[697 + no / 8] |= 1 << (no & 7);
+		}
+		else
+		{
+			int adr = Data.get_nameAdd(Data.NAMESTR_NPC, no);
+			for (int i = 0; i < 8; i++)
+			{
+				Work.partydata[688 + i] = Data.namestr[adr + i];
+			}
+		}
+		menu_io[0] = no & 0xFF;
+		menu_io[1] = no >> 8;
+	}
+
+	/// <summary>
+	/// 31: 歴代皇帝。1 ページ目は皇帝になった人 (partydata[697..] の印と今の皇帝 256/257)、
+	/// 続いて事績の枠ごと (partydata[729 + i * 4] の皇帝, Core.emp_save_work; 0 は空き) にその名前と koutei_mes[i]。
+	/// 枠は 729〜792 の 16。
+	/// </summary>
+	private static string[] history()
+	{
+		System.Collections.Generic.List<string> p = new System.Collections.Generic.List<string>();
+		string s = msg(347) + "\n";
+		for (int i = 0; i < 256; i++)
+		{
+			if ((Work.partydata[697 + i / 8] & (1 << (i & 7))) != 0) s += "\n" + person_name(i);
+		}
+		if ((Work.memberdata[0][0] & 0x7FFF) >= 256) s += "\n" + member_name(Work.memberdata[0]);
+		p.Add(s);
+		for (int i = 0; i < 16; i++)
+		{
+			int v = Work.partydata[729 + i * 4];
+			if (v != 0) p.Add(person_name(v) + "\n\n" + Data.koutei_mes[i]);
+		}
+		return p.ToArray();
+	}
+
+	//------------------------------------------------------------
+	// 画面 (0 フィールドメニュー, 22 タイトル, 店などの画面)
 	//------------------------------------------------------------
 
 	private void open(int no)
 	{
 		proc = 0;
 		MenuBackground.SetVisible(true);
-		SpriteStudioManager.m_MenuButton.IsVisibleCloseButton(no != PAGE_TITLE);
+		SpriteStudioManager.m_MenuButton.IsVisibleCloseButton(no != PAGE_TITLE && no != PAGE_HEIR && no != PAGE_TEXT);
 		if (win == null)
 		{
 			win = new Window(0);
@@ -682,6 +879,7 @@ public class Menu
 		page = no;
 		cursor = 0;
 		top = 0;
+		text_no = 0;
 		note = string.Empty;
 		SpriteStudioManager.m_MenuButton.IsVisibleLeftButton(no == PAGE_STATUS);
 		SpriteStudioManager.m_MenuButton.IsVisibleRightButton(no == PAGE_STATUS);
@@ -706,6 +904,7 @@ public class Menu
 				}
 				break;
 			case PAGE_ITEM:
+			case PAGE_DEPOSIT:
 				n = 0;
 				for (i = 0; i < 32; i++)
 				{
@@ -742,7 +941,92 @@ public class Menu
 				for (i = 0; i < 4; i++) slot_row(i + 1, i);
 				row_cnt = 5;
 				break;
+			case PAGE_SHOP:
+				// shop_data: 店ごとに shop_item の最初の行と行数
+				item_count = Data.shop_data[shop * 2 + 1];
+				for (i = 0; i < item_count; i++) item_slot[i] = Data.shop_item[Data.shop_data[shop * 2] + i];
+				for (i = top; i < item_count && i < top + ITEM_ROWS; i++)
+				{
+					add_row(item_name(item_slot[i]) + "  " + price(item_slot[i]), true);
+				}
+				break;
+			case PAGE_STORAGE:
+				add_row(msg(332), true);
+				add_row(msg(333), true);
+				break;
+			case PAGE_WITHDRAW:
+				// 倉庫: partydata[421 + アイテム] がその数
+				n = 0;
+				for (i = 0; i < 256; i++)
+				{
+					if (Work.partydata[421 + i] > 0) item_slot[n++] = i;
+				}
+				for (i = top; i < n && i < top + ITEM_ROWS; i++)
+				{
+					add_row(item_name(item_slot[i]) + "  x" + Work.partydata[421 + item_slot[i]], true);
+				}
+				if (n == 0) note = msg(343);
+				item_count = n;
+				break;
+			case PAGE_DOJO:
+				for (i = 0; i < Work.partydata[24]; i++) add_row(member_name(Work.memberdata[i]), true);
+				break;
+			case PAGE_WAZA:
+				n = 0;
+				for (i = 0; i < 256; i++)
+				{
+					if (waza_known(i)) item_slot[n++] = i;
+				}
+				for (i = top; i < n && i < top + ITEM_ROWS; i++)
+				{
+					bool on = System.Array.IndexOf(Work.memberdata[member], item_slot[i], 61, 8) >= 0;
+					add_row(MsgDataManager.GetMenuMsg(13, item_slot[i] + 1) + (on ? "  " + msg(348) : ""), true);
+				}
+				if (n == 0) note = msg(344);
+				item_count = n;
+				break;
+			case PAGE_HEIR:
+				for (i = 0; i < item_count; i++)
+				{
+					int no = item_slot[i];
+					npc_data_set(tmp_member[0], no);
+					add_row(((no == 256 || no == 257) ? msg(241 + no - 256) : person_name(no)) + "  " + GetClassName(tmp_member[0][2]), true);
+				}
+				break;
 		}
+	}
+
+	// アイテムや技を 8 行ずつずらして見るページ
+	private bool paged()
+	{
+		return page == PAGE_ITEM || page == PAGE_SHOP || page == PAGE_DEPOSIT || page == PAGE_WITHDRAW || page == PAGE_WAZA;
+	}
+
+	// 行 row のアイテム (アイテムの一覧でなければ -1)
+	private int row_item(int row)
+	{
+		switch (page)
+		{
+			case PAGE_ITEM:
+			case PAGE_DEPOSIT:
+				return Work.partydata[33 + item_slot[top + row] * 2];
+			case PAGE_SHOP:
+			case PAGE_WITHDRAW:
+				return item_slot[top + row];
+		}
+		return -1;
+	}
+
+	// 中身が変わった一覧を作り直す。最後のページが空になれば前のページへ
+	private void refresh()
+	{
+		make_rows();
+		if (row_cnt == 0 && top > 0)
+		{
+			top -= ITEM_ROWS;
+			make_rows();
+		}
+		if (cursor >= row_cnt) cursor = System.Math.Max(row_cnt - 1, 0);
 	}
 
 	private void add_row(string s, bool ok)
@@ -762,6 +1046,7 @@ public class Menu
 		else if (proc == 1 && !Sys.fadeflg)
 		{
 			if (page == PAGE_STATUS) status_input();
+			else if (page == PAGE_TEXT) text_input();
 			else
 			{
 				int sel = list_input();
@@ -804,7 +1089,7 @@ public class Menu
 		if (key == KEY_UP) cursor--;
 		if (key == KEY_DOWN) cursor++;
 		// アイテムは 8 行ずつずらして見る
-		if (page == PAGE_ITEM && (cursor < 0 || cursor >= row_cnt))
+		if (paged() && (cursor < 0 || cursor >= row_cnt))
 		{
 			int t = top + (cursor < 0 ? -ITEM_ROWS : ITEM_ROWS);
 			if (t >= 0 && t < item_count)
@@ -831,6 +1116,16 @@ public class Menu
 		}
 		else if (key == KEY_LEFT || btn == MENU_BUTTON_ID.menu_chara_kirikae_left.ToString()) member = (member + n - 1) % n;
 		else if (key == KEY_RIGHT || btn == MENU_BUTTON_ID.menu_chara_kirikae_right.ToString()) member = (member + 1) % n;
+	}
+
+	// エンディングの文: 決定・キャンセル・タッチで次のページ、最後のページの次で終わる
+	private void text_input()
+	{
+		string btn = InputManager.get_button_name_touch_up(0);
+		int key = InputManager.GetMenuInput(false);
+		if (key != KEY_OK && key != KEY_CANCEL && btn != ROW + 0) return;
+		if (text_no + 1 < text.Length) text_no++;
+		else end();
 	}
 
 	private void decide(int sel)
@@ -870,6 +1165,40 @@ public class Menu
 				menu_io[0] = 1;
 				end();
 				break;
+			case PAGE_SHOP:
+				buy(item_slot[top + sel]);
+				break;
+			case PAGE_STORAGE:
+				set_page(PAGE_DEPOSIT + sel);
+				break;
+			case PAGE_DEPOSIT:
+				Work.partydata[421 + row_item(sel)]++;
+				bag_remove(item_slot[top + sel]);
+				refresh();
+				note = msg(340);
+				break;
+			case PAGE_WITHDRAW:
+				int id = item_slot[top + sel];
+				if (bag_add(id))
+				{
+					Work.partydata[421 + id]--;
+					refresh();
+					note = msg(341);
+				}
+				else note = msg(338);
+				break;
+			case PAGE_DOJO:
+				member = sel;
+				set_page(PAGE_WAZA);
+				break;
+			case PAGE_WAZA:
+				waza_set(Work.memberdata[member], item_slot[top + sel]);
+				make_rows();
+				break;
+			case PAGE_HEIR:
+				succeed(item_slot[sel]);
+				end();
+				break;
 		}
 	}
 
@@ -878,7 +1207,20 @@ public class Menu
 		switch (page)
 		{
 			case PAGE_MAIN:
+			case PAGE_SHOP:
+			case PAGE_STORAGE:
+			case PAGE_DOJO:
 				end();
+				break;
+			case PAGE_DEPOSIT:
+			case PAGE_WITHDRAW:
+				int back_row = page - PAGE_DEPOSIT;
+				set_page(PAGE_STORAGE);
+				cursor = back_row;
+				break;
+			case PAGE_WAZA:
+				set_page(PAGE_DOJO);
+				cursor = member;
 				break;
 			case PAGE_TITLE:
 				// タイトルの前の画面へ
@@ -917,13 +1259,19 @@ public class Menu
 		{
 			draw_status(Work.memberdata[member]);
 		}
+		if (page == PAGE_TEXT)
+		{
+			InputManager.add_touch_rect(X0 - 20, 30, 480, 480, ROW + 0);
+			put(text[text_no], X0, 86, COL_TEXT);
+		}
+		if (page == PAGE_WAZA) put(member_name(Work.memberdata[member]), X0 + 240, 30, COL_TEXT);
 		for (i = 0; i < row_cnt; i++)
 		{
 			y = 86 + i * 36;
 			InputManager.add_touch_rect(X0 - 20, y, 480, 36, ROW + i);
-			if (page == PAGE_ITEM)
+			if (row_item(i) >= 0)
 			{
-				MenuIcon.Draw(Data.item_menu_data[Work.partydata[33 + item_slot[top + i] * 2]], X0 - 40, y);
+				MenuIcon.Draw(Data.item_menu_data[row_item(i)], X0 - 40, y);
 			}
 			put((i == cursor ? "> " : "  ") + rows[i], X0, y, !row_ok[i] ? COL_OFF : (i == cursor) ? COL_CURSOR : COL_TEXT);
 		}
@@ -932,9 +1280,13 @@ public class Menu
 			put(msg(305) + " " + Work.partydata[25] + "   " + msg(306) + " " + play_time(Work.partydata), X0, 400, COL_TEXT);
 			put(MsgDataManager.GetMenuMsg(1, BgMap.GetFloorInfo(Work.partydata[0] & 0x1FF).name_id), X0, 436, COL_TEXT);
 		}
-		if (page == PAGE_ITEM && row_cnt > 0)
+		if (row_cnt > 0 && row_item(cursor) >= 0)
 		{
-			put(item_text(Work.partydata[33 + item_slot[top + cursor] * 2]), X0, 400, COL_TEXT);
+			put(item_text(row_item(cursor)), X0, 400, COL_TEXT);
+		}
+		if (page == PAGE_SHOP)
+		{
+			put(msg(305) + " " + Work.partydata[25], X0, 436, COL_TEXT);
 		}
 		put(note, X0, 470, COL_CURSOR);
 	}

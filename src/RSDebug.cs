@@ -1371,6 +1371,7 @@ public class RSDebug
             {
                 Main.disp.retproc = Main.proc;
                 Main.proc = 4;
+                Main.disp.init = true;  // run() has already compared proc for this frame: RSDebug.init next frame
                 proc[0] = 0;
             }
         }
@@ -1390,6 +1391,7 @@ public class RSDebug
 
                 Main.disp.retproc = Main.proc;
                 Main.proc = 4;
+                Main.disp.init = true;
                 proc[0] = 1;
             }
         }

@@ -11,11 +11,13 @@ public class test_tk : MonoBehaviour {
         // -1 leaves the frame rate to the platform default instead of a fixed cap, so the frame
         // counter reflects that rate.
         Application.targetFrameRate = -1;
+        Util.Init();
 
 		// 通常のスプライトの設定
 		SpriteStudioManager.AddSpriteStudio("2_a/wallpaper_01_Control", false);
         SpriteStudioManager.m_IsEnableAnalyze = false;
         m_sprite = SpriteStudioManager.AddSpriteStudio("character_unity/unitychan_3head_Control", false);
+        m_sprite.Update();  // loads its file: SetPos and SetScale need the root it makes
         m_sprite.SetPos(0, -200, 0);
         m_sprite.SetScale(0.3f, 0.3f);
         CSpriteStudioObject a = SpriteStudioManager.GetSpriteStudio("2_a/wallpaper_01_Control");
@@ -54,6 +56,7 @@ public class test_tk : MonoBehaviour {
             if (m_sprite == null) {
                 SpriteStudioManager.AddSpriteStudio("2_a/wallpaper_01_Control", false);
                 m_sprite = SpriteStudioManager.AddSpriteStudio("character_unity/unitychan_3head_Control", false);
+                m_sprite.Update();
                 m_sprite.SetPos(0, -200, 0);
                 m_sprite.SetScale(0.3f, 0.3f);
             }

@@ -1,19 +1,26 @@
+// Core: the script engine's events, through the routines its parts call by other names.
 using Xunit;
-using Xunit.Abstractions;
 
 public class CoreTests
 {
-	readonly ITestOutputHelper o;
-	public CoreTests(ITestOutputHelper o) { this.o = o; }
-
 	[Fact]
-	public void Explore()
+	public void TheChangeMusicEventPlaysItsTuneThroughTheSoundCommand()
 	{
-		Harness.Start();
-		for (int i = 0; i < 600; i++) {
-			Player.Frame();
-			if (i % 50 == 0) o.WriteLine(i + " proc " + Main.proc + " core " + (Main.core == null ? "-" : Main.core.proc[0] + "/" + Main.core.proc[1]) + " menu " + (Main.menu == null ? "-" : "" + Main.menu.menu_type) + " fade " + Sys.fadeflg + " errs " + Player.Errors.Count);
+		Harness.ToTitle();
+		// New game; the opening's messages are read on to the idle field.
+		for (int i = 0; i < 20 && !(Main.core.proc[0] == 1 && Main.core.mess_flag == 0 && Main.core.ivent_sw == 0); i++) {
+			Harness.Type("Circle", "wait 20");
 		}
-		foreach (var e in Player.Errors) o.WriteLine(e.ToString());
+		Assert.Equal(12, Main.map.mapno);
+
+		// Event 29 with argument 13, as a map or script event word 0x0D1D starts it.
+		Main.core.ivent_no[0] = 29;
+		Main.core.ivent_no[1] = 13;
+		Main.core.ivent_sw = 1;
+		Player.Frame();
+
+		Assert.Equal("Sound/BGM/013_pro4.akb", SoundManager.m_SoundList_BGM.GetSound(0).GetFileName());
+		Assert.Equal(13, Work.partydata[Work.PARTY_music_no]);
+		Assert.Empty(Player.Errors);
 	}
 }

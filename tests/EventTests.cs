@@ -108,6 +108,26 @@ public class EventTests
 	}
 
 	[Fact]
+	public void TheFighterStartsABattleAndAfterItTheHeroWalksOn()
+	{
+		NewGame();
+		Walk(30, 32);
+		Step("Left");	// (29,32), facing the fighter at (28,32)
+		Assert.True(Talk());
+		Harness.Type("Circle");	// Yes
+		Assert.True(Player.RunUntil(() => Main.core.pauseflg != 0, 200));
+		Harness.Type("Circle");
+		Assert.True(Player.RunUntil(() => Main.core.battle_flg != 0, 200));
+		Assert.Equal((1, 1), (Main.battle.event_kind, Main.battle.event_num));
+		for (int i = 0; i < 60 && Main.core.battle_flg != 0; i++) Harness.Type("Circle", "wait 20");
+		Assert.True(Player.RunUntil(() => Main.core.pauseflg != 0, 300));	// "Well fought!"
+		Assert.Equal(1, Main.core.get_flag_atai(17));
+		Harness.Type("Circle", "wait 10");
+		Step("Up");
+		Assert.Equal((29, 31), (X, Y));
+	}
+
+	[Fact]
 	public void TheSealedGateStaysShutWhileTheAddOnIsUnpaid()
 	{
 		NewGame();

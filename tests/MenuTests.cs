@@ -3,9 +3,55 @@ using System.IO;
 using Xunit;
 
 // The menus through the game's own loop: the title, the field menu's save, continue after a restart,
-// a scripted instant menu type.
+// a scripted instant menu type, and the menus the start map's people open (shop, storage, succession,
+// endings).
 public class MenuTests
 {
+	static int X { get { return (Main.core.man_map_adrs & 255) / 4; } }
+	static int Y { get { return Main.core.man_map_adrs / 256; } }
+
+	static void Step(string key)
+	{
+		Harness.Type(key + " 1");
+		Player.RunUntil(() => (Main.core.man_move_flag_h | Main.core.man_move_flag_v | Main.core.map_scrol_flag_h
+			| Main.core.map_scrol_flag_v | Main.core.mapchgflg) == 0, 300);
+	}
+
+	// Up or down to row y first (the elder stands in column 27), then along it.
+	static void Walk(int x, int y)
+	{
+		for (int i = 0; i < 16 && Y != y; i++) Step(Y > y ? "Up" : "Down");
+		for (int i = 0; i < 16 && X != x; i++) Step(X > x ? "Left" : "Right");
+		Assert.Equal((x, y), (X, Y));
+	}
+
+	// A modal menu (Core's tono_flg) is up and faded in.
+	static void MenuUp(int type)
+	{
+		Assert.True(Player.RunUntil(() => Main.core.tono_flg != 0 && Main.core.tono_proc[1] == 10, 300), "no menu");
+		Player.Frame();	// the menu's first frame starts its fade-in
+		Assert.True(Player.RunUntil(() => !Sys.fadeflg, 100), "menu not shown");
+		Assert.Equal(type, Main.core.tono_proc[0]);
+	}
+
+	// Talks to the person above the hero and reads his greeting, which opens his menu.
+	static void OpenMenuOfThePersonAbove(int type)
+	{
+		Harness.Type("Circle");
+		Assert.True(Player.RunUntil(() => Main.core.pauseflg != 0, 200), "no greeting");
+		Harness.Type("Circle");
+		MenuUp(type);
+	}
+
+	// The menu closes and the person's last words are read.
+	static void CloseMenuAndMessage()
+	{
+		Assert.True(Player.RunUntil(() => Main.core.tono_flg == 0, 300), "menu not closed");
+		Assert.True(Player.RunUntil(() => Main.core.pauseflg != 0, 200), "no last words");
+		Harness.Type("Circle", "wait 10");
+		Assert.Equal(0, Main.core.mess_flag);
+	}
+
 	// A new game up to the field, past the opening's messages.
 	static void NewGameToField()
 	{
@@ -98,5 +144,89 @@ public class MenuTests
 		Main.core.call_tonos_routine(10);
 		Assert.Equal(1, Work.memberdata[0][Work.MEMBER_lp]);
 		Assert.Equal(10, Work.memberdata[1][Work.MEMBER_lp]);
+	}
+
+	[Fact]
+	public void TheShopkeeperSellsAPotionForGoldAndLeavingReturnsToTheField()
+	{
+		NewGameToField();
+		Walk(25, 25);
+		Step("Up");	// facing the shopkeeper at (25,24)
+		OpenMenuOfThePersonAbove(17);
+		Harness.Type("Down", "Down", "Circle", "Cross");	// the Potion (10 gold), then leave
+		CloseMenuAndMessage();
+		Assert.Equal(90, Work.partydata[Work.PARTY_party_money]);
+		Assert.Equal((224, 2), (Work.partydata[33], Work.partydata[34]));
+		Step("Down");
+		Assert.Equal(26, Y);
+	}
+
+	[Fact]
+	public void TheShopRefusesAnItemTheGoldCannotPay()
+	{
+		NewGameToField();
+		Work.partydata[Work.PARTY_party_money] = 5;
+		Main.menu.menu_io[0] = 0;	// as shop_rout opens shop 0
+		Main.menu.menu_type = 17;
+		Main.core.tono_proc_set();
+		MenuUp(17);
+		Harness.Type("Down", "Down", "Circle");
+		Assert.Equal(5, Work.partydata[Work.PARTY_party_money]);
+		Assert.Equal((224, 1), (Work.partydata[33], Work.partydata[34]));
+	}
+
+	[Fact]
+	public void AnItemPutInStorageIsThereWhenTheStorageOpensAgain()
+	{
+		NewGameToField();
+		Walk(27, 25);
+		Step("Up");	// facing the storekeeper at (27,24)
+		OpenMenuOfThePersonAbove(5);
+		Harness.Type("Circle", "Circle", "Cross", "Cross");	// Deposit, the Potion, back, leave
+		CloseMenuAndMessage();
+		Assert.Equal(0, Work.partydata[34]);
+
+		OpenMenuOfThePersonAbove(5);
+		Harness.Type("Down", "Circle", "Circle", "Cross", "Cross");	// Take out, the Potion
+		CloseMenuAndMessage();
+		Assert.Equal((224, 1), (Work.partydata[33], Work.partydata[34]));
+		Assert.Equal(0, Work.partydata[Work.PARTY_stock_item + 224]);
+	}
+
+	[Fact]
+	public void TheChosenHeirLeadsAndTheNextSuccessionOffersTheNextOfHisLine()
+	{
+		NewGameToField();
+		Main.core.koutei_select();	// the script's succession command
+		Assert.Equal(1, Main.menu.menu_io[8]);
+		Assert.Equal(1, Main.menu.menu_io[0]);	// Aldo, the Fighter line's next colour after the hero
+		MenuUp(2);
+		Harness.Type("Circle");
+		Assert.True(Player.RunUntil(() => Main.core.tono_flg == 0, 300), "menu not closed");
+		Assert.Equal(0x8001, Work.memberdata[0][Work.MEMBER_number]);
+		Assert.Equal(58, Work.memberdata[0][Work.MEMBER_hp]);
+		Assert.Equal(0, Work.memberdata[0][Work.MEMBER_weapon0]);	// the crown's sword passes on
+
+		Main.core.koutei_select();
+		Assert.Equal(2, Main.menu.menu_io[0]);	// Aldo has reigned: Berta is next
+	}
+
+	[Fact]
+	public void TheSagesEndingsRunTheirPagesThenTheGameGoesBackToTheTitle()
+	{
+		NewGameToField();
+		Walk(37, 25);
+		Step("Up");	// facing the sage at (37,24)
+		Harness.Type("Circle");
+		Assert.True(Player.RunUntil(() => Main.core.is_message_select, 200), "no question");
+		Harness.Type("Circle");	// Yes
+		MenuUp(29);
+		var seen = new System.Collections.Generic.SortedSet<int>();
+		for (int i = 0; i < 200 && Main.menu.menu_type != 22; i++) {
+			if (Main.core.tono_flg != 0) seen.Add(Main.core.tono_proc[0]);
+			Harness.Type("Circle", "wait 2");	// the next page
+		}
+		Assert.Equal(new[] { 29, 30, 31, 32 }, seen);
+		Assert.True(Player.RunUntil(() => Main.menu.menu_type == 22 && Main.core.proc[1] == 110, 900), "title not reached");
 	}
 }

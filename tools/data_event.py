@@ -89,9 +89,7 @@ END_ALL = 0x43     # all_message_end_code: end every nested message
 SP = 0x4F          # sp_effect_code sub [operands]
 SP_RESET = 0x0B    # routine_reset: back to the title
 SP_FADE_IN = 0x0C  # fade_in_on_message: fade the field in (a battle leaves it black, fade_now 1)
-SP_SUCCESSION = 0x18  # koutei_select: choose heirs -> menu 2 (or 27 with none); needs Menu's
-                      # Data.emp_kind_0 / emp_kind_tbl
-SP_SUCCESSION_HUMAN = 0x52  # koutei_select4: menu 27
+SP_SUCCESSION = 0x18  # koutei_select: choose heirs (Data.emp_kind_0/_tbl) -> menu 2, 27 if none
 SP_DOJO = 0x27     # doujou_waza: menu 14
 SP_SET_CHEST = 0x2E   # set_taka_f: the chest just opened stays open
 SP_CLOSE_CHEST = 0x30  # put_close_takara: shut the chest just opened again
@@ -196,7 +194,7 @@ MESSAGES = {
 	M_STORAGE: text("Keeper: I will mind\nyour things.") + cmd(PAUSE, SP, SP_STORAGE) + text("Take care."),
 	M_DOJO: text("Master: Train with me.") + cmd(PAUSE, SP, SP_DOJO) + text("Train hard."),
 	M_PRIEST: text("Priest: Shall the crown\npass to an heir?\n") + yes_no(JUMP_SEL, M_CROWN, M_CROWN_NO),
-	M_CROWN: cmd(CLOSE, SP, SP_SUCCESSION_HUMAN) + text("Long live the Emperor!"),
+	M_CROWN: cmd(CLOSE, SP, SP_SUCCESSION) + text("Long live the Emperor!"),
 	M_CROWN_NO: cmd(CLOSE) + text("Priest: As you wish."),
 	M_SAGE: text("Sage: Would you see how\nthe tale ends?\n") + yes_no(JUMP_SEL, M_ENDING, M_ENDING_NO),
 	M_ENDING: cmd(CLOSE) + b"".join(cmd(SP, e) for e in SP_ENDING) + cmd(SP, SP_RESET),
