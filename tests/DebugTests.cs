@@ -1,0 +1,123 @@
+using System;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+[Collection("game")]
+public class DebugTests
+{
+	// Calls a DebugMenu editor in the OnGUI pass of every frame until it returns true (its Back).
+	// No shipped scene calls the editors (GameMain's OnGUI that dispatched its MenuMode is gone), so
+	// the test stands where that OnGUI stood.
+	class EditorHost : MonoBehaviour
+	{
+		public Func<bool> edit;
+
+		void OnGUI()
+		{
+			if (edit != null && edit()) edit = null;
+		}
+	}
+
+	static int X { get { return Main.core.man_map_adrs / 4 % 64; } }
+	static int Y { get { return Main.core.man_map_adrs / 4 / 64; } }
+
+	static void NewGame()
+	{
+		Harness.ToTitle();
+		Harness.Type("Circle");
+		Assert.True(Player.RunUntil(() => Main.core.proc[0] == 1 && !Sys.fadeflg, 1500), "field not reached");
+		for (int i = 0; i < 30 && (Main.core.mess_flag != 0 || Main.core.ivent_sw != 0); i++) {
+			Harness.Type("Circle", "wait 10");
+		}
+	}
+
+	[Fact]
+	public void TheMapPageJumpsToThePickedMapAndLeavesTheDebugProcess()
+	{
+		Sys.DEBUGMODE = true;
+		try {
+			NewGame();
+			Assert.Equal(12, Main.map.mapno);
+			// Key 7 opens the map page; no pad button sends it, so it goes in as the game's own
+			// injected key.
+			Util.SetKey(Util.Display_KEY_7);
+			Harness.Type("wait 2");	// the page takes the current map number on its first frame
+			Assert.Equal(4, Main.proc);
+			Harness.Type("Right 1", "Circle 1");
+			Assert.Equal(2, Main.proc);
+			Assert.True(Player.RunUntil(() => Main.map.mapno == 13 && Main.core.mapchgflg == 0 && !Sys.fadeflg, 300), "no jump");
+			Assert.Equal((31, 26), (X, Y));	// the first jump entry of map 13
+		} finally {
+			Sys.DEBUGMODE = false;
+		}
+	}
+
+	// RSDebug.update switches to proc 4 after run() has compared proc for the frame, so unless it
+	// asks for the init itself RSDebug.init never runs and a page opens on the row left last time.
+	[Fact]
+	public void TheMainPageOpensOnItsFirstRowAfterTheMapPage()
+	{
+		Sys.DEBUGMODE = true;
+		try {
+			NewGame();
+			Util.SetKey(Util.Display_KEY_7);
+			Harness.Type("wait 2", "Cross 1", "wait 1");
+			Assert.Equal(2, Main.proc);
+			Harness.Type("Select 1", "Circle 1");
+			int[] page = (int[])typeof(RSDebug).GetField("proc", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+			Assert.Equal(RSDebug.SOUND, page[0]);	// row 0 of the main page
+		} finally {
+			Sys.DEBUGMODE = false;
+		}
+	}
+
+	[Fact]
+	public void TheBattleTestPageStartsABattleWithThePickedMainMonster()
+	{
+		Sys.DEBUGMODE = true;
+		try {
+			NewGame();
+			RSDebug.battle_dbg_mainId = 0;
+			// Select: the main page; row 4 "その他"; row 3 the main monster, one up; confirm.
+			Harness.Type("Select 1", "Down 1", "Down 1", "Down 1", "Down 1", "Circle 1", "wait 1",
+				"Down 1", "Down 1", "Down 1", "Right 1", "Circle 1");
+			Assert.Equal(2, Main.proc);
+			Assert.Equal(1, Main.core.battle_flg);
+			Assert.True(Player.RunUntil(() => Main.battle.monster_now > 0, 600), "no battle");
+			Assert.Equal(1, Work.monsterdata[0][0] & 0x1FF);
+		} finally {
+			Sys.DEBUGMODE = false;
+		}
+	}
+
+	[Fact]
+	public void TheFlagEditorAddsOneToThePickedFlagInAnOnGuiPass()
+	{
+		NewGame();
+		Main.core.work_a[0] = 1;
+		int before = Main.core.get_flag_atai(1);
+		EditorHost host = new GameObject("DebugMenu").AddComponent<EditorHost>();
+		host.edit = DebugMenu.FlagEdit;
+		// The list starts at (8, 132) with 40-pixel rows: row 1 is flag 1; "+1" is at (268, 132).
+		Harness.Type("click 100 190", "click 298 150");
+		Assert.Equal(before + 1, Main.core.get_flag_atai(1));
+		Harness.Type("click 60 110");	// Back
+		Assert.Null(host.edit);
+	}
+
+	[Fact]
+	public void TheViewerLoadsTheFloorPickedFromTheFloorList()
+	{
+		Harness.Start("Simple");
+		Player.Frame();
+		Simple viewer = GameObject.Find("Simple").GetComponent<Simple>();
+		// Menu, MapSelect, then row 1 of the list at (8, 132): the second floor of floor_list.bin.
+		Harness.Type("click 30 20", "click 50 60", "click 100 190");
+		BgMap bg = (BgMap)typeof(Simple).GetField("m_bg", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(viewer);
+		Assert.Equal(13, bg.m_map_no);
+		Assert.Equal("second", bg.m_info.data_name);
+		Assert.False(bg.isWall(31, 26));
+		Assert.True(bg.isWall(25, 26));
+	}
+}
