@@ -87,7 +87,7 @@ public static class Player
 	}
 
 	// Queues typed lines: "<Button|KeyCode>[+...] [frames]", "touch X Y [frames]", "click X Y",
-	// "wait N", "pause", "resume", "quit". X and Y are screen pixels from the top left.
+	// "keypad N", "wait N", "pause", "resume", "quit". X and Y are screen pixels from the top left.
 	public static void Feed(params string[] typed)
 	{
 		foreach (string l in typed) lines.Enqueue(l);
@@ -170,6 +170,7 @@ public static class Player
 		case "quit": Quit = true; return;
 		case "touch": held = w.Take(3).ToArray(); holdFrames = w.Length > 3 ? int.Parse(w[3]) : 2; break;
 		case "click": held = w.Take(3).ToArray(); holdFrames = 1; break;
+		case "keypad": Util.SetKey(int.Parse(w[1])); held = new string[0]; holdFrames = 1; break;	// a phone key (0-9 digits, 10 *, 11 #) for one frame
 		default: held = w[0].Split('+'); holdFrames = w.Length > 1 ? int.Parse(w[1]) : 2; break;
 		}
 		thenRelease = true;

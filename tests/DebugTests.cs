@@ -39,10 +39,9 @@ public class DebugTests
 		try {
 			NewGame();
 			Assert.Equal(12, Main.map.mapno);
-			// Key 7 opens the map page; no pad button sends it, so it goes in as the game's own
-			// injected key.
-			Util.SetKey(Util.Display_KEY_7);
-			Harness.Type("wait 2");	// the page takes the current map number on its first frame
+			// Key 7 (a phone keypad key) opens the map page; the page takes the current map number
+			// on its first frame.
+			Harness.Type("keypad 7", "wait 1");
 			Assert.Equal(4, Main.proc);
 			Harness.Type("Right 1", "Circle 1");
 			Assert.Equal(2, Main.proc);
@@ -61,8 +60,7 @@ public class DebugTests
 		Sys.DEBUGMODE = true;
 		try {
 			NewGame();
-			Util.SetKey(Util.Display_KEY_7);
-			Harness.Type("wait 2", "Cross 1", "wait 1");
+			Harness.Type("keypad 7", "wait 1", "Cross 1", "wait 1");
 			Assert.Equal(2, Main.proc);
 			Harness.Type("Select 1", "Circle 1");
 			int[] page = (int[])typeof(RSDebug).GetField("proc", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
