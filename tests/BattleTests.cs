@@ -8,12 +8,7 @@ public class BattleTests
 	// is set up and faded in.
 	static void ToBattle()
 	{
-		Harness.ToTitle();
-		Harness.Type("Circle");
-		Assert.True(Player.RunUntil(() => Main.core.proc[0] == 1 && !Sys.fadeflg, 1500), "field not reached");
-		for (int i = 0; i < 30 && (Main.core.mess_flag != 0 || Main.core.ivent_sw != 0); i++) {
-			Harness.Type("Circle", "wait 10");
-		}
+		Harness.NewGame();
 		foreach (string key in new[] { "Down", "Down", "Right", "Right", "Right", "Right" }) {
 			Harness.Type(key + " 2", "wait 20");
 		}

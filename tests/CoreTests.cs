@@ -6,11 +6,7 @@ public class CoreTests
 	[Fact]
 	public void TheChangeMusicEventPlaysItsTuneThroughTheSoundCommand()
 	{
-		Harness.ToTitle();
-		// New game; the opening's messages are read on to the idle field.
-		for (int i = 0; i < 20 && !(Main.core.proc[0] == 1 && Main.core.mess_flag == 0 && Main.core.ivent_sw == 0); i++) {
-			Harness.Type("Circle", "wait 20");
-		}
+		Harness.NewGame();
 		Assert.Equal(12, Main.map.mapno);
 
 		// Event 29 with argument 13, as a map or script event word 0x0D1D starts it.

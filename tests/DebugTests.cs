@@ -19,25 +19,12 @@ public class DebugTests
 		}
 	}
 
-	static int X { get { return Main.core.man_map_adrs / 4 % 64; } }
-	static int Y { get { return Main.core.man_map_adrs / 4 / 64; } }
-
-	static void NewGame()
-	{
-		Harness.ToTitle();
-		Harness.Type("Circle");
-		Assert.True(Player.RunUntil(() => Main.core.proc[0] == 1 && !Sys.fadeflg, 1500), "field not reached");
-		for (int i = 0; i < 30 && (Main.core.mess_flag != 0 || Main.core.ivent_sw != 0); i++) {
-			Harness.Type("Circle", "wait 10");
-		}
-	}
-
 	[Fact]
 	public void TheMapPageJumpsToThePickedMapAndLeavesTheDebugProcess()
 	{
 		Sys.DEBUGMODE = true;
 		try {
-			NewGame();
+			Harness.NewGame();
 			Assert.Equal(12, Main.map.mapno);
 			// Key 7 (a phone keypad key) opens the map page; the page takes the current map number
 			// on its first frame.
@@ -46,7 +33,7 @@ public class DebugTests
 			Harness.Type("Right 1", "Circle 1");
 			Assert.Equal(2, Main.proc);
 			Assert.True(Player.RunUntil(() => Main.map.mapno == 13 && Main.core.mapchgflg == 0 && !Sys.fadeflg, 300), "no jump");
-			Assert.Equal((31, 26), (X, Y));	// the first jump entry of map 13
+			Assert.Equal((31, 26), (Harness.X, Harness.Y));	// the first jump entry of map 13
 		} finally {
 			Sys.DEBUGMODE = false;
 		}
@@ -59,7 +46,7 @@ public class DebugTests
 	{
 		Sys.DEBUGMODE = true;
 		try {
-			NewGame();
+			Harness.NewGame();
 			Harness.Type("keypad 7", "wait 1", "Cross 1", "wait 1");
 			Assert.Equal(2, Main.proc);
 			Harness.Type("Select 1", "Circle 1");
@@ -75,7 +62,7 @@ public class DebugTests
 	{
 		Sys.DEBUGMODE = true;
 		try {
-			NewGame();
+			Harness.NewGame();
 			RSDebug.battle_dbg_mainId = 0;
 			// Select: the main page; row 4 "その他"; row 3 the main monster, one up; confirm.
 			Harness.Type("Select 1", "Down 1", "Down 1", "Down 1", "Down 1", "Circle 1", "wait 1",
@@ -92,7 +79,7 @@ public class DebugTests
 	[Fact]
 	public void TheFlagEditorAddsOneToThePickedFlagInAnOnGuiPass()
 	{
-		NewGame();
+		Harness.NewGame();
 		Main.core.work_a[0] = 1;
 		int before = Main.core.get_flag_atai(1);
 		EditorHost host = new GameObject("DebugMenu").AddComponent<EditorHost>();

@@ -29,6 +29,37 @@ public static class Harness
 		Assert.True(Player.RunUntil(() => Main.proc == 2 && Main.menu.menu_type == 22 && Main.core.proc[1] == 110 && !Sys.fadeflg, 900), "title not reached");
 	}
 
+	// New game from the title, the opening's messages read on to the idle field.
+	public static void NewGame()
+	{
+		ToTitle();
+		Type("Circle");
+		Assert.True(Player.RunUntil(() => Main.core.proc[0] == 1 && !Sys.fadeflg, 1500), "field not reached");
+		for (int i = 0; i < 30 && (Main.core.mess_flag != 0 || Main.core.ivent_sw != 0); i++) {
+			Type("Circle", "wait 10");
+		}
+	}
+
+	// The hero's cell on the 64 x 64 map.
+	public static int X { get { return Main.core.man_map_adrs / 4 % 64; } }
+	public static int Y { get { return Main.core.man_map_adrs / 4 / 64; } }
+
+	// One step; runs until the hero and the screen stand still.
+	public static void Step(string key)
+	{
+		Type(key + " 1");
+		Player.RunUntil(() => (Main.core.man_move_flag_h | Main.core.man_move_flag_v | Main.core.map_scrol_flag_h
+			| Main.core.map_scrol_flag_v | Main.core.mapchgflg) == 0, 300);
+	}
+
+	// Walks along the row to x first, then along the column to y.
+	public static void Walk(int x, int y)
+	{
+		for (int i = 0; i < 16 && X != x; i++) Step(X > x ? "Left" : "Right");
+		for (int i = 0; i < 16 && Y != y; i++) Step(Y > y ? "Up" : "Down");
+		Assert.Equal((x, y), (X, Y));
+	}
+
 	// Types lines as the user would and runs the frames they take.
 	public static void Type(params string[] lines)
 	{

@@ -4,20 +4,6 @@ using Xunit;
 [Collection("game")]
 public class MapTests
 {
-	static int X { get { return Main.core.man_map_adrs / 4 % 64; } }
-	static int Y { get { return Main.core.man_map_adrs / 4 / 64; } }
-
-	// New game from the title; the opening's messages are read to their end.
-	static void NewGame()
-	{
-		Harness.ToTitle();
-		Harness.Type("Circle");
-		Assert.True(Player.RunUntil(() => Main.core.proc[0] == 1 && !Sys.fadeflg, 1500), "field not reached");
-		for (int i = 0; i < 30 && (Main.core.mess_flag != 0 || Main.core.ivent_sw != 0); i++) {
-			Harness.Type("Circle", "wait 10");
-		}
-	}
-
 	static void Walk(string key, int cells)
 	{
 		for (int i = 0; i < cells; i++) Harness.Type(key + " 2", "wait 20");
@@ -26,13 +12,13 @@ public class MapTests
 	[Fact]
 	public void TheHeroWalksACellAtATimeUntilAWall()
 	{
-		NewGame();
+		Harness.NewGame();
 		Assert.Equal(12, Main.map.mapno);
-		Assert.Equal((31, 30), (X, Y));
+		Assert.Equal((31, 30), (Harness.X, Harness.Y));
 		Walk("Left", 1);
-		Assert.Equal((30, 30), (X, Y));
+		Assert.Equal((30, 30), (Harness.X, Harness.Y));
 		Walk("Left", 8);
-		Assert.Equal((24, 30), (X, Y));
+		Assert.Equal((24, 30), (Harness.X, Harness.Y));
 		Assert.True(Main.map.m_bg_map.isWall(23, 30));
 		// Core rewrote the chest's cell from the chip attributes Map gave it: still solid.
 		Assert.True(Main.map.m_bg_map.isWall(35, 26));
@@ -41,12 +27,12 @@ public class MapTests
 	[Fact]
 	public void WalkingOntoTheExitFadesToTheNextMapAndAutoSaves()
 	{
-		NewGame();
+		Harness.NewGame();
 		Walk("Down", 4);
 		bool faded = false;
 		Harness.Type("Down 2");
 		Assert.True(Player.RunUntil(() => (faded |= Sys.fadeflg) && Main.map.mapno == 13 && Main.core.mapchgflg == 0 && !Sys.fadeflg && !AutoSave.m_IsAutoSave, 300));
-		Assert.Equal((31, 26), (X, Y));
+		Assert.Equal((31, 26), (Harness.X, Harness.Y));
 		Assert.Equal("second", Main.map.m_bg_map.m_info.data_name);
 		byte[] save = File.ReadAllBytes(Path.Combine(Harness.SaveDir, "data2"));
 		Assert.Equal(new byte[] { 13, 0, 31, 26 }, save[451..455]);	// map and cell, after 1 + 450 member bytes

@@ -7,22 +7,11 @@ using Xunit;
 // endings).
 public class MenuTests
 {
-	static int X { get { return (Main.core.man_map_adrs & 255) / 4; } }
-	static int Y { get { return Main.core.man_map_adrs / 256; } }
-
-	static void Step(string key)
-	{
-		Harness.Type(key + " 1");
-		Player.RunUntil(() => (Main.core.man_move_flag_h | Main.core.man_move_flag_v | Main.core.map_scrol_flag_h
-			| Main.core.map_scrol_flag_v | Main.core.mapchgflg) == 0, 300);
-	}
-
 	// Up or down to row y first (the elder stands in column 27), then along it.
 	static void Walk(int x, int y)
 	{
-		for (int i = 0; i < 16 && Y != y; i++) Step(Y > y ? "Up" : "Down");
-		for (int i = 0; i < 16 && X != x; i++) Step(X > x ? "Left" : "Right");
-		Assert.Equal((x, y), (X, Y));
+		Harness.Walk(Harness.X, y);
+		Harness.Walk(x, y);
 	}
 
 	// A modal menu (Core's tono_flg) is up and faded in.
@@ -52,17 +41,6 @@ public class MenuTests
 		Assert.Equal(0, Main.core.mess_flag);
 	}
 
-	// A new game up to the field, past the opening's messages.
-	static void NewGameToField()
-	{
-		Harness.ToTitle();
-		Harness.Type("Circle");
-		Assert.True(Player.RunUntil(() => Main.core.proc[0] == 1 && !Sys.fadeflg, 900), "field not reached");
-		for (int i = 0; i < 20 && Main.core.mess_flag != 0; i++) {
-			Harness.Type("Circle", "wait 5");
-		}
-	}
-
 	[Fact]
 	public void NewGameFromTheTitleStartsTheOpeningWithTheHero()
 	{
@@ -80,7 +58,7 @@ public class MenuTests
 	[Fact]
 	public void SaveInTheFieldMenuIsLoadedByContinueAfterARestart()
 	{
-		NewGameToField();
+		Harness.NewGame();
 		Work.memberdata[0][Work.MEMBER_lp] = 7;
 		int map = Main.map.mapno, adrs = Main.core.man_map_adrs;
 
@@ -149,22 +127,22 @@ public class MenuTests
 	[Fact]
 	public void TheShopkeeperSellsAPotionForGoldAndLeavingReturnsToTheField()
 	{
-		NewGameToField();
+		Harness.NewGame();
 		Walk(25, 25);
-		Step("Up");	// facing the shopkeeper at (25,24)
+		Harness.Step("Up");	// facing the shopkeeper at (25,24)
 		OpenMenuOfThePersonAbove(17);
 		Harness.Type("Down", "Down", "Circle", "Cross");	// the Potion (10 gold), then leave
 		CloseMenuAndMessage();
 		Assert.Equal(90, Work.partydata[Work.PARTY_party_money]);
 		Assert.Equal((224, 2), (Work.partydata[33], Work.partydata[34]));
-		Step("Down");
-		Assert.Equal(26, Y);
+		Harness.Step("Down");
+		Assert.Equal(26, Harness.Y);
 	}
 
 	[Fact]
 	public void TheShopRefusesAnItemTheGoldCannotPay()
 	{
-		NewGameToField();
+		Harness.NewGame();
 		Work.partydata[Work.PARTY_party_money] = 5;
 		Main.menu.menu_io[0] = 0;	// as shop_rout opens shop 0
 		Main.menu.menu_type = 17;
@@ -178,9 +156,9 @@ public class MenuTests
 	[Fact]
 	public void AnItemPutInStorageIsThereWhenTheStorageOpensAgain()
 	{
-		NewGameToField();
+		Harness.NewGame();
 		Walk(27, 25);
-		Step("Up");	// facing the storekeeper at (27,24)
+		Harness.Step("Up");	// facing the storekeeper at (27,24)
 		OpenMenuOfThePersonAbove(5);
 		Harness.Type("Circle", "Circle", "Cross", "Cross");	// Deposit, the Potion, back, leave
 		CloseMenuAndMessage();
@@ -196,7 +174,7 @@ public class MenuTests
 	[Fact]
 	public void TheChosenHeirLeadsAndTheNextSuccessionOffersTheNextOfHisLine()
 	{
-		NewGameToField();
+		Harness.NewGame();
 		Main.core.koutei_select();	// the script's succession command
 		Assert.Equal(1, Main.menu.menu_io[8]);
 		Assert.Equal(1, Main.menu.menu_io[0]);	// Aldo, the Fighter line's next colour after the hero
@@ -214,9 +192,9 @@ public class MenuTests
 	[Fact]
 	public void TheSagesEndingsRunTheirPagesThenTheGameGoesBackToTheTitle()
 	{
-		NewGameToField();
+		Harness.NewGame();
 		Walk(37, 25);
-		Step("Up");	// facing the sage at (37,24)
+		Harness.Step("Up");	// facing the sage at (37,24)
 		Harness.Type("Circle");
 		Assert.True(Player.RunUntil(() => Main.core.is_message_select, 200), "no question");
 		Harness.Type("Circle");	// Yes
