@@ -87,7 +87,8 @@ public static class Player
 	}
 
 	// Queues typed lines: "<Button|KeyCode>[+...] [frames]", "touch X Y [frames]", "click X Y",
-	// "keypad N", "wait N", "pause", "resume", "quit". X and Y are screen pixels from the top left.
+	// "keypad N", "dialog 1|2", "allow", "deny", "wait N", "pause", "resume", "quit". X and Y are
+	// screen pixels from the top left.
 	public static void Feed(params string[] typed)
 	{
 		foreach (string l in typed) lines.Enqueue(l);
@@ -170,6 +171,11 @@ public static class Player
 		case "quit": Quit = true; return;
 		case "touch": held = w.Take(3).ToArray(); holdFrames = w.Length > 3 ? int.Parse(w[3]) : 2; break;
 		case "click": held = w.Take(3).ToArray(); holdFrames = 1; break;
+		case "dialog":	// the open dialog's button: 1 yes/OK, 2 no/cancel
+			if (unity.plugins.dialog.NativeDialog.IsOpen) unity.plugins.dialog.NativeDialog.Press(int.Parse(w[1]));
+			else com.evvator.unityandroidaccessor.UnityAndroidDialog.Press(int.Parse(w[1]));
+			held = new string[0]; holdFrames = 1; break;
+		case "allow": case "deny": UniAndroidPermission.Answer(w[0] == "allow"); held = new string[0]; holdFrames = 1; break;
 		case "keypad": Util.SetKey(int.Parse(w[1])); held = new string[0]; holdFrames = 1; break;	// a phone key (0-9 digits, 10 *, 11 #) for one frame
 		default: held = w[0].Split('+'); holdFrames = w.Length > 1 ? int.Parse(w[1]) : 2; break;
 		}

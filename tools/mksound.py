@@ -16,10 +16,15 @@ import os, re, struct
 ROOT = os.path.dirname(os.path.dirname(os.path.abspath(__file__)))
 OUT = os.path.join(ROOT, "Assets", "Resources", "Sound")
 
-# BGM numbers the shipped content plays: 16 title (Core.3.cs), 3 field map, 13 battle.
-BGM = [3, 13, 16]
-# Effect numbers: 1 battle effect, 0x2D menu (Core.6.cs), 212 cursor (SpriteStudioCursor.cs).
-SE = [1, 0x2D, 212]
+# BGM numbers the shipped content plays: 16 title (Core.3.cs), 3 field map, 13 battle,
+# 15 victory, 4 defeat.
+BGM = [3, 4, 13, 15, 16]
+# Effect numbers: 1 battle effect, 14 a missed attack (Effect.5.cs), 39 a battle's start,
+# 166 running away (Effect.8.cs escape), 0x2D menu (Core.6.cs), 212 cursor (SpriteStudioCursor.cs).
+SE = [1, 14, 39, 0x2D, 166, 212]
+# The test scene test_sound plays BGM 21, 26 and 33 and three effects by their own names.
+BGM += [21, 26, 33]
+TEST_SE = ["027_hirameki.akb", "212_cursor.akb", "213_kettei.akb"]
 
 BGM_MS, SE_MS = 60000, 500
 
@@ -43,6 +48,8 @@ def main():
 	se = names(src, "SEFileName")
 	for n in SE:
 		files["Battle_se/" + se[n]] = bank(SE_MS, 0)
+	for name in TEST_SE:
+		files["Battle_se/" + name] = bank(SE_MS, 0)
 	for name, data in sorted(files.items()):
 		p = os.path.join(OUT, name + ".bytes")
 		os.makedirs(os.path.dirname(p), exist_ok=True)

@@ -12,6 +12,7 @@ namespace UnityEngine
 	public enum NetworkReachability
 	{
 		NotReachable = 0,
+		ReachableViaLocalAreaNetwork = 2,
 	}
 
 	public enum AndroidActivityIndicatorStyle
@@ -63,7 +64,8 @@ namespace UnityEngine
 
 		public static int targetFrameRate { get; set; } = -1;
 		public static ThreadPriority backgroundLoadingPriority { get; set; }
-		public static NetworkReachability internetReachability { get { return NetworkReachability.NotReachable; } }
+		// The device is on a network; nothing here connects anywhere (the cloud stand-in is a folder).
+		public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
 
 		static string requestedLevel;
 		static bool requestedAdditive;
