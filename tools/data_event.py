@@ -158,10 +158,11 @@ M_OPENING, M_CHEST, M_DEMO, M_ARRIVAL, M_PAUSE = 0x800, 0x801, 0x804, 0x805, 0x8
 M_CHEST_OK, M_CHEST_FULL = 0x806, 0x807
 
 MESSAGES = {
-	# new game: the hero stands on the start map (jump 0x3FF) and is told where he is
-	M_OPENING: cmd(SET_FLAG, F_ARRIVED, 1, WAIT, 30)
+	# new game: the hero stands on the start map (jump 0x3FF), the field's tune starts (event 29,
+	# change music, to tune 3) and he is told where he is
+	M_OPENING: ev(29, 3) + cmd(SET_FLAG, F_ARRIVED, 1, WAIT, 30)
 		+ text("You have come to a\nquiet village at the\nedge of the Empire.\nTalk to its people."),
-	M_DEMO: text("Long ago, emperors\nguarded this land from\nthe Seven Heroes.") + cmd(PAUSE, CLOSE) + ev(*EV_END_DEMO) + cmd(END),
+	M_DEMO: text("Long ago, emperors\nguarded this land.") + cmd(PAUSE, CLOSE) + ev(*EV_END_DEMO) + cmd(END),
 	M_ARRIVAL: cmd(SET_FLAG, F_ARRIVED, 1),	# Core runs it after a battle while flag 73 is 0
 	M_PAUSE: b"",	# the pause key runs event 8/9 (Core.4.cs debug_message_put): nothing to say
 	# chest: event 27 put the item id in koukan_work[16]
