@@ -23,12 +23,12 @@ public static class Player
 	static string[] held = new string[0];	// what the current line holds
 	static int holdFrames;
 	static bool thenRelease;			// a released frame follows each press
+	public static TextReader Typed;		// where more lines come from when the queue is empty
 
 	static Player()
 	{
 		Assembly.Load("Plugins");	// Unity loads every assembly of the project at start
 	}
-	public static TextReader Typed;		// where more lines come from when the queue is empty
 
 	// dotnet run --project player -- <Scene> [--frames N] [--save DIR] [--debug] [--logo-skip] < input
 	public static int Main(string[] args)
