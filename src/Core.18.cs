@@ -258,10 +258,9 @@ public partial class Core
 
 	public Core()
 	{
-		meswin[0] = new Window(0);
-		meswin[1] = new Window(1);
 		for (int i = 0; i < meswin.Length; i++)
 		{
+			meswin[i] = new Window(i);
 			meswin[i].create(Sys.img[1], 0, 0);
 		}
 		mestbl[1] = new byte[HumanName.Length];
@@ -270,14 +269,8 @@ public partial class Core
 		{
 			sdimg[i] = new ImageEfx();
 		}
-		for (int i = 0; i < sdimginfo.Length; i++)
-		{
-			sdimginfo[i] = -1;
-		}
-		for (int i = 0; i < sdimginfo2.Length; i++)
-		{
-			sdimginfo2[i] = -1;
-		}
+		Sys.memset(sdimginfo, -1, sdimginfo.Length);
+		Sys.memset(sdimginfo2, -1, sdimginfo2.Length);
 		people = new People[PEOPLE_MAX];
 		for (int i = 0; i < PEOPLE_MAX; i++)
 		{

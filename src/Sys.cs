@@ -100,7 +100,6 @@ public class Sys
 	public static BindFile[] file;
 	public const int FILE_MAX = 200;
 	public const int FILE_TABLE = 198;
-	public const int FILE_MAP = 199;
 	public static byte[] tmpbuff = new byte[0x46000];
 
 	/// <summary>
@@ -294,12 +293,11 @@ public class Sys
 	}
 
 	/// <summary>
-	/// The 8-dot font (file 168).
+	/// The 8-dot font (file 168) of the phone; here the one font of drawString.
 	/// </summary>
 	public static void drawString8(string s, int x, int y, int col)
 	{
-		cur_disp.setColor(getColor32(col));
-		cur_disp.drawString(s, x, y);
+		drawString(s, x, y, col);
 	}
 
 	/// <summary>
@@ -387,7 +385,6 @@ public class Sys
 
 	public static void clearFade()
 	{
-		m_fade_col = DGraphics.getColorOfRGB(0, 0, 0);
 		fadecnt = 100000;
 		fadestep = 0;
 		fadeflg = false;
@@ -497,7 +494,8 @@ public class Sys
 	/// <summary>
 	/// Fills the bind file slots from the data archive: slot i holds the file DataName.file_tbl[i]
 	/// (an image slot also gets its image and palette); a file that is not shipped leaves its
-	/// slot empty. 198 and 199 are the table and map resources, read entry by entry.
+	/// slot empty. 198 is the table resource, read entry by entry through its jar; 199 the map
+	/// resource, whose entries Map reads with getJarfile.
 	/// </summary>
 	public static void allStoreData()
 	{
@@ -513,7 +511,6 @@ public class Sys
 			}
 		}
 		file[FILE_TABLE].jar = new JarInflater(file[FILE_TABLE].binddata);
-		file[FILE_MAP].jar = new JarInflater(file[FILE_MAP].binddata);
 	}
 
 	//--------------------------------------------------------------------------
