@@ -19,9 +19,6 @@ public class Menu
 	public int[] menu_io = new int[16];
 	public int mwk1;
 
-	private const int SLOT_SIZE = 2533;
-	private const int SAVE_LEN = 10133;
-
 	// 画面
 	private const int PAGE_MAIN = 0;
 	private const int PAGE_PARTY = 1;
@@ -348,14 +345,15 @@ public class Menu
 	/// </summary>
 	public void _npc_set()
 	{
-		npc_set(Work.memberdata[Work.partydata[24]], menu_io[0] + menu_io[1] * 256);
+		npc_set(Work.partydata[24], menu_io[0] + menu_io[1] * 256);
 		Work.partydata[24]++;
 	}
 
-	// w を人 value の新しい仲間にする
-	private static void npc_set(int[] w, int value)
+	// 仲間 id を人 value の新しい仲間にする
+	private static void npc_set(int id, int value)
 	{
-		int i, adr;
+		int i;
+		int[] w = Work.memberdata[id];
 		System.Array.Clear(w, 0, 256);
 		for (i = 0; i < 11; i++)
 		{
@@ -365,22 +363,24 @@ public class Menu
 		{
 			w[i] = 0xFF;
 		}
-		adr = npc_data_set(w, value);
-		byte[] tbl = npc_table(w[0]);
-		w[14] = w[16] = tbl[adr + 6];
-		w[18] = w[19] = tbl[adr + 4];
-		w[22] = w[23] = tbl[adr + 7];
-		w[20] = w[21] = tbl[adr + 8];
+		npc_data_set(id, value);
+		w[14] = w[16] = npc_value(value, 6);
+		w[18] = w[19] = npc_value(value, 4);
+		w[22] = w[23] = npc_value(value, 7);
+		w[20] = w[21] = npc_value(value, 8);
 	}
 
 	// 武器ごとのレベル (35〜48: 剣 大剣 斧 棍棒 槍 小剣 弓 体術 火 水 風 土 天 冥) の元になる技能 (24〜34)
 	private static readonly int[] weapon_lev = { 24, 24, 24, 25, 26, 26, 27, 28, 29, 30, 31, 32, 33, 34 };
 
 	/// <summary>
-	/// セーブされない今の値: 武器ごとのレベルは斬・打・突・射…の技能から、今の能力 (97〜102) は素の能力 (128〜133)。
+	/// 仲間 id に人 value の表の値を読み (RSDebug.npc_data_set)、セーブされない今の値も合わせる:
+	/// 武器ごとのレベルは斬・打・突・射…の技能から、今の能力 (97〜102) は素の能力 (128〜133)。
 	/// </summary>
-	private static void status_set(int[] w)
+	private static void npc_data_set(int id, int value)
 	{
+		RSDebug.npc_data_set(id, value);
+		int[] w = Work.memberdata[id];
 		for (int i = 0; i < weapon_lev.Length; i++)
 		{
 			w[35 + i] = w[weapon_lev[i]];
@@ -391,50 +391,22 @@ public class Menu
 		}
 	}
 
-	private static byte[] npc_table(int value)
+	// 人 value の表の i バイト目 (4 LP, 6 HP, 7 WP, 8 JP の最大値)。0〜255 は npc_data (10 バイト),
+	// 256〜287 は snpc_data (43 バイト), 288〜 は new_npc_data (10 バイト)
+	private static int npc_value(int value, int i)
 	{
 		int no = value & 0x7FFF;
-		if (no >= 288) return Data.new_npc_data;
-		if (no >= 256) return Data.snpc_data;
-		return Data.npc_data;
+		if (no >= 288) return Data.new_npc_data[(no - 288) * 10 + i];
+		if (no >= 256) return Data.snpc_data[(no - 256) * 43 + i];
+		return Data.npc_data[no * 10 + i];
 	}
 
-	/// <summary>
-	/// 人の表からセーブされない値を読み (RSDebug.npc_data_set と同じ)、今の値も合わせる。0〜255 は npc_data (10 バイト),
-	/// 256〜287 は snpc_data (43 バイト), 288〜 は new_npc_data (10 バイト)。戻り値は表の位置。
-	/// </summary>
-	private static int npc_data_set(int[] w, int value)
+	// 人 value のクラス: RSDebug.npc_data_set が w[2] に置く値 (256〜287 は下位バイト + 32)
+	private static int class_of(int value)
 	{
 		int no = value & 0x7FFF;
-		int adr, st = 9;
-		byte[] tbl = npc_table(value);
-		w[0] = value;
-		w[2] = Data.get_obj_number(w);
-		if (no >= 288)
-		{
-			adr = (no - 288) * 10;
-		}
-		else if (no >= 256)
-		{
-			adr = (no - 256) * 43;
-			st = 41;
-			w[2] = (value & 0xFF) + 32;
-		}
-		else
-		{
-			adr = no * 10;
-		}
-		w[3] = tbl[adr];
-		// 1 バイトに 4 ビットずつ 2 つ、下位が先
-		for (int i = 0; i < 3; i++)
-		{
-			w[128 + i * 2] = tbl[adr + 1 + i] & 15;
-			w[129 + i * 2] = tbl[adr + 1 + i] >> 4;
-		}
-		w[103] = tbl[adr + 5];
-		w[9] = tbl[adr + st];
-		status_set(w);
-		return adr;
+		if (no >= 256 && no < 288) return (value & 0xFF) + 32;
+		return Data.get_obj_number(new int[] { value });
 	}
 
 	/// <summary>
@@ -458,22 +430,11 @@ public class Menu
 	}
 
 	/// <summary>
-	/// 持ち物か装備に mwk1 のアイテムがあれば 1。
+	/// 持ち物か装備に mwk1 のアイテムがあれば 1 (RecordAssist.ItemCheck)。
 	/// </summary>
 	public int item_have_chk()
 	{
-		for (int i = 0; i < 32; i++)
-		{
-			if (Work.partydata[33 + i * 2] == mwk1 && Work.partydata[34 + i * 2] > 0) return 1;
-		}
-		for (int n = 0; n < Work.partydata[24]; n++)
-		{
-			for (int i = 77; i < 85; i++)
-			{
-				if (Work.memberdata[n][i] == mwk1) return 1;
-			}
-		}
-		return 0;
+		return RecordAssist.ItemCheck(mwk1) ? 1 : 0;
 	}
 
 	// 3: プレイ時間を 1 フレーム進める。[1562] 時 (99 まで), [1563] 分, [1564] 秒, [1565] フレーム
@@ -597,8 +558,8 @@ public class Menu
 		for (int i = 0; i < Work.partydata[24]; i++)
 		{
 			int[] w = Work.memberdata[i];
-			int adr = npc_data_set(w, w[0]);
-			w[19] = npc_table(w[0])[adr + 4];
+			npc_data_set(i, w[0]);
+			w[19] = npc_value(w[0], 4);
 			if (w[18] > w[19]) w[18] = w[19];
 		}
 	}
@@ -627,9 +588,9 @@ public class Menu
 	public static void save(int no)
 	{
 		AutoSave.save();
-		System.Array.Copy(Work.autodata, 1, Work.savedata, 1 + no * SLOT_SIZE, SLOT_SIZE);
+		System.Array.Copy(Work.autodata, 1, Work.savedata, 1 + no * Work.SAVE_max, Work.SAVE_max);
 		Work.savedata[0] = (byte)no;
-		Sys.writeScratchpad(0, 0, Work.savedata, SAVE_LEN);
+		Sys.writeScratchpad(0, 0, Work.savedata, Work.savedata.Length);
 	}
 
 	/// <summary>
@@ -642,7 +603,7 @@ public class Menu
 		for (int i = 0; i < Work.partydata[24]; i++)
 		{
 			int[] w = Work.memberdata[i];
-			npc_data_set(w, w[0]);
+			npc_data_set(i, w[0]);
 			w[14] = w[16];
 		}
 	}
@@ -699,7 +660,7 @@ public class Menu
 	private void slot_row(int row, int no)
 	{
 		byte[] buf = (no == 4) ? Work.autodata : Work.savedata;
-		int ofs = (no == 4) ? 1 : 1 + no * SLOT_SIZE;
+		int ofs = (no == 4) ? 1 : 1 + no * Work.SAVE_max;
 		string head = (no == 4) ? msg(312) : msg(309) + " " + (no + 1);
 		row_ok[row] = slot_ok(buf, ofs);
 		if (!row_ok[row])
@@ -803,7 +764,7 @@ public class Menu
 		int[] w = Work.memberdata[0];
 		int[] worn = new int[8];
 		System.Array.Copy(w, 77, worn, 0, 8);
-		npc_set(w, 0x8000 | no);
+		npc_set(0, 0x8000 | no);
 		System.Array.Copy(worn, 0, w, 77, 8);
 		if (no < 256)
 		{
@@ -822,7 +783,7 @@ public class Menu
 	}
 
 	/// <summary>
-	/// 31: 歴代皇帝。1 ページ目は皇帝になった人 (partydata[697..] の印と今の皇帝 256/257)、
+	/// 31: 歴代皇帝。1 ページ目は皇帝になった人 (partydata[697..] の印, Core.what_emp_flag) と今の皇帝 256/257、
 	/// 続いて事績の枠ごと (partydata[729 + i * 4] の皇帝, Core.emp_save_work; 0 は空き) にその名前と koutei_mes[i]。
 	/// 枠は 729〜792 の 16。
 	/// </summary>
@@ -832,7 +793,7 @@ public class Menu
 		string s = msg(347) + "\n";
 		for (int i = 0; i < 256; i++)
 		{
-			if ((Work.partydata[697 + i / 8] & (1 << (i & 7))) != 0) s += "\n" + person_name(i);
+			if (Main.core.what_emp_flag(i) != 0) s += "\n" + person_name(i);
 		}
 		if ((Work.memberdata[0][0] & 0x7FFF) >= 256) s += "\n" + member_name(Work.memberdata[0]);
 		p.Add(s);
@@ -931,7 +892,7 @@ public class Menu
 				bool any = slot_ok(Work.autodata, 1);
 				for (i = 0; i < 4; i++)
 				{
-					any |= slot_ok(Work.savedata, 1 + i * SLOT_SIZE);
+					any |= slot_ok(Work.savedata, 1 + i * Work.SAVE_max);
 				}
 				add_row(msg(314), true);
 				add_row(msg(315), any);
@@ -989,10 +950,18 @@ public class Menu
 				for (i = 0; i < item_count; i++)
 				{
 					int no = item_slot[i];
-					npc_data_set(tmp_member[0], no);
-					add_row(((no == 256 || no == 257) ? msg(241 + no - 256) : person_name(no)) + "  " + GetClassName(tmp_member[0][2]), true);
+					add_row(((no == 256 || no == 257) ? msg(241 + no - 256) : person_name(no)) + "  " + GetClassName(class_of(no)), true);
 				}
 				break;
+			case PAGE_TEXT:
+				// 文のどこをタッチしても次のページ
+				InputManager.add_touch_rect(X0 - 20, 30, 480, 480, ROW + 0);
+				break;
+		}
+		// 行のタッチ範囲 (名前ごとに 1 つ、close で外す)
+		for (i = 0; i < row_cnt; i++)
+		{
+			InputManager.add_touch_rect(X0 - 20, 86 + i * 36, 480, 36, ROW + i);
 		}
 	}
 
@@ -1161,7 +1130,7 @@ public class Menu
 				break;
 			case PAGE_LOAD:
 				if (sel == 0) load(Work.autodata, 1);
-				else load(Work.savedata, 1 + (sel - 1) * SLOT_SIZE);
+				else load(Work.savedata, 1 + (sel - 1) * Work.SAVE_max);
 				menu_io[0] = 1;
 				end();
 				break;
@@ -1261,17 +1230,16 @@ public class Menu
 		}
 		if (page == PAGE_TEXT)
 		{
-			InputManager.add_touch_rect(X0 - 20, 30, 480, 480, ROW + 0);
 			put(text[text_no], X0, 86, COL_TEXT);
 		}
 		if (page == PAGE_WAZA) put(member_name(Work.memberdata[member]), X0 + 240, 30, COL_TEXT);
 		for (i = 0; i < row_cnt; i++)
 		{
 			y = 86 + i * 36;
-			InputManager.add_touch_rect(X0 - 20, y, 480, 36, ROW + i);
-			if (row_item(i) >= 0)
+			int id = row_item(i);
+			if (id >= 0)
 			{
-				MenuIcon.Draw(Data.item_menu_data[row_item(i)], X0 - 40, y);
+				MenuIcon.Draw(Data.item_menu_data[id], X0 - 40, y);
 			}
 			put((i == cursor ? "> " : "  ") + rows[i], X0, y, !row_ok[i] ? COL_OFF : (i == cursor) ? COL_CURSOR : COL_TEXT);
 		}

@@ -1283,7 +1283,7 @@ public class RSDebug
         }
     }
 
-    private static void npc_data_set(int memberId, int value1)
+    public static void npc_data_set(int memberId, int value1)
     {
         int[] work2 = new int[5];
         int[] work = Work.memberdata[memberId];

@@ -1662,7 +1662,7 @@ public static void BattleFlagCheck(bool isWin){
 //------------------------------------------------------------------------------
 //	アイテム所持チェック
 //------------------------------------------------------------------------------
-private static bool ItemCheck(int itemId){
+public static bool ItemCheck(int itemId){
 	// The 32 inventory slots are id/count pairs starting at partydata[33], and only the ids are
 	// compared. Equipment is 8 ids per member at memberdata[n][77..84], for partydata[24] members.
 	for (int idx = 0; idx < 32; idx++) {

@@ -38,11 +38,9 @@ Blocks of table.bin:
   Persons 256 and 257 (snpc_data rows 0 and 1) are the chosen emperor and empress (menu 27); their
   name is taken from the npc names of name_en.bin into partydata[688..695].
 """
-import os
-import re
 import struct
 
-ROOT = os.path.dirname(os.path.dirname(os.path.abspath(__file__)))
+from data_event import FONT	# Window.fonttbl as the code has it
 
 HERO = 0          # person number of the hero (class 0, colour 0; name: player_list 1)
 SWORD, VEST, POTION = 0, 96, 224
@@ -75,15 +73,6 @@ STANDARD_ITEMS = [POTION]
 SHOPS = [[SWORD, VEST, POTION]]		# shop 0 (the shopkeeper's)
 PRICES = {SWORD: 50, VEST: 40, POTION: 10}
 EMP_KINDS = [203] * 32	# every heir kind draws from the Fighter class
-
-
-def _fonttbl():
-	src = open(os.path.join(ROOT, "src", "Window.cs"), encoding="utf-8").read()
-	raw = re.search(r'public static string fonttbl = "((?:[^"\\]|\\.)*)";', src).group(1)
-	return re.sub(r'\\u([0-9a-fA-F]{4})|\\(.)', lambda m: chr(int(m.group(1), 16)) if m.group(1) else m.group(2), raw)
-
-
-FONT = _fonttbl()
 
 
 def glyphs(s, width):
@@ -159,6 +148,7 @@ def bits(codes):
 	return bytes(out)
 
 
+SHOP_DATA, SHOP_ITEM = shops()
 BLOCKS = {
 	"npc_data": npc_data(),
 	"snpc_data": snpc_data(),
@@ -166,8 +156,8 @@ BLOCKS = {
 	"standard_item_bit": bits(STANDARD_ITEMS),
 	"standard_waza_bit": bits(TECHNIQUES),
 	"item_menu_data": bytes(ITEMS[n][1] if n in ITEMS else 0 for n in range(256)),
-	"shop_data": shops()[0],
-	"shop_item": shops()[1],
+	"shop_data": SHOP_DATA,
+	"shop_item": SHOP_ITEM,
 	"item_value": struct.pack("<256H", *(PRICES.get(n, 0) for n in range(256))),
 	"emp_kind_0": bytes(EMP_KINDS),
 	"emp_kind_tbl": bytes(288),
