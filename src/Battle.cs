@@ -59,11 +59,11 @@ public class Battle
 	public int boss_act;
 	public int monster_now;
 
-	public const int WEAPON_LEN = 4;
-	public const int MONSTER_LEN = 5;
-	public const int ACT_LEN = 12;
-	public const int FORMATION_LEN = 16;
-	public const int SP_BATTLE_LEN = 6;
+	const int WEAPON_LEN = 4;
+	const int MONSTER_LEN = 5;
+	const int ACT_LEN = 12;
+	const int FORMATION_LEN = 16;
+	const int SP_BATTLE_LEN = 6;
 
 	// Without a weapon (slot 255) a member hits with bare hands: wrestling, power 1, never missing.
 	const int BARE_POWER = 1;
@@ -101,7 +101,6 @@ public class Battle
 	int first;
 	int round;
 	int rank;
-	int bgm_no;
 	int no_escape;
 	int cmd_member;
 	int cmd_cursor;
@@ -116,11 +115,11 @@ public class Battle
 		int[] types = new int[10];
 		int n = 0;
 		int i;
+		int bgm_no = BGM_BATTLE;
 
 		Sys.memset(mbox, 0, mbox.Length);
 		event_flag = 0;
 		boss_act = 0;
-		bgm_no = BGM_BATTLE;
 		no_escape = 0;
 		rank = get_rank(Work.getBattleCount());
 		if (event_kind != 0)

@@ -53,7 +53,7 @@ public class Map
 		scrtbl = new int[b.Length / 2];
 		for (int i = 0; i < scrtbl.Length; i++)
 		{
-			scrtbl[i] = (b[i * 2] & 255) + (b[i * 2 + 1] & 255) * 256;
+			scrtbl[i] = Sys.getWord(b, i * 2);
 		}
 		scrpack = readJarfile("scrpack");
 		map_attribute = readJarfile("map_attribute");
@@ -87,17 +87,6 @@ public class Map
 	}
 
 	/// <summary>
-	/// 新フィールド初期化: clears the per-map scroll and unpacking state.
-	/// </summary>
-	public void reset()
-	{
-		mapx[0] = mapx[1] = 0;
-		mapy[0] = mapy[1] = 0;
-		counter_tenkai = 0;
-		work_b2 = 0;
-	}
-
-	/// <summary>
 	/// Unpacks one layer stream that starts at scrpack[ptr] into Sys.tmpbuff[0..0x1000), the 64 x 64
 	/// cells row by row, and returns where the next stream starts. A byte is one cell, except that a
 	/// byte equal to in_tenkai or out_tenkai (the layer's two fill codes) is followed by a count byte
@@ -121,6 +110,12 @@ public class Map
 			counter_tenkai--;
 		}
 		return ptr;
+	}
+
+	// 新フィールド初期化: nothing to clear. mapx/mapy are only written (by Core.draw), and
+	// map_tenkai zeroes counter_tenkai and work_b2 itself before each layer.
+	public void reset()
+	{
 	}
 
 	// m_bg_map draws the field each frame from its own tiles, chests, doors and colour
@@ -209,7 +204,7 @@ public class Map
 		/// </summary>
 		public void set(int no)
 		{
-			pos = (data[2 + no * 4] & 255) + (data[3 + no * 4] & 255) * 0x100 + (data[4 + no * 4] & 255) * 0x10000 + (data[5 + no * 4] & 255) * 0x1000000;
+			pos = Sys.getWord(data, 2 + no * 4) + Sys.getWord(data, 4 + no * 4) * 0x10000;
 			id = word();
 			type = word();
 			chip = word();
@@ -237,7 +232,7 @@ public class Map
 
 		private int word()
 		{
-			int v = (data[pos] & 255) + (data[pos + 1] & 255) * 256;
+			int v = Sys.getWord(data, pos);
 			pos += 2;
 			return v;
 		}

@@ -9,9 +9,8 @@ public class BattleTests
 	static void ToBattle()
 	{
 		Harness.NewGame();
-		foreach (string key in new[] { "Down", "Down", "Right", "Right", "Right", "Right" }) {
-			Harness.Type(key + " 2", "wait 20");
-		}
+		Harness.Walk(34, 32);
+		Harness.Step("Right");
 		Assert.True(Player.RunUntil(() => Main.core.battle_flg != 0 && Main.core.battle_proc[1] == 110 && !Sys.fadeflg, 600), "no battle");
 		Harness.Type("wait 1");	// the commands open the frame after the fade
 	}

@@ -4,20 +4,16 @@ using Xunit;
 [Collection("game")]
 public class MapTests
 {
-	static void Walk(string key, int cells)
-	{
-		for (int i = 0; i < cells; i++) Harness.Type(key + " 2", "wait 20");
-	}
-
 	[Fact]
 	public void TheHeroWalksACellAtATimeUntilAWall()
 	{
 		Harness.NewGame();
 		Assert.Equal(12, Main.map.mapno);
 		Assert.Equal((31, 30), (Harness.X, Harness.Y));
-		Walk("Left", 1);
+		Harness.Step("Left");
 		Assert.Equal((30, 30), (Harness.X, Harness.Y));
-		Walk("Left", 8);
+		Harness.Walk(24, 30);
+		Harness.Step("Left");	// into the wall
 		Assert.Equal((24, 30), (Harness.X, Harness.Y));
 		Assert.True(Main.map.m_bg_map.isWall(23, 30));
 		// Core rewrote the chest's cell from the chip attributes Map gave it: still solid.
@@ -28,7 +24,7 @@ public class MapTests
 	public void WalkingOntoTheExitFadesToTheNextMapAndAutoSaves()
 	{
 		Harness.NewGame();
-		Walk("Down", 4);
+		Harness.Walk(31, 34);
 		bool faded = false;
 		Harness.Type("Down 2");
 		Assert.True(Player.RunUntil(() => (faded |= Sys.fadeflg) && Main.map.mapno == 13 && Main.core.mapchgflg == 0 && !Sys.fadeflg && !AutoSave.m_IsAutoSave, 300));

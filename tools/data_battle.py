@@ -32,11 +32,9 @@ The content: monster type 0 (the main monster: 30 HP) and type 1 (the sub monste
 """
 import struct, zlib
 
+from data_map import chunk, gif, u16s
+
 MONSTER_TYPES = 333
-
-
-def u16(v):
-	return struct.pack("<H", v)
 
 
 # Every weapon code is the one shipped sword: kind 0 (sword), power 14, hit 100 %, effect 0.
@@ -45,18 +43,18 @@ armor_data = bytes(96 * 12)
 shield_data = bytes(64 * 3)
 
 # {hp, defence, agility, mon_act record}; types past 1 repeat type 1 (only the debug menus pick them).
-MAIN = u16(30) + bytes([2, 3, 0])
-SUB = u16(12) + bytes([1, 2, 1])
+MAIN = u16s(30) + bytes([2, 3, 0])
+SUB = u16s(12) + bytes([1, 2, 1])
 monster_data = MAIN + SUB * (MONSTER_TYPES - 1)
 # Record 0 (main monster): four blows of power 4, hit 75 %; record 1 (sub): power 3, hit 60 %.
 mon_act = bytes([0, 4, 75]) * 4 + bytes([1, 3, 60]) * 4
 mon_size = bytes([4, 4]) * MONSTER_TYPES
 
 # Groups 0 and 1 (0 is what a map without battle info gives).
-main_mon_order = u16(0) * 16
-sub_mon_order = u16(1) * 16
+main_mon_order = u16s(0) * 16
+sub_mon_order = u16s(1) * 16
 # Formation 0: one main monster; formation 1: two sub monsters.
-formation_data = (bytes([1]) + u16(0)).ljust(16, b"\0") + (bytes([2]) + u16(1) * 2).ljust(16, b"\0")
+formation_data = (bytes([1]) + u16s(0)).ljust(16, b"\0") + (bytes([2]) + u16s(1, 1)).ljust(16, b"\0")
 
 GRID = [(3, 6), (8, 6), (13, 6), (3, 11), (8, 11), (13, 11), (3, 16), (8, 16), (13, 16), (8, 1)]
 ARRANGE = {1: [(8, 11)], 2: [(4, 11), (11, 11)], 3: [(8, 6), (4, 14), (12, 14)]}
@@ -72,25 +70,20 @@ sp_battle = bytes([0, 0, 0, 0, 13, 0]) + bytes([1, 0, 0, 0, 13, 0])
 
 battle_bin = b"\0"
 for i in range(230):
-	chunk = bytes([0, 0]) * MONSTER_TYPES if i == 1 else b""
-	battle_bin += struct.pack("<I", len(chunk)) + chunk
+	records = bytes([0, 0]) * MONSTER_TYPES if i == 1 else b""
+	battle_bin += struct.pack("<I", len(records)) + records
 
 EFFECTS = 560
-efe_anm = u16(EFFECTS * 2) * EFFECTS + b"\0"
-
-
-def chunk(cid, data):
-	return cid + struct.pack("<I", len(data)) + data
-
+efe_anm = u16s(EFFECTS * 2) * EFFECTS + b"\0"
 
 # One animation "wait" whose chunks (one frame of no poly, then the 0 id that ends the walk) sit
 # inside the SANM chunk, so the outer walk skips them.
 def blank_ssb():
-	head = chunk(b"SVTX", struct.pack("<i", 0)) + chunk(b"STEX", struct.pack("<i", 0)) + chunk(b"SMTL", struct.pack("<i", 0))
+	head = chunk("SVTX", struct.pack("<i", 0)) + chunk("STEX", struct.pack("<i", 0)) + chunk("SMTL", struct.pack("<i", 0))
 	name = b"wait\0"
 	anim_pos = len(head) + 8 + 4 + len(name) + 4
-	anim = chunk(b"SFRM", struct.pack("<ii", 1, 0)) + struct.pack("<I", 0)
-	sanm = chunk(b"SANM", struct.pack("<i", 1) + name + struct.pack("<i", anim_pos) + anim)
+	anim = chunk("SFRM", struct.pack("<ii", 1, 0)) + struct.pack("<I", 0)
+	sanm = chunk("SANM", struct.pack("<i", 1) + name + struct.pack("<i", anim_pos) + anim)
 	return head + sanm + struct.pack("<I", 0)
 
 
@@ -99,12 +92,6 @@ def blank_png():
 		return struct.pack(">I", len(data)) + kind + data + struct.pack(">I", zlib.crc32(kind + data))
 	return (b"\x89PNG\r\n\x1a\n" + part(b"IHDR", struct.pack(">IIBBBBB", 1, 1, 8, 6, 0, 0, 0))
 		+ part(b"IDAT", zlib.compress(b"\0\0\0\0\0")) + part(b"IEND", b""))
-
-
-# 1x1 pixel of colour 0, 16 grey colours; LZW (code size 5): clear 16, pixel 0, end 17.
-def blank_gif():
-	return (b"GIF89a" + struct.pack("<HHBBB", 1, 1, 0x83, 0, 0) + bytes([128] * 48)
-		+ b"\x2c" + struct.pack("<HHHHB", 0, 0, 1, 1, 0) + bytes([4, 2, 0x10, 0x44, 0]) + b"\x3b")
 
 
 BLOCKS = {
@@ -137,7 +124,7 @@ FILES = {
 	"monster/m266.ssb": blank_ssb(),
 	"effect/hosei.ssb": blank_ssb(),
 	"etc/kage.png": blank_png(),
-	"168.gif": blank_gif(),
+	"168.gif": gif(1, 1, 16),
 }
 for i in range(5):
 	FILES["etc/dot_mask%d.png" % i] = blank_png()

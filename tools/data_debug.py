@@ -25,13 +25,10 @@ SSObject file (SSObject.Load; chunks of a 4-byte id, u32 size, data; little-endi
         inside SANM: SFRM i32 frames, per frame i32 polys, per poly (i32 quads = 1, i32 material,
         4 x i32 vertex index); then a 0 id ends the walk.
 """
-import os, struct, sys
+import struct
 
-sys.dont_write_bytecode = True
-
-sys.path.insert(0, os.path.dirname(os.path.abspath(__file__)))
 from data_battle import blank_ssb
-from data_map import gif
+from data_map import chunk, cstr, gif
 
 EFFECTS = ["sample"]
 
@@ -45,16 +42,12 @@ PARTS.update({
 })
 
 
-def chunk(cid, data):
-	return cid + struct.pack("<I", len(data)) + data
-
-
 def parts_ssb(parts, texture):
 	names = list(parts)
 	dic, offsets = b"", []
 	for n in names:
 		offsets.append(len(dic))
-		dic += n.encode() + b"\0"
+		dic += cstr(n)
 	vtx = b""
 	for n in names:
 		x, y, w, h = parts[n]
@@ -62,14 +55,14 @@ def parts_ssb(parts, texture):
 			vtx += struct.pack("<4f", cx - 480, 270 - cy, 0, 0)
 	tex = [texture] if names else []
 	mtl = b"".join(struct.pack("<ihBBhhfI", 0, 1, 0, 0, i, offsets[i], 0, 0xFFFFFFFF) for i in range(len(names)))
-	head = (chunk(b"SDIC", dic) + chunk(b"SVTX", struct.pack("<i", 4 * len(names)) + vtx)
-		+ chunk(b"STEX", struct.pack("<i", len(tex)) + b"".join(t.encode() + b"\0" for t in tex))
-		+ chunk(b"SMTL", struct.pack("<i", len(names)) + mtl))
+	head = (chunk("SDIC", dic) + chunk("SVTX", struct.pack("<i", 4 * len(names)) + vtx)
+		+ chunk("STEX", struct.pack("<i", len(tex)) + b"".join(cstr(t) for t in tex))
+		+ chunk("SMTL", struct.pack("<i", len(names)) + mtl))
 	polys = b"".join(struct.pack("<6i", 1, i, 4 * i, 4 * i + 1, 4 * i + 2, 4 * i + 3) for i in range(len(names)))
-	anim = chunk(b"SFRM", struct.pack("<ii", 1, len(names)) + polys) + struct.pack("<I", 0)
-	name = b"anime_1\0"
+	anim = chunk("SFRM", struct.pack("<ii", 1, len(names)) + polys) + struct.pack("<I", 0)
+	name = cstr("anime_1")
 	anim_pos = len(head) + 8 + 4 + len(name) + 4
-	return head + chunk(b"SANM", struct.pack("<i", 1) + name + struct.pack("<i", anim_pos) + anim) + struct.pack("<I", 0)
+	return head + chunk("SANM", struct.pack("<i", 1) + name + struct.pack("<i", anim_pos) + anim) + struct.pack("<I", 0)
 
 
 FILES = {

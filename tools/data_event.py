@@ -37,9 +37,12 @@ etc/story_record.bin (RecordData.Init): chunks [4-byte id][u32 LE size][data], e
 """
 import os, re, struct
 
+from data_debug import parts_ssb
+from data_map import chunk
+
 ROOT = os.path.dirname(os.path.dirname(os.path.abspath(__file__)))
 
-# ---- ids shared with the other areas (see /work/notes/CONTENT.md) ----
+# ---- ids shared with the other areas (tools/data_menu.py, data_battle.py, data_map.py) ----
 CHEST_ITEM = 224      # Menu: the Potion (koukan_work[16] -> item_menu sheet id+1)
 SHOP_NO = 0           # Menu: shop number for menu 17 (menu_io[0])
 FIGHT_BATTLE = 1      # Battle: special battle 1 (event 25), the fighter's battle
@@ -223,10 +226,6 @@ def move_data():
 	return struct.pack("<256H", *([0x2D06 + 512] * 256)) + stand
 
 
-def chunk(cid, data):
-	return cid.encode() + struct.pack("<I", len(data)) + data
-
-
 # story record: hint id -> (record index, record bit 1-8, text id), and message -> hint
 HINTS = {1: (1, 1, 1), 2: (1, 2, 2), 3: (0, 1, 3)}
 NOTED = {M_ELDER_YES: 1, M_ELDER_NO: 2, M_OPENING: 3}
@@ -239,18 +238,9 @@ def story_record():
 	return chunk("HTBL", h) + chunk("STBL", s) + b"\0\0\0\0"
 
 
-def blank_ssb(anim):
-	"""A SpriteStudio file with no parts and one empty animation (SSObject.Load)."""
-	head = chunk("SDIC", b"") + b"".join(chunk(c, struct.pack("<i", 0)) for c in ("SVTX", "STEX", "SMTL"))
-	name = anim.encode() + b"\0"
-	pos = len(head) + 8 + 4 + len(name) + 4
-	return head + chunk("SANM", struct.pack("<i", 1) + name + struct.pack("<i", pos)
-		+ chunk("SFRM", struct.pack("<ii", 1, 0)) + b"\0\0\0\0") + b"\0\0\0\0"
-
-
 FILES = {
 	"script_en.bin": script(),
-	"menu/sspj/okuri.ssb": blank_ssb("anime_1"),	# the message window's page cursor (Window.drawCursor2)
+	"menu/sspj/okuri.ssb": parts_ssb({}, None),	# the message window's page cursor (Window.drawCursor2): no parts
 	"move_data_tbl.bin": move_data(),
 	"etc/story_record.bin": story_record(),
 }

@@ -42,7 +42,7 @@ HD map files (BgMap, chunk files: 4 ASCII id, u32 size, data):
   NNN.gif: field character sheets (Sys.file[NNN], slot Data.sd_tbl[obj * 2]) of the hero and
                   the map's people: 104 x 52 dots, a 16-colour global table (ImageEfx patches it).
 
-Shipped maps (ids in /work/notes/CONTENT.md):
+Shipped maps:
   12 "start": room x 24..38, y 24..34; the hero starts at (31, 30) (jump 0x3FF); exit (31, 35)
      -> jump 1; the sealed gate (39, 30); the people, the chest (35, 26) and the monster
      (35, 32) below.
@@ -165,7 +165,7 @@ MAPS = [
 		events=[((31, 35), jump_event(1)), ((39, 30), 0x4800)],
 		people=[
 			# (x, y, direction, object, event word, talk/touch, flag, range); the event words
-			# are Events' message scripts (CONTENT.md)
+			# are Events' message scripts (tools/data_event.py)
 			(27, 27, 0, PERSON, 0x0100, TALK) + ALWAYS,   # elder
 			(35, 32, 0, MONSTER, 0x0A00, TOUCH, 250, 0),  # monster: gone once flag 250 is set
 			(28, 32, 3, PERSON, 0x4400, TALK) + ALWAYS,   # fighter

@@ -6,8 +6,12 @@ Each area module (tools/data_*.py) defines
   BLOCKS: {name: bytes} for blocks of table.bin / new_contens.bin (names as in Data.init),
   FILES:  {path under data/: bytes} for whole files.
 A block that no module defines is written empty. The made files are committed beside this maker.
+The modules are imported by name (tools/ is this script's folder), so one that takes another's
+helpers shares the loaded module.
 """
-import glob, importlib.util, os, struct, sys
+import glob, importlib, os, struct, sys
+
+sys.dont_write_bytecode = True
 
 ROOT = os.path.dirname(os.path.dirname(os.path.abspath(__file__)))
 OUT = os.path.join(ROOT, "Assets", "StreamingAssets", "data")
@@ -41,9 +45,7 @@ def chain(names, blocks):
 def main():
 	blocks, files = {}, {}
 	for path in sorted(glob.glob(os.path.join(ROOT, "tools", "data_*.py"))):
-		spec = importlib.util.spec_from_file_location(os.path.basename(path)[:-3], path)
-		mod = importlib.util.module_from_spec(spec)
-		spec.loader.exec_module(mod)
+		mod = importlib.import_module(os.path.basename(path)[:-3])
 		for src, dst in ((getattr(mod, "BLOCKS", {}), blocks), (getattr(mod, "FILES", {}), files)):
 			for k, v in src.items():
 				if k in dst:
