@@ -13,9 +13,8 @@ public static class Player
 	public static readonly string[] Scenes = { "GameMain", "Boot", "Simple", "SoundPluginTest", "test_sound", "test_tk" };
 	static readonly string[] Buttons = { "Down", "Right", "Left", "Up", "Circle", "Cross", "Square", "Triangle", "Start", "Select", "LB", "RB" };
 	public const int FrameRate = 30;
-	public static string Scene;			// the scene running now
 	public static string LeftFor;		// a scene asked for that the project does not hold
-	public static bool Quit;			// Application.Quit() was called
+	public static bool Quit;			// Application.Quit() was called, or "quit" typed
 	public static int FrameCount;
 	public static readonly List<Exception> Errors = new List<Exception>();
 	static readonly HashSet<MonoBehaviour> started = new HashSet<MonoBehaviour>();
@@ -23,7 +22,7 @@ public static class Player
 	static string[] held = new string[0];	// what the current line holds
 	static int holdFrames;
 	static bool thenRelease;			// a released frame follows each press
-	public static TextReader Typed;		// where more lines come from when the queue is empty
+	static TextReader input;			// where more lines come from when the queue is empty
 
 	static Player()
 	{
@@ -48,7 +47,7 @@ public static class Player
 			Console.Error.WriteLine("usage: player <" + string.Join("|", Scenes) + "> [--frames N] [--save DIR] [--debug] [--logo-skip] < input");
 			return 2;
 		}
-		Typed = Console.In;
+		input = Console.In;
 		Load(scene);
 		while (!Quit && LeftFor == null && (frames < 0 ? HasInput() : FrameCount < frames)) {
 			Frame();
@@ -64,7 +63,6 @@ public static class Player
 			if (go != null && go.transform.parent == null) UnityEngine.Object.Destroy(go);
 		}
 		started.Clear();
-		Scene = scene;
 		LeftFor = null;
 		Console.WriteLine("[player] scene " + scene);
 		new GameObject("Main Camera").AddComponent<Camera>();
@@ -98,15 +96,15 @@ public static class Player
 
 	static bool HasInput()
 	{
-		if (holdFrames > 0 || lines.Count > 0) return true;
-		string l = Typed == null ? null : Typed.ReadLine();
+		if (Pending) return true;
+		string l = input == null ? null : input.ReadLine();
 		if (l == null) return false;
 		lines.Enqueue(l);
 		return true;
 	}
 
-	// One frame: the input of this frame, then Awake and Start for new components, Update, OnGUI
-	// and OnPostRender, then the scene change or quit that the frame asked for.
+	// One frame: the input of this frame, then Awake and Start for new components, Update, OnGUI,
+	// OnPreRender and OnPostRender, then the scene change or quit that the frame asked for.
 	public static void Frame()
 	{
 		while (holdFrames == 0 && HasInput()) {
@@ -151,8 +149,7 @@ public static class Player
 		Send(all, "OnPreRender");
 		Send(all, "OnPostRender");
 		FrameCount++;
-		bool additive;
-		string level = Application.HostTakeLevelRequest(out additive);
+		string level = Application.HostTakeLevelRequest();
 		if (level != null) {
 			if (Scenes.Contains(level)) Load(level);
 			else { LeftFor = level; Console.WriteLine("[player] scene change to " + level + " (not in the project)"); }

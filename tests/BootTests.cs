@@ -84,12 +84,8 @@ public class BootTests
 		Harness.Type("Escape");
 		Player.Frame();
 		UnityAndroidDialog.Press(1);
-		try {
-			for (int i = 0; i < 10; i++) Player.Frame();
-			Assert.False(Player.Quit);
-			Assert.True(Player.RunUntil(() => Player.Quit, 30));
-		} finally {
-			Application.HostQuitRequested = false;	// the next test's game runs on
-		}
+		for (int i = 0; i < 10; i++) Player.Frame();
+		Assert.False(Player.Quit);
+		Assert.True(Player.RunUntil(() => Player.Quit, 30));
 	}
 }

@@ -17,7 +17,7 @@ public static class Harness
 			Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", SaveDir);
 		}
 		Player.Errors.Clear();
-		Player.Quit = false;
+		Player.Quit = UnityEngine.Application.HostQuitRequested = false;
 		Player.Load(scene);
 	}
 

@@ -40,6 +40,17 @@ public class SysTests
 		Assert.Equal(0, Sys.key[3]);
 	}
 
+	// The frames a fade runs until it ends (one more than 11 when it overruns).
+	static int FadeFrames()
+	{
+		int frames = 0;
+		while (Sys.fadeflg && frames <= 11) {
+			Sys.syncFade();
+			frames++;
+		}
+		return frames;
+	}
+
 	[Fact]
 	public void FadeOutThenInRunsToTheEnd()
 	{
@@ -49,25 +60,13 @@ public class SysTests
 		// 350 ms at 33 ms a frame is 11 frames each way.
 		Sys.setFade(350);
 		Assert.True(Sys.fadeflg);
-		int frames = 0;
-		while (Sys.fadeflg) {
-			Sys.syncFade();
-			frames++;
-			Assert.True(frames <= 11);
-		}
-		Assert.Equal(11, frames);
+		Assert.Equal(11, FadeFrames());
 		Assert.True(Sys.fadedisp);
 		Sys.syncFade();
 		Assert.True(Sys.fadedisp);
 
 		Sys.setFade(-350);
-		frames = 0;
-		while (Sys.fadeflg) {
-			Sys.syncFade();
-			frames++;
-			Assert.True(frames <= 11);
-		}
-		Assert.Equal(11, frames);
+		Assert.Equal(11, FadeFrames());
 		Assert.False(Sys.fadedisp);
 	}
 

@@ -11,7 +11,7 @@ public class GooglePlayDownloader
 {
 	const float DownloadSeconds = 3f;
 
-	// The download, for the player to show: running, and how far (0 to 1).
+	// The download: running, and how far (0 to 1).
 	public static bool downloading;
 	public static float progress;
 	static float started;

@@ -13,11 +13,10 @@ namespace unity.plugins.dialog
 		static string positiveLabel = "OK";
 		static string negativeLabel = "Cancel";
 
-		// The open dialog, for the player to show: title (may be null), message, button labels
-		// (positive first; type 0 has only the positive button).
+		// The open dialog: its title (may be null) and button labels (positive first; type 0 has
+		// only the positive button). ShowDialog logs it with its message.
 		public static bool IsOpen;
 		public static string Title;
-		public static string Message;
 		public static string[] Buttons;
 
 		public static void SetButtonLabel(string positive)
@@ -39,7 +38,6 @@ namespace unity.plugins.dialog
 		public static void ShowDialog(string title, string message, int type)
 		{
 			Title = title;
-			Message = message;
 			Buttons = type == 0 ? new string[] { positiveLabel } : new string[] { positiveLabel, negativeLabel };
 			IsOpen = true;
 			UnityEngine.Debug.Log("[dialog] " + title + ": " + message + " [" + string.Join("/", Buttons) + "]");

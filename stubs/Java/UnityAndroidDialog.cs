@@ -1,23 +1,16 @@
 // Stands in for the Java class com.evvator.unityandroidaccessor.UnityAndroidDialog, the yes/no
 // dialog ApplicationQuit opens. m_result is -1 before any dialog, 0 while it waits, 1 for yes and
-// 2 for no; the player presses the buttons with Press.
+// 2 for no; the player presses the buttons of the open dialog with Press.
 namespace com.evvator.unityandroidaccessor
 {
 	public class UnityAndroidDialog
 	{
 		public static int m_result = -1;
 
-		// The open dialog, for the player to show: title, message, button labels (yes, no).
 		public static bool IsOpen;
-		public static string Title;
-		public static string Message;
-		public static string[] Buttons;
 
 		public static void ShowDialog(string title, string message, string yes, string no)
 		{
-			Title = title;
-			Message = message;
-			Buttons = new string[] { yes, no };
 			IsOpen = true;
 			m_result = 0;
 			UnityEngine.Debug.Log("[dialog] " + title + ": " + message + " [" + yes + "/" + no + "]");

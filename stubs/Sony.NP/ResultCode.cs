@@ -6,5 +6,13 @@ namespace Sony.NP
 		public string className;
 		public ErrorCode lastError = ErrorCode.NP_OK;
 		public int lastErrorSCE;
+
+		// What a service reports when it has had no error.
+		internal void NoError(string service)
+		{
+			className = service;
+			lastError = ErrorCode.NP_OK;
+			lastErrorSCE = 0;
+		}
 	}
 }

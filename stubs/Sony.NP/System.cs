@@ -6,9 +6,7 @@ namespace Sony.NP
 	{
 		public static void GetLastConnectionError(ref ResultCode rc)
 		{
-			rc.className = "System";
-			rc.lastError = ErrorCode.NP_OK;
-			rc.lastErrorSCE = 0;
+			rc.NoError("System");
 		}
 	}
 }

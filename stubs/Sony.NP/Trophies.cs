@@ -114,9 +114,7 @@ namespace Sony.NP
 
 		public static void GetLastError(ref ResultCode rc)
 		{
-			rc.className = "Trophies";
-			rc.lastError = ErrorCode.NP_OK;
-			rc.lastErrorSCE = 0;
+			rc.NoError("Trophies");
 		}
 
 		public static GameInfo GetCachedGameInfo()

@@ -6,9 +6,7 @@ namespace Sony.NP
 	{
 		public static void GetLastSignInError(ref ResultCode rc)
 		{
-			rc.className = "User";
-			rc.lastError = ErrorCode.NP_OK;
-			rc.lastErrorSCE = 0;
+			rc.NoError("User");
 		}
 	}
 }

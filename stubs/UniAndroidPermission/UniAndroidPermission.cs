@@ -9,9 +9,9 @@ public class UniAndroidPermission
 {
 	static readonly List<AndroidPermission> granted = new List<AndroidPermission>();
 
-	// The open prompt, for the player to show.
+	// The open prompt, which the player answers.
 	public static bool IsAsking;
-	public static AndroidPermission Asked;
+	static AndroidPermission asked;
 	static Action onAllow;
 	static Action onDeny;
 
@@ -22,7 +22,7 @@ public class UniAndroidPermission
 
 	public static void RequestPremission(AndroidPermission permission, Action onAllow = null, Action onDeny = null)
 	{
-		Asked = permission;
+		asked = permission;
 		UniAndroidPermission.onAllow = onAllow;
 		UniAndroidPermission.onDeny = onDeny;
 		IsAsking = true;
@@ -37,9 +37,9 @@ public class UniAndroidPermission
 			return;
 		}
 		IsAsking = false;
-		if (allow && !granted.Contains(Asked))
+		if (allow && !granted.Contains(asked))
 		{
-			granted.Add(Asked);
+			granted.Add(asked);
 		}
 		Action callback = allow ? onAllow : onDeny;
 		if (callback != null)

@@ -1,23 +1,17 @@
 // The plain stand-in for Unity's engine: the Java bridge, reaching C# stand-ins of the Java classes by their full names.
 using System;
 using System.Reflection;
-using System.Threading;
 
 namespace UnityEngine
 {
-	public class AndroidJavaException : Exception
-	{
-		public AndroidJavaException(string message) : base(message) { }
-	}
-
 	// A Java object is a C# object; a Java class is the C# type whose full name is the Java class
 	// name (nested classes as Outer$Inner), looked up among the loaded assemblies.
 	public class AndroidJavaObject : IDisposable
 	{
 		static int lastHandle;
 
-		internal Type type;
-		internal object instance;
+		readonly Type type;
+		readonly object instance;
 		IntPtr handle;
 
 		internal AndroidJavaObject(Type type, object instance)
@@ -35,7 +29,7 @@ namespace UnityEngine
 					return t;
 				}
 			}
-			throw new AndroidJavaException("java.lang.ClassNotFoundException: " + className);
+			throw new TypeLoadException("java.lang.ClassNotFoundException: " + className);
 		}
 
 		public void CallStatic(string methodName, params object[] args) { Invoke(methodName, true, args); }
@@ -43,101 +37,59 @@ namespace UnityEngine
 		public void Call(string methodName, params object[] args) { Invoke(methodName, false, args); }
 		public T Call<T>(string methodName, params object[] args) { return Convert<T>(Invoke(methodName, false, args)); }
 
+		// A static field of the class.
 		public T GetStatic<T>(string fieldName)
 		{
-			const BindingFlags flags = BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.FlattenHierarchy;
-			FieldInfo f = type.GetField(fieldName, flags);
-			if (f != null) {
-				return Convert<T>(f.GetValue(null));
+			FieldInfo f = type.GetField(fieldName, BindingFlags.Static | BindingFlags.Public);
+			if (f == null) {
+				throw new MissingFieldException("java.lang.NoSuchFieldError: " + type.FullName + "." + fieldName);
 			}
-			PropertyInfo p = type.GetProperty(fieldName, flags);
-			if (p != null) {
-				return Convert<T>(p.GetValue(null));
-			}
-			throw new AndroidJavaException("java.lang.NoSuchFieldError: " + type.FullName + "." + fieldName);
+			return Convert<T>(f.GetValue(null));
 		}
 
 		public IntPtr GetRawObject()
 		{
 			if (handle == IntPtr.Zero) {
-				handle = new IntPtr(Interlocked.Increment(ref lastHandle));
+				handle = new IntPtr(++lastHandle);
 			}
 			return handle;
 		}
 
 		public void Dispose() { }
 
+		// The public method of that name whose parameters take the arguments (the callers pass
+		// strings, ints and nulls, so an overload is told by its count and types).
 		object Invoke(string methodName, bool isStatic, object[] args)
 		{
-			args = args ?? new object[0];
-			if (!isStatic && instance == null) {
-				throw new AndroidJavaException("java.lang.NullPointerException: " + methodName);
-			}
-			BindingFlags flags = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.FlattenHierarchy
-				| (isStatic ? BindingFlags.Static : BindingFlags.Instance);
 			Type t = isStatic ? type : instance.GetType();
-			foreach (bool ignoreCase in new[] { false, true }) {
-				foreach (MethodInfo m in t.GetMethods(flags)) {
-					if (!string.Equals(m.Name, methodName, ignoreCase ? StringComparison.OrdinalIgnoreCase : StringComparison.Ordinal)) {
-						continue;
-					}
-					object[] converted = Match(m.GetParameters(), args);
-					if (converted == null) {
-						continue;
-					}
-					try {
-						return m.Invoke(isStatic ? null : instance, converted);
-					} catch (TargetInvocationException e) {
-						throw new AndroidJavaException(e.InnerException.GetType().FullName + ": " + e.InnerException.Message);
-					}
+			foreach (MethodInfo m in t.GetMethods(BindingFlags.Public | (isStatic ? BindingFlags.Static : BindingFlags.Instance))) {
+				if (m.Name == methodName && Takes(m.GetParameters(), args)) {
+					return m.Invoke(instance, args);
 				}
 			}
-			throw new AndroidJavaException("java.lang.NoSuchMethodError: " + t.FullName + "." + methodName);
+			throw new MissingMethodException("java.lang.NoSuchMethodError: " + t.FullName + "." + methodName);
 		}
 
-		static object[] Match(ParameterInfo[] ps, object[] args)
+		static bool Takes(ParameterInfo[] ps, object[] args)
 		{
 			if (ps.Length != args.Length) {
-				return null;
+				return false;
 			}
-			object[] result = new object[args.Length];
 			for (int i = 0; i < args.Length; i++) {
-				Type pt = ps[i].ParameterType;
-				object a = args[i];
-				AndroidJavaObject wrapped = a as AndroidJavaObject;
-				if (wrapped != null && !pt.IsInstanceOfType(wrapped)) {
-					a = wrapped.instance;
+				if (args[i] == null ? ps[i].ParameterType.IsValueType : !ps[i].ParameterType.IsInstanceOfType(args[i])) {
+					return false;
 				}
-				if (a == null) {
-					if (pt.IsValueType) {
-						return null;
-					}
-				} else if (!pt.IsInstanceOfType(a)) {
-					if (!pt.IsPrimitive || !a.GetType().IsPrimitive) {
-						return null;
-					}
-					a = System.Convert.ChangeType(a, pt);
-				}
-				result[i] = a;
 			}
-			return result;
+			return true;
 		}
 
+		// A Java object comes back wrapped; a value (bool, int) as it is.
 		static T Convert<T>(object value)
 		{
-			if (value == null) {
-				return default(T);
-			}
 			if (value is T) {
 				return (T)value;
 			}
-			if (typeof(T) == typeof(AndroidJavaObject)) {
-				return (T)(object)new AndroidJavaObject(value.GetType(), value);
-			}
-			if (typeof(T) == typeof(string)) {
-				return (T)(object)value.ToString();
-			}
-			return (T)System.Convert.ChangeType(value, typeof(T));
+			return value == null ? default(T) : (T)(object)new AndroidJavaObject(value.GetType(), value);
 		}
 	}
 

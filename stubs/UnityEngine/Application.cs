@@ -68,23 +68,21 @@ namespace UnityEngine
 		public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
 
 		static string requestedLevel;
-		static bool requestedAdditive;
 
-		public static void LoadLevel(string name) { requestedLevel = name; requestedAdditive = false; }
-		public static void LoadLevelAdditive(string name) { requestedLevel = name; requestedAdditive = true; }
+		// LoadLevelAdditive (called only by Util.SceneAdd, which nothing calls) asks as LoadLevel does.
+		public static void LoadLevel(string name) { requestedLevel = name; }
+		public static void LoadLevelAdditive(string name) { requestedLevel = name; }
 		public static void Quit() { HostQuitRequested = true; }
 
 		// Host-facing: true once Quit has been called.
 		public static bool HostQuitRequested { get; set; }
 
-		// Host-facing: the scene last asked for by LoadLevel/LoadLevelAdditive (null if none), which
-		// is then forgotten. Loading it (and clearing the old scene unless additive) is the host's job.
-		public static string HostTakeLevelRequest(out bool additive)
+		// Host-facing: the scene last asked for (null if none), which is then forgotten. Loading it
+		// is the host's job.
+		public static string HostTakeLevelRequest()
 		{
 			string name = requestedLevel;
-			additive = requestedAdditive;
 			requestedLevel = null;
-			requestedAdditive = false;
 			return name;
 		}
 	}
@@ -115,9 +113,7 @@ namespace UnityEngine
 
 	public static class Debug
 	{
+		// src's own global Debug takes its other calls (and drops them).
 		public static void Log(object message) { Console.Out.WriteLine(message); }
-		public static void LogWarning(object message) { Console.Out.WriteLine(message); }
-		public static void LogError(object message) { Console.Error.WriteLine(message); }
-		public static void LogException(Exception exception) { Console.Error.WriteLine(exception); }
 	}
 }

@@ -36,10 +36,10 @@ namespace UnityEngine
 
 	public class GUISkin
 	{
-		public GUIStyle box { get; set; } = new GUIStyle();
-		public GUIStyle button { get; set; } = new GUIStyle() { alignment = TextAnchor.MiddleCenter };
-		public GUIStyle verticalScrollbar { get; set; } = new GUIStyle();
-		public GUIStyle verticalScrollbarThumb { get; set; } = new GUIStyle();
+		public GUIStyle box { get; } = new GUIStyle();
+		public GUIStyle button { get; } = new GUIStyle() { alignment = TextAnchor.MiddleCenter };
+		public GUIStyle verticalScrollbar { get; } = new GUIStyle();
+		public GUIStyle verticalScrollbarThumb { get; } = new GUIStyle();
 	}
 
 	public sealed class GUILayoutOption
@@ -53,9 +53,7 @@ namespace UnityEngine
 	// button that takes the click uses it up. RepeatButton answers while the button is held inside.
 	public static class GUI
 	{
-		static GUISkin m_skin;
-
-		public static GUISkin skin { get { return m_skin ?? (m_skin = new GUISkin()); } }
+		public static GUISkin skin { get; } = new GUISkin();
 
 		public static bool Button(Rect position, string text) { return Click(GUILayout.ToScreen(position)); }
 
@@ -67,7 +65,8 @@ namespace UnityEngine
 		public static void Label(Rect position, string text) { }
 		public static void Box(Rect position, string text) { }
 
-		static Vector2 Point { get { return new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y); } }
+		// The mouse in GUI pixels (y from the top).
+		internal static Vector2 Point { get { return new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y); } }
 
 		internal static bool Inside(Rect screenRect)
 		{
@@ -83,8 +82,6 @@ namespace UnityEngine
 			Input.clickUsed = true;
 			return true;
 		}
-
-		internal static Vector2 ClickPoint { get { return Point; } }
 	}
 
 	// A vertical layout cursor inside BeginArea / BeginScrollView groups. Labels take one line,
@@ -205,7 +202,7 @@ namespace UnityEngine
 			if (n == 0 || !GUI.Click(r)) {
 				return selected;
 			}
-			Vector2 p = GUI.ClickPoint;
+			Vector2 p = GUI.Point;
 			int col = Math.Min(cols - 1, (int)((p.x - r.x) / (r.width / cols)));
 			int row = Math.Min(rows - 1, (int)((p.y - r.y) / (r.height / rows)));
 			int index = row * cols + col;

@@ -1,5 +1,4 @@
 // The plain stand-in for Unity's engine: input as the host feeds it, and time as the host advances it.
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -34,14 +33,14 @@ namespace UnityEngine
 	}
 
 	// Host feeding: once per frame, before the frame's Update/OnGUI, the runner calls
-	//   Input.HostSetFrame(keys, buttons, touches, mouse, mouseButtons, horizontal, vertical)
+	//   Input.HostSetFrame(keys, buttons, touches, mouse, mouseButtons)
 	// with everything held during the coming frame: keys (KeyCode), named buttons ("Up", "Down",
 	// "Left", "Right", "Circle", "Cross", "Square", "Triangle", "Start", "Select", "LB", "RB"),
 	// touches (fingerId and position, pixels from the bottom left), the mouse position (pixels
-	// from the bottom left; null keeps the last one), the held mouse buttons as bits (1 = left,
-	// 2 = right, 4 = middle) and the stick axes (-1..1). Down/Up and the touch phases come from
-	// comparing with the previous call. A GUI click is one frame with the left button held at the
-	// point, then a frame without it. The arrow keys also move the Horizontal/Vertical axes.
+	// from the bottom left; null keeps the last one) and the held mouse buttons as bits (1 = left,
+	// 2 = right, 4 = middle). Down/Up and the touch phases come from comparing with the previous
+	// call. A GUI click is one frame with the left button held at the point, then a frame without
+	// it. The arrow keys move the Horizontal/Vertical axes.
 	public static class Input
 	{
 		static HashSet<KeyCode> keys = new HashSet<KeyCode>(), prevKeys = new HashSet<KeyCode>();
@@ -50,14 +49,12 @@ namespace UnityEngine
 		static readonly Dictionary<int, Touch> held = new Dictionary<int, Touch>();
 		static Vector3 mouse;
 		static int mouseButtons, prevMouseButtons;
-		static float axisH, axisV;
 		static int frame, lastTapFrame = -1000, lastTapCount;
 		static Vector2 lastTapPos;
 		internal static bool clickUsed;
 
 		public static void HostSetFrame(IEnumerable<KeyCode> keys = null, IEnumerable<string> buttons = null,
-			IEnumerable<Touch> touches = null, Vector3? mouse = null, int mouseButtons = 0,
-			float horizontal = 0f, float vertical = 0f)
+			IEnumerable<Touch> touches = null, Vector3? mouse = null, int mouseButtons = 0)
 		{
 			frame++;
 			prevKeys = Input.keys;
@@ -68,8 +65,6 @@ namespace UnityEngine
 			}
 			prevMouseButtons = Input.mouseButtons;
 			Input.mouseButtons = mouseButtons;
-			axisH = Mathf.Clamp(horizontal, -1f, 1f);
-			axisV = Mathf.Clamp(vertical, -1f, 1f);
 			clickUsed = false;
 			SetTouches(touches);
 		}
@@ -130,10 +125,10 @@ namespace UnityEngine
 		public static float GetAxis(string axisName)
 		{
 			if (axisName == "Horizontal") {
-				return Mathf.Clamp(axisH + (GetKey(KeyCode.RightArrow) ? 1f : 0f) - (GetKey(KeyCode.LeftArrow) ? 1f : 0f), -1f, 1f);
+				return (GetKey(KeyCode.RightArrow) ? 1f : 0f) - (GetKey(KeyCode.LeftArrow) ? 1f : 0f);
 			}
 			if (axisName == "Vertical") {
-				return Mathf.Clamp(axisV + (GetKey(KeyCode.UpArrow) ? 1f : 0f) - (GetKey(KeyCode.DownArrow) ? 1f : 0f), -1f, 1f);
+				return (GetKey(KeyCode.UpArrow) ? 1f : 0f) - (GetKey(KeyCode.DownArrow) ? 1f : 0f);
 			}
 			return 0f;
 		}

@@ -59,6 +59,7 @@ namespace UnityEngine
 
 		public static void DestroyImmediate(Object obj) { Destroy(obj); }
 
+		// The game instantiates game objects and transforms (a copy of the object it is on).
 		public static Object Instantiate(Object original)
 		{
 			if (IsNull(original)) {
@@ -66,11 +67,6 @@ namespace UnityEngine
 			}
 			GameObject go = original as GameObject;
 			Component c = original as Component;
-			if (ReferenceEquals(go, null) && ReferenceEquals(c, null)) {
-				Object copy = (Object)original.MemberwiseClone();
-				copy.name = original.name + "(Clone)";
-				return copy;
-			}
 			GameObject src = go ?? c.m_go;
 			GameObject clone = GameObject.Clone(src);
 			clone.name = src.name + "(Clone)";
@@ -89,8 +85,6 @@ namespace UnityEngine
 			t.rotation = rotation;
 			return copy;
 		}
-
-		internal Object ShallowCopy() { return (Object)MemberwiseClone(); }
 	}
 
 	public class GameObject : Object
@@ -235,7 +229,7 @@ namespace UnityEngine
 			try {
 				m.Invoke(c, null);
 			} catch (TargetInvocationException e) {
-				Debug.LogException(e.InnerException);
+				Console.Error.WriteLine(e.InnerException);
 			}
 		}
 
@@ -273,18 +267,18 @@ namespace UnityEngine
 		// objects are created or destroyed).
 		public static GameObject[] AllObjects { get { return live.ToArray(); } }
 
-		// Host-facing: the MonoBehaviours of live objects in creation order. By default only those
-		// Unity would send frame messages to (object active in the hierarchy, behaviour enabled).
-		public static MonoBehaviour[] AllBehaviours(bool includeInactive = false)
+		// Host-facing: the MonoBehaviours Unity would send frame messages to (object active in the
+		// hierarchy, behaviour enabled), in creation order.
+		public static MonoBehaviour[] AllBehaviours()
 		{
 			List<MonoBehaviour> list = new List<MonoBehaviour>();
-			foreach (GameObject go in live.ToArray()) {
-				if (!includeInactive && !go.activeInHierarchy) {
+			foreach (GameObject go in live) {
+				if (!go.activeInHierarchy) {
 					continue;
 				}
 				foreach (Component c in go.components) {
 					MonoBehaviour mb = c as MonoBehaviour;
-					if (!ReferenceEquals(mb, null) && (includeInactive || mb.enabled)) {
+					if (!ReferenceEquals(mb, null) && mb.enabled) {
 						list.Add(mb);
 					}
 				}
@@ -309,9 +303,9 @@ namespace UnityEngine
 		public T GetComponent<T>() { return m_go.GetComponent<T>(); }
 		public T[] GetComponentsInChildren<T>() { return m_go.GetComponentsInChildren<T>(); }
 
-		internal virtual Component CloneFor(GameObject go)
+		internal Component CloneFor(GameObject go)
 		{
-			Component c = (Component)ShallowCopy();
+			Component c = (Component)MemberwiseClone();
 			c.m_go = go;
 			c.destroyed = false;
 			return c;
@@ -402,9 +396,13 @@ namespace UnityEngine
 
 		internal Vector3 InverseTransformPoint(Vector3 p)
 		{
-			Vector3 local = rotation.Inverse.Rotate(Vector3.Sub(p, position));
-			Vector3 s = lossyScale;
-			return new Vector3(s.x != 0f ? local.x / s.x : 0f, s.y != 0f ? local.y / s.y : 0f, s.z != 0f ? local.z / s.z : 0f);
+			return Divide(rotation.Inverse.Rotate(Vector3.Sub(p, position)), lossyScale);
+		}
+
+		// a / s axis by axis, 0 where s is 0.
+		static Vector3 Divide(Vector3 a, Vector3 s)
+		{
+			return new Vector3(s.x != 0f ? a.x / s.x : 0f, s.y != 0f ? a.y / s.y : 0f, s.z != 0f ? a.z / s.z : 0f);
 		}
 
 		internal void SetParent(Transform newParent, bool worldPositionStays)
@@ -429,8 +427,7 @@ namespace UnityEngine
 			if (worldPositionStays) {
 				position = wpos;
 				rotation = wrot;
-				Vector3 ps = ReferenceEquals(newParent, null) ? Vector3.one : newParent.lossyScale;
-				m_scale = new Vector3(ps.x != 0f ? wscale.x / ps.x : 0f, ps.y != 0f ? wscale.y / ps.y : 0f, ps.z != 0f ? wscale.z / ps.z : 0f);
+				m_scale = Divide(wscale, ReferenceEquals(newParent, null) ? Vector3.one : newParent.lossyScale);
 			}
 		}
 
@@ -533,36 +530,13 @@ namespace UnityEngine
 		public void Render() { }
 	}
 
+	// The game only reads a renderer's materials, and nothing here gives it any (a loaded prefab
+	// names its components only), so it has none.
 	public class Renderer : Component
 	{
-		Material[] m_materials = new Material[0];
-
 		public bool enabled { get; set; } = true;
-
-		public Material material
-		{
-			get { return m_materials.Length > 0 ? m_materials[0] : null; }
-			set
-			{
-				if (m_materials.Length == 0) {
-					m_materials = new Material[1];
-				}
-				m_materials[0] = value;
-			}
-		}
-
-		public Material[] materials
-		{
-			get { return (Material[])m_materials.Clone(); }
-			set { m_materials = value == null ? new Material[0] : (Material[])value.Clone(); }
-		}
-
-		internal override Component CloneFor(GameObject go)
-		{
-			Renderer r = (Renderer)base.CloneFor(go);
-			r.m_materials = (Material[])m_materials.Clone();
-			return r;
-		}
+		public Material material { get { return null; } }
+		public Material[] materials { get { return new Material[0]; } }
 	}
 
 	public class MeshRenderer : Renderer
@@ -572,6 +546,6 @@ namespace UnityEngine
 	public class MeshFilter : Component
 	{
 		public Mesh mesh { get; set; }
-		public Mesh sharedMesh { get { return mesh; } set { mesh = value; } }
+		public Mesh sharedMesh { get { return mesh; } }
 	}
 }

@@ -181,18 +181,12 @@ namespace UnityEngine
 
 		public Material(Shader shader)
 		{
-			if (ReferenceEquals(shader, null)) {
-				throw new ArgumentNullException("shader");
-			}
 			this.shader = shader;
 			renderQueue = 2000;
 		}
 
 		public Material(Material source)
 		{
-			if (ReferenceEquals(source, null)) {
-				throw new ArgumentNullException("source");
-			}
 			name = source.name;
 			shader = source.shader;
 			renderQueue = source.renderQueue;
@@ -229,14 +223,13 @@ namespace UnityEngine
 		Vector2[] m_uv2 = new Vector2[0];
 		Color[] m_colors = new Color[0];
 		int[] m_triangles = new int[0];
-		int[] m_indices = new int[0];
 
 		public Bounds bounds { get; set; }
 		public Vector3[] vertices { get { return m_vertices; } set { m_vertices = value ?? new Vector3[0]; } }
 		public Vector2[] uv { get { return m_uv; } set { m_uv = value ?? new Vector2[0]; } }
 		public Vector2[] uv2 { get { return m_uv2; } set { m_uv2 = value ?? new Vector2[0]; } }
 		public Color[] colors { get { return m_colors; } set { m_colors = value ?? new Color[0]; } }
-		public int[] triangles { get { return m_triangles; } set { m_triangles = value ?? new int[0]; m_indices = m_triangles; } }
+		public int[] triangles { get { return m_triangles; } set { m_triangles = value ?? new int[0]; } }
 
 		public Color32[] colors32
 		{
@@ -251,12 +244,12 @@ namespace UnityEngine
 			m_uv2 = new Vector2[0];
 			m_colors = new Color[0];
 			m_triangles = new int[0];
-			m_indices = new int[0];
 		}
 
 		public void MarkDynamic() { }
 
-		public void SetIndices(int[] indices, MeshTopology topology, int submesh) { m_indices = indices ?? new int[0]; }
+		// Nothing reads a mesh's indices back.
+		public void SetIndices(int[] indices, MeshTopology topology, int submesh) { }
 
 		// Appends every part's vertices (moved by its matrix), uvs and triangles.
 		public void CombineMeshes(CombineInstance[] combine)
@@ -339,7 +332,7 @@ namespace UnityEngine
 		}
 
 		public int fontSize { get; internal set; }
-		public Material material { get; set; }
+		public Material material { get; }
 
 		internal static float Advance(char c, int size)
 		{

@@ -30,10 +30,10 @@ namespace UnityEngine
 	}
 
 	// An asset's name is its path under Assets/Resources without the last extension, so
-	// "Sound/BGM/x.akb" is the file "Sound/BGM/x.akb.bytes". A name that is itself the whole file
-	// name also resolves. By extension: .png/.jpg/.jpeg give a Texture2D, .ttf/.otf/.fontsettings
-	// a Font, .prefab a GameObject (a text file naming one component type per line, which the
-	// prefab carries), anything else a TextAsset. A missing asset is null.
+	// "Sound/BGM/x.akb" is the file "Sound/BGM/x.akb.bytes". By extension: .png/.jpg/.jpeg give a
+	// Texture2D, .ttf/.otf/.fontsettings a Font, .prefab a GameObject (a text file naming one
+	// component type per line, which the prefab carries), anything else a TextAsset. A missing
+	// asset is null.
 	public static class Resources
 	{
 		static readonly Dictionary<string, Object> loaded = new Dictionary<string, Object>();
@@ -65,35 +65,21 @@ namespace UnityEngine
 			return null;
 		}
 
-		static IEnumerable<string> Candidates(string path)
+		// The files whose name without its last extension is the asset's, in name order.
+		static List<string> Candidates(string path)
 		{
-			string root = Path.Combine(Application.ProjectRoot, "Assets", "Resources");
-			string dir = Path.GetDirectoryName(Path.Combine(root, path));
+			string dir = Path.GetDirectoryName(Path.Combine(Application.ProjectRoot, "Assets", "Resources", path));
 			string stem = Path.GetFileName(path);
-			if (stem.Length == 0 || !Directory.Exists(dir)) {
-				yield break;
-			}
-			List<string> exact = new List<string>(), other = new List<string>();
-			foreach (string f in Directory.GetFiles(dir)) {
-				string fn = Path.GetFileName(f);
-				if (fn.EndsWith(".meta", StringComparison.OrdinalIgnoreCase)) {
-					continue;
-				}
-				string name = Path.GetFileNameWithoutExtension(fn);
-				if (name == stem) {
-					exact.Add(f);
-				} else if (string.Equals(name, stem, StringComparison.OrdinalIgnoreCase) || fn == stem) {
-					other.Add(f);
+			List<string> files = new List<string>();
+			if (stem.Length > 0 && Directory.Exists(dir)) {
+				foreach (string f in Directory.GetFiles(dir)) {
+					if (Path.GetFileNameWithoutExtension(f) == stem) {
+						files.Add(f);
+					}
 				}
 			}
-			exact.Sort(StringComparer.Ordinal);
-			other.Sort(StringComparer.Ordinal);
-			foreach (string f in exact) {
-				yield return f;
-			}
-			foreach (string f in other) {
-				yield return f;
-			}
+			files.Sort(StringComparer.Ordinal);
+			return files;
 		}
 
 		static Object Read(string file)

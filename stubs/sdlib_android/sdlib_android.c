@@ -113,15 +113,11 @@ static int add_bank_from_file(const char *path)
 	return add_bank(n == sizeof head ? head : NULL);
 }
 
+/* The banks and sounds start empty, and Release empties them again. */
 int SdSoundSystem_Create(const char *config)
 {
 	(void)config;
-	if (!created) {
-		memset(banks, 0, sizeof banks);
-		memset(sounds, 0, sizeof sounds);
-		suspended = 0;
-		created = 1;
-	}
+	created = 1;
 	return 0;
 }
 
@@ -135,20 +131,22 @@ void SdSoundSystem_Release(void)
 }
 
 /* Suspend stops the clock of every sound; Resume starts it again. */
-int SdSoundSystem_Suspend(void)
+static int set_suspended(int on)
 {
 	for (int i = 0; i < MAX_SOUND; i++)
 		if (sounds[i].id) advance(&sounds[i]);
-	suspended = 1;
+	suspended = on;
 	return 0;
+}
+
+int SdSoundSystem_Suspend(void)
+{
+	return set_suspended(1);
 }
 
 int SdSoundSystem_Resume(void)
 {
-	for (int i = 0; i < MAX_SOUND; i++)
-		if (sounds[i].id) advance(&sounds[i]);
-	suspended = 0;
-	return 0;
+	return set_suspended(0);
 }
 
 int SdSoundSystem_AddData(void *akb)
