@@ -434,6 +434,29 @@ public partial class Core
 		int num = (int)(this.mestbl[this.mess_type][Core.mess_adrs] & 255);
 		this.work_a[0] = this.koukan_work[num];
 		RecordAssist.ItemFlagCheck(this.work_a[0]);
+		int num2 = this.get_item_add(this.work_a[0]);
+		if (num2 == 0)
+		{
+			Core.mess_adrs += 2;
+		}
+		else if (num2 == 2)
+		{
+			Core.mess_adrs += 4;
+		}
+		Core.mess_adrs++;
+		num = (int)(this.mestbl[this.mess_type][Core.mess_adrs] & 255);
+		if (num >= 12)
+		{
+			return;
+		}
+		this.work_a[0] = num * 256 + (int)(this.mestbl[this.mess_type][Core.mess_adrs + 1] & 255);
+		this.message_r();
+	}
+
+	// Adds one of item id to the bag (Menu's shop and storage too): 1 added, 0 the bag is full,
+	// 2 99 are held already.
+	public int get_item_add(int id)
+	{
 		int num2 = 0;
 		int i;
 		for (i = 0; i < 32; i++)
@@ -446,7 +469,7 @@ public partial class Core
 				num2 = 1;
 				break;
 			}
-			if (Work.partydata[Core.NEWIVENT_AVALON_THRONE + i * 2] == this.work_a[0])
+			if (Work.partydata[Core.NEWIVENT_AVALON_THRONE + i * 2] == id)
 			{
 				if (Work.partydata[Core.NEWIVENT_AVALON_THRONE + i * 2 + 1] >= 99)
 				{
@@ -459,27 +482,12 @@ public partial class Core
 				break;
 			}
 		}
-		if (num2 == 0)
+		if (num2 == 1)
 		{
-			Core.mess_adrs += 2;
-		}
-		else if (num2 == 1)
-		{
-			Work.partydata[Core.NEWIVENT_AVALON_THRONE + i * 2] = this.work_a[0];
+			Work.partydata[Core.NEWIVENT_AVALON_THRONE + i * 2] = id;
 			Work.partydata[Core.NEWIVENT_AVALON_THRONE + i * 2 + 1]++;
 		}
-		else
-		{
-			Core.mess_adrs += 4;
-		}
-		Core.mess_adrs++;
-		num = (int)(this.mestbl[this.mess_type][Core.mess_adrs] & 255);
-		if (num >= 12)
-		{
-			return;
-		}
-		this.work_a[0] = num * 256 + (int)(this.mestbl[this.mess_type][Core.mess_adrs + 1] & 255);
-		this.message_r();
+		return num2;
 	}
 
 	public void jump_of_sepa()

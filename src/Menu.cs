@@ -6,7 +6,9 @@ using UnityEngine;
 /// ・画面のある型: 0 フィールドメニュー（パーティ・アイテム・セーブ）, 22 タイトル（ニューゲーム・コンティニュー）,
 ///   17 店 (menu_io[0] の店), 5 倉庫, 14 道場 (技を付け外す), 2/13 皇帝継承 (menu_io[i*2] の候補 menu_io[8] 人から選ぶ),
 ///   27 皇帝継承 (皇帝 256 か女帝 257), 29〜32 エンディング (文のページ: 29/30 結び, 31 歴代皇帝, 32 スタッフ)
-/// ・タイトルの流れの型: 101 と 18 はすぐ終わる (18 は menu_io[0]=1 でタイトルへ), 23 はオートセーブして終わる
+/// ・タイトルの流れの型: 101 はすぐ終わる, 18 サウンドテスト (データにある曲を決定で鳴らす; スタートは menu_io[0]=0 で
+///   オープニングデモへ, キャンセルは 1 でタイトルへ), 23 はオートセーブして終わる
+/// ・画面のカーソル移動は効果音 212, 決定は 213 (SpriteStudioCursor と同じ)
 /// ・init の中で終わる型 (呼び出し側は while (sync() != 0);): 3 プレイ時間, 4 仲間入り, 6 並び替え,
 ///   7〜10 HP/JP/WP/LP 全快, 11 死んだ仲間を詰める, 12 装備を外す, 15 LP-1, 16 LP 最大値+1,
 ///   20/21 技/術を詰める, 24 持ち物を倉庫へ, 28 アイテムを倉庫へ, 41 裏の技を表へ, 42 LP 再計算
@@ -35,6 +37,7 @@ public class Menu
 	private const int PAGE_WAZA = 12;
 	private const int PAGE_HEIR = 13;
 	private const int PAGE_TEXT = 14;
+	private const int PAGE_SOUND = 15;
 
 	// キー (InputManager.GetMenuInput の値)
 	private const int KEY_LEFT = 65536;
@@ -57,11 +60,11 @@ public class Menu
 	private static readonly int[] word_cell = { 4, 6, 9, 11, 14, 16, 19, 21, 680, 682 };
 
 	// ページの見出し (command_menu シート, 0 はなし)
-	private static readonly int[] page_head = { 300, 301, 307, 302, 318, 0, 316, 330, 331, 332, 333, 334, 335, 336, 0 };
+	private static readonly int[] page_head = { 300, 301, 307, 302, 318, 0, 316, 330, 331, 332, 333, 334, 335, 336, 0, 349 };
 	// フィールドメニューの行が開くページ (最後の行は閉じる)
 	private static readonly int[] main_page = { PAGE_PARTY, PAGE_ITEM, PAGE_SAVE };
 
-	private int proc;		// 0 開始, 1 操作中, 2 フェードアウトして終了
+	private int proc = -1;	// -1 画面なし, 0 開始, 1 操作中, 2 フェードアウトして終了
 	private int page;
 	private int cursor;
 	private int top;		// アイテム一覧の先頭
@@ -83,6 +86,7 @@ public class Menu
 
 	public void init()
 	{
+		proc = -1;
 		switch (menu_type)
 		{
 			case 0:
@@ -130,7 +134,13 @@ public class Menu
 				open(PAGE_TEXT);
 				break;
 			case 18:
-				menu_io[0] = 1;
+				// 曲はデータにあるものだけ (SoundManager.PlayBGM が読む Sound/BGM/ の名前)
+				item_count = 0;
+				for (int i = 0; i < CSoundData.BGMFileName.Length; i++)
+				{
+					if (Resources.Load("Sound/BGM/" + CSoundData.BGMFileName[i]) != null) item_slot[item_count++] = i;
+				}
+				open(PAGE_SOUND);
 				break;
 			case 23:
 				AutoSave.save();
@@ -189,25 +199,10 @@ public class Menu
 		}
 	}
 
+	// 画面を開いた型だけが続く (init の中で終わる型は 0)
 	public int sync()
 	{
-		switch (menu_type)
-		{
-			case 0:
-			case 22:
-			case 17:
-			case 5:
-			case 14:
-			case 2:
-			case 13:
-			case 27:
-			case 29:
-			case 30:
-			case 31:
-			case 32:
-				return screen_sync();
-		}
-		return 0;
+		return (proc < 0) ? 0 : screen_sync();
 	}
 
 	//------------------------------------------------------------
@@ -585,7 +580,7 @@ public class Menu
 	/// セーブ no (0〜3) に今の Work を書く。AutoSave.save で autodata に詰めてからスロットへ写すので、
 	/// オートセーブも同じ内容になる。
 	/// </summary>
-	public static void save(int no)
+	private static void save(int no)
 	{
 		AutoSave.save();
 		System.Array.Copy(Work.autodata, 1, Work.savedata, 1 + no * Work.SAVE_max, Work.SAVE_max);
@@ -684,24 +679,6 @@ public class Menu
 	// 店・倉庫・道場・皇帝継承・エンディング
 	//------------------------------------------------------------
 
-	/// <summary>
-	/// 持ち物に 1 つ足す (Core.get_item_sep と同じく、数 0 の最初の枠か同じアイテムの枠へ, 99 まで)。
-	/// 足せなければ false。
-	/// </summary>
-	private static bool bag_add(int id)
-	{
-		for (int i = 0; i < 32; i++)
-		{
-			int n = Work.partydata[34 + i * 2];
-			if (n != 0 && Work.partydata[33 + i * 2] != id) continue;
-			if (n >= 99) return false;
-			Work.partydata[33 + i * 2] = id;
-			Work.partydata[34 + i * 2]++;
-			return true;
-		}
-		return false;
-	}
-
 	// 持ち物の枠 slot から 1 つ減らす。空いた枠は後ろを詰める (数 0 の枠で探すのを止めるため)
 	private static void bag_remove(int slot)
 	{
@@ -725,7 +702,7 @@ public class Menu
 	private void buy(int id)
 	{
 		if (Work.partydata[25] < price(id)) note = msg(337);
-		else if (!bag_add(id)) note = msg(338);
+		else if (Main.core.get_item_add(id) != 1) note = msg(338);
 		else
 		{
 			Work.partydata[25] -= price(id);
@@ -957,6 +934,10 @@ public class Menu
 				// 文のどこをタッチしても次のページ
 				InputManager.add_touch_rect(X0 - 20, 30, 480, 480, ROW + 0);
 				break;
+			case PAGE_SOUND:
+				add_row(msg(350), true);
+				for (i = 0; i < item_count; i++) add_row(msg(351) + " " + item_slot[i], true);
+				break;
 		}
 		// 行のタッチ範囲 (名前ごとに 1 つ、close で外す)
 		for (i = 0; i < row_cnt; i++)
@@ -1026,6 +1007,7 @@ public class Menu
 		else if (proc == 2 && !Sys.fadeflg)
 		{
 			close();
+			proc = -1;
 			return 0;
 		}
 		draw();
@@ -1057,6 +1039,7 @@ public class Menu
 		if (key == KEY_OK) return cursor;
 		if (key == KEY_UP) cursor--;
 		if (key == KEY_DOWN) cursor++;
+		if (key == KEY_UP || key == KEY_DOWN) Sound.setSe(212, 10);
 		// アイテムは 8 行ずつずらして見る
 		if (paged() && (cursor < 0 || cursor >= row_cnt))
 		{
@@ -1104,6 +1087,7 @@ public class Menu
 			note = msg(317);
 			return;
 		}
+		Sound.setSe(213, 10);
 		switch (page)
 		{
 			case PAGE_MAIN:
@@ -1148,7 +1132,7 @@ public class Menu
 				break;
 			case PAGE_WITHDRAW:
 				int id = item_slot[top + sel];
-				if (bag_add(id))
+				if (Main.core.get_item_add(id) == 1)
 				{
 					Work.partydata[421 + id]--;
 					refresh();
@@ -1167,6 +1151,16 @@ public class Menu
 			case PAGE_HEIR:
 				succeed(item_slot[sel]);
 				end();
+				break;
+			case PAGE_SOUND:
+				// 0 行目はゲームスタート (新しいパーティでオープニングデモ, 終わりにオートセーブ), ほかはその曲
+				if (sel == 0)
+				{
+					roma2_work_init();
+					menu_io[0] = 0;
+					end();
+				}
+				else Sound.setBgm(item_slot[sel - 1]);
 				break;
 		}
 	}
@@ -1194,6 +1188,10 @@ public class Menu
 			case PAGE_TITLE:
 				// タイトルの前の画面へ
 				menu_io[0] = 2;
+				end();
+				break;
+			case PAGE_SOUND:
+				menu_io[0] = 1;
 				end();
 				break;
 			case PAGE_LOAD:

@@ -4,18 +4,6 @@ using Xunit;
 [Collection("game")]
 public class EventTests
 {
-	// New game from the title; the opening's message is read and closed with the confirm key.
-	static void NewGame()
-	{
-		Harness.ToTitle();
-		Harness.Type("Circle");
-		Assert.True(Player.RunUntil(() => Main.core.proc[0] == 1 && Main.core.pauseflg != 0, 900), "opening not shown");
-		Assert.Equal(0x800, RecordAssist.mess_no);
-		while (Main.core.mess_flag != 0) Harness.Type("Circle", "wait 10");
-		Assert.Equal(1, Main.core.get_flag_atai(73));
-		Assert.True(Main.core.get_record_flag(0, 1));
-	}
-
 	// Confirm on what the hero faces; true when a message shows and waits for a key or a choice.
 	static bool Talk()
 	{
@@ -34,7 +22,9 @@ public class EventTests
 	[Fact]
 	public void TheElderAsksAndTheAnswerSetsItsFlagAndTheStoryRecord()
 	{
-		NewGame();
+		Harness.NewGame();
+		Assert.Equal(1, Main.core.get_flag_atai(73));	// the opening's message ran
+		Assert.True(Main.core.get_record_flag(0, 1));	// and noted itself in the story record
 		Harness.Walk(27, 29);
 		Harness.Step("Up");	// (27,28), facing the elder at (27,27)
 		Assert.True(Talk());
@@ -57,7 +47,7 @@ public class EventTests
 	[Fact]
 	public void TheChestGivesItsPotionOnceAlsoAfterAMapChangeAndAReload()
 	{
-		NewGame();
+		Harness.NewGame();
 		Assert.Equal((224, 1), (Work.partydata[33], Work.partydata[34]));
 		Harness.Walk(35, 28);
 		Harness.Step("Up");	// (35,27), facing the chest at (35,26)
@@ -92,7 +82,7 @@ public class EventTests
 	[Fact]
 	public void TheFighterStartsABattleAndAfterItTheHeroWalksOn()
 	{
-		NewGame();
+		Harness.NewGame();
 		Harness.Walk(30, 32);
 		Harness.Step("Left");	// (29,32), facing the fighter at (28,32)
 		Assert.True(Talk());
@@ -112,7 +102,7 @@ public class EventTests
 	[Fact]
 	public void TheSealedGateStaysShutWhileTheAddOnIsUnpaid()
 	{
-		NewGame();
+		Harness.NewGame();
 		Assert.Equal(0, Sys.pcf);
 		Harness.Walk(38, 30);
 		Harness.Step("Right");	// onto the gate cell (39,30)

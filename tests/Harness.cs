@@ -26,6 +26,9 @@ public static class Harness
 	{
 		Start("GameMain", keepSaves);
 		Player.Frame();	// GameMain starts Main afresh, so no state of an earlier run is read
+		// The boot stops on the sound test (menu 18); backing out of it leads to the title.
+		Assert.True(Player.RunUntil(() => Main.menu.menu_type == 18 && Main.core.proc[1] == 10 && !Sys.fadeflg, 900), "sound test not reached");
+		Type("Cross");
 		Assert.True(Player.RunUntil(() => Main.proc == 2 && Main.menu.menu_type == 22 && Main.core.proc[1] == 110 && !Sys.fadeflg, 900), "title not reached");
 	}
 

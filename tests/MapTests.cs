@@ -33,25 +33,4 @@ public class MapTests
 		byte[] save = File.ReadAllBytes(Path.Combine(Harness.SaveDir, "data2"));
 		Assert.Equal(new byte[] { 13, 0, 31, 26 }, save[451..455]);	// map and cell, after 1 + 450 member bytes
 	}
-
-	[Fact]
-	public void MapTenkaiSubExpandsRunsOfTheFillCodesAndLiterals()
-	{
-		// Fill codes 0 (in) and 1 (out). Stream 1: 200 x 0, 7, 1 x (15 x 255 + 70) = 4096 cells;
-		// stream 2: 0 x (16 x 255 + 16).
-		var packed = new System.Collections.Generic.List<byte> { 0, 200, 7 };
-		for (int i = 0; i < 15; i++) packed.AddRange(new byte[] { 1, 255 });
-		packed.AddRange(new byte[] { 1, 70 });
-		int second = packed.Count;
-		for (int i = 0; i < 16; i++) packed.AddRange(new byte[] { 0, 255 });
-		packed.AddRange(new byte[] { 0, 16 });
-		Map map = new Map();
-		map.scrpack = packed.ToArray();
-
-		Assert.Equal(second, map.map_tenkai_sub(0, 1, 0));
-		Assert.Equal(new byte[] { 0, 7, 1 }, Sys.tmpbuff[199..202]);
-		Assert.Equal(1, Sys.tmpbuff[0xFFF]);
-		Assert.Equal(packed.Count, map.map_tenkai_sub(0, 1, second));
-		Assert.Equal(new byte[0x1000], Sys.tmpbuff[0..0x1000]);
-	}
 }

@@ -55,6 +55,37 @@ public class MenuTests
 		Assert.Equal(224, Work.partydata[Work.PARTY_party_item]);
 	}
 
+	// The boot stops on the sound test (menu 18): a tune row plays its tune, Start runs the opening
+	// demo (event 8/4) with a new party to its end, menu 23 auto-saves it and the title follows; Cross there goes back.
+	[Fact]
+	public void TheSoundTestPlaysATuneAndItsStartRunsTheOpeningDemoToTheTitle()
+	{
+		Harness.Start();
+		Player.Frame();
+		Assert.True(Player.RunUntil(() => Main.menu.menu_type == 18 && Main.core.proc[1] == 10 && !Sys.fadeflg, 900), "no sound test");
+		Harness.Type("Down", "Circle");
+		Assert.Equal(3, Sound.bgmwork[1]);
+		Harness.Type("Up", "Circle");
+		Assert.True(Player.RunUntil(() => Main.core.proc[1] == 25, 600), "no demo");
+		Assert.True(Player.RunUntil(() => Main.menu.menu_type == 22 && !Sys.fadeflg, 300), "no title");
+		Assert.Equal(0x38, Work.autodata[2531]);	// the auto-save holds the new party
+		Assert.Equal(1, Work.partydata[Work.PARTY_party_number]);
+		Harness.Type("Down");
+		Assert.NotNull(SoundManager.m_SoundList_SE.GetSound("Sound/Battle_se/0D4.akb"));	// the cursor's sound (effect 212)
+		Harness.Type("Cross");
+		Assert.True(Player.RunUntil(() => Main.menu.menu_type == 18, 300), "not back at the sound test");
+	}
+
+	// The field menu (Cross) saves to file 1, which also writes the auto-save.
+	static void SaveToFileOne()
+	{
+		Harness.Type("Cross");
+		Assert.True(Player.RunUntil(() => Main.core.tono_proc[1] == 10 && !Sys.fadeflg && !Sys.fadedisp, 300), "no menu");
+		Harness.Type("Down", "Down", "Circle", "Circle", "Cross", "Cross");	// Save, file 1, back, close
+		Assert.True(Player.RunUntil(() => Main.core.tono_flg == 0, 300), "menu not closed");
+		Assert.True(File.Exists(Path.Combine(Harness.SaveDir, "data0")));
+	}
+
 	[Fact]
 	public void SaveInTheFieldMenuIsLoadedByContinueAfterARestart()
 	{
@@ -62,11 +93,7 @@ public class MenuTests
 		Work.memberdata[0][Work.MEMBER_lp] = 7;
 		int map = Main.map.mapno, adrs = Main.core.man_map_adrs;
 
-		Harness.Type("Cross");
-		Assert.True(Player.RunUntil(() => Main.core.tono_proc[1] == 10 && !Sys.fadeflg && !Sys.fadedisp, 300), "no menu");
-		Harness.Type("Down", "Down", "Circle", "Circle", "Cross", "Cross");	// Save, file 1, back, close
-		Assert.True(Player.RunUntil(() => Main.core.tono_flg == 0, 300), "menu not closed");
-		Assert.True(File.Exists(Path.Combine(Harness.SaveDir, "data0")));
+		SaveToFileOne();
 
 		// A new process: nothing of the party is left in memory.
 		Work.partydata[Work.PARTY_party_number] = 0;
@@ -83,9 +110,8 @@ public class MenuTests
 	[Fact]
 	public void ABrokenFileCannotBeChosenButTheAutoSaveCan()
 	{
-		Harness.ToTitle();
-		Main.menu.roma2_work_init();
-		Menu.save(0);	// file 1, and the auto-save with it
+		Harness.NewGame();
+		SaveToFileOne();
 		string data0 = Path.Combine(Harness.SaveDir, "data0");
 		byte[] file = File.ReadAllBytes(data0);
 		file[1 + 100] ^= 1;

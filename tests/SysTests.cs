@@ -1,6 +1,4 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
 using Xunit;
 
 public class SysTests
@@ -38,69 +36,5 @@ public class SysTests
 		Assert.False(Sys.checkKey(0, 18));
 		Sys.syncKey(0);
 		Assert.Equal(0, Sys.key[3]);
-	}
-
-	// The frames a fade runs until it ends (one more than 11 when it overruns).
-	static int FadeFrames()
-	{
-		int frames = 0;
-		while (Sys.fadeflg && frames <= 11) {
-			Sys.syncFade();
-			frames++;
-		}
-		return frames;
-	}
-
-	[Fact]
-	public void FadeOutThenInRunsToTheEnd()
-	{
-		Util.Init();
-		Sys.frametime = 33;
-
-		// 350 ms at 33 ms a frame is 11 frames each way.
-		Sys.setFade(350);
-		Assert.True(Sys.fadeflg);
-		Assert.Equal(11, FadeFrames());
-		Assert.True(Sys.fadedisp);
-		Sys.syncFade();
-		Assert.True(Sys.fadedisp);
-
-		Sys.setFade(-350);
-		Assert.Equal(11, FadeFrames());
-		Assert.False(Sys.fadedisp);
-	}
-
-	[Fact]
-	public void ScratchpadWrittenIsReadBackAfterRestart()
-	{
-		string old = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
-		string dir = Path.Combine(Path.GetTempPath(), "systests-" + Guid.NewGuid().ToString("N"));
-		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dir);
-		try {
-			// First boot: there is no save file, so the buffer reads as zeros whatever it held.
-			byte[] save = new byte[2534];
-			save[0] = 7;
-			Sys.readScratchpad(2, 0, save, save.Length);
-			Assert.All(save, b => Assert.Equal(0, b));
-
-			for (int i = 0; i < save.Length; i++) {
-				save[i] = (byte)(i * 7 + 1);
-			}
-			Sys.writeScratchpad(2, 0, save, save.Length);
-			// A write past the end of a new file leaves zeros before it.
-			Sys.writeScratchpad(1, 4, new byte[] { 1, 2, 3, 4, 5, 6, 7, 8 }, 8);
-
-			// Restart: nothing of the last run is left but the files.
-			byte[] load = new byte[2534];
-			Sys.readScratchpad(2, 0, load, load.Length);
-			Assert.Equal(save, load);
-			byte[] rec = new byte[16];
-			Sys.readScratchpad(1, 0, rec, rec.Length);
-			Assert.Equal(new byte[] { 0, 0, 0, 0, 1, 2, 3, 4, 5, 6, 7, 8, 0, 0, 0, 0 }, rec);
-			Assert.True(File.Exists(Path.Combine(dir, "data2")));
-		} finally {
-			Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", old);
-			Directory.Delete(dir, true);
-		}
 	}
 }

@@ -165,7 +165,8 @@ MESSAGES = {
 	# change music, to tune 3) and he is told where he is
 	M_OPENING: ev(29, 3) + cmd(SET_FLAG, F_ARRIVED, 1, WAIT, 30)
 		+ text("You have come to a\nquiet village at the\nedge of the Empire.\nTalk to its people."),
-	M_DEMO: text("Long ago, emperors\nguarded this land.") + cmd(PAUSE, CLOSE) + ev(*EV_END_DEMO) + cmd(END),
+	# the opening demo (menu 18's start): it plays by itself, as confirm interrupts it (opening_sa)
+	M_DEMO: text("Long ago, emperors\nguarded this land.") + cmd(WAIT, 90, CLOSE) + ev(*EV_END_DEMO) + cmd(END),
 	M_ARRIVAL: cmd(SET_FLAG, F_ARRIVED, 1),	# Core runs it after a battle while flag 73 is 0
 	M_PAUSE: b"",	# the pause key runs event 8/9 (Core.4.cs debug_message_put): nothing to say
 	# chest: event 27 put the item id in koukan_work[16]

@@ -20,8 +20,9 @@ OUT = os.path.join(ROOT, "Assets", "Resources", "Sound")
 # 15 victory, 4 defeat.
 BGM = [3, 4, 13, 15, 16]
 # Effect numbers: 1 battle effect, 14 a missed attack (Effect.5.cs), 39 a battle's start,
-# 166 running away (Effect.8.cs escape), 0x2D menu (Core.6.cs), 212 cursor (SpriteStudioCursor.cs).
-SE = [1, 14, 39, 0x2D, 166, 212]
+# 166 running away (Effect.8.cs escape), 0x2D menu (Core.6.cs), 212 cursor (SpriteStudioCursor.cs),
+# 213 confirm (Menu.cs).
+SE = [1, 14, 39, 0x2D, 166, 212, 213]
 # The test scene test_sound plays BGM 21, 26 and 33 and three effects by their own names.
 BGM += [21, 26, 33]
 TEST_SE = ["027_hirameki.akb", "212_cursor.akb", "213_kettei.akb"]
