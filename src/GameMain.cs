@@ -207,6 +207,82 @@ public class GameMain : MonoBehaviour
 		return ret;
 	}
 
+	// The editors of PARAM_FLAGS to PARAM_CHARA, in the order of MenuMode.
+	static System.Func<bool>[] m_param_edit = {
+		DebugMenu.FlagEdit, DebugMenu.RecordFlagEdit, DebugMenu.EventTest, DebugMenu.BasicEdit,
+		DebugMenu.ItemEdit, DebugMenu.SoukoEdit, DebugMenu.TBoxFlagEdit, DebugMenu.CharaEdit,
+	};
+
+	// The debug menu, only in debug mode (as Main runs RSDebug only then).
+	void OnGUI()
+	{
+		if(!Sys.DEBUGMODE) return;
+		DebugMenu.DrawDebugStrings();
+
+		switch(m_menu_mode)
+		{
+		case MenuMode.NONE:
+			if(Button(0, 0, 60, 40, "Menu"))
+				m_menu_mode = MenuMode.TOP;
+			GUI.Label(new Rect(Screen.width-100, 0, 100, 40), m_fps.ToString());
+			break;
+		case MenuMode.TOP:
+			if(Button(0, 0, 100, 40, "Back"))
+				m_menu_mode = MenuMode.EXIT;
+			if(Button(0, 42, 100, 40, "MapSelect"))
+				m_menu_mode = MenuMode.MAP_SELECT;
+			if(Button(0, 84, 100, 40, "Battle"))
+				m_menu_mode = MenuMode.BATTLE;
+			if(Button(0, 126, 100, 40, "Param"))
+				m_menu_mode = MenuMode.PARAM;
+			if(Button(0, 168, 100, 40, "Encount:"+(DebugMenu.m_encount_off?"OFF":"ON")))
+				DebugMenu.m_encount_off = !DebugMenu.m_encount_off;
+			if(Button(0, 210, 100, 40, "Collision:"+(DebugMenu.m_disalbe_collision?"OFF":"ON")))
+				DebugMenu.m_disalbe_collision = !DebugMenu.m_disalbe_collision;
+			break;
+		case MenuMode.MAP_SELECT:
+			if(Button(0, 0, 100, 40, "Back"))
+				m_menu_mode = MenuMode.TOP;
+			if(m_listbox_map.Update())
+			{
+				// The jump RSDebug's map page makes: the floor's first jump entry, entry 0 if it has none.
+				int no = BgMap.m_floor_list[m_listbox_map.m_selected].org_id, n = Data.jump_data.Length / 4, j = 0;
+				while(j < n && (Data.jump_data[j * 4] + Data.jump_data[j * 4 + 1] * 256 & 511) != no) j++;
+				DebugMenu.m_debug_jump = true;
+				Main.core.proc_change(1, 1);
+				Main.core.work_a[0] = j % n;
+				Main.core.map_jump_set_sub();
+			}
+			break;
+		case MenuMode.BATTLE:
+			if(DebugMenu.DebugBattle())
+				m_menu_mode = MenuMode.TOP;
+			break;
+		case MenuMode.PARAM:
+			if(Button(0, 0, 100, 40, "Back"))
+				m_menu_mode = MenuMode.TOP;
+			for(int i = 0; i < m_param_edit.Length; i++)
+			{
+				if(Button(0, 42 + i * 42, 200, 40, (MenuMode.PARAM_FLAGS + i).ToString()))
+					m_menu_mode = MenuMode.PARAM_FLAGS + i;
+			}
+			break;
+		// EXIT waits two GUI passes before going back to NONE, so the click that closed the menu
+		// does not also land on the Menu button.
+		case MenuMode.EXIT:
+			m_menu_mode = MenuMode.EXIT2;
+			break;
+		case MenuMode.EXIT2:
+			m_menu_mode = MenuMode.NONE;
+			break;
+		default:	// PARAM_FLAGS to PARAM_CHARA
+			if(m_param_edit[m_menu_mode - MenuMode.PARAM_FLAGS]())
+				m_menu_mode = MenuMode.PARAM;
+			break;
+		}
+		DebugMenu.m_debug_menu_opened = m_menu_mode != MenuMode.NONE;
+	}
+
 	void OnApplicationPause(bool pauseStatus)
 	{
 		// Sound is paused when the app goes to the background and resumed when it returns.

@@ -1,4 +1,3 @@
-using System;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -6,19 +5,6 @@ using Xunit;
 [Collection("game")]
 public class DebugTests
 {
-	// Calls a DebugMenu editor in the OnGUI pass of every frame until it returns true (its Back).
-	// No shipped scene calls the editors (GameMain's OnGUI that dispatched its MenuMode is gone), so
-	// the test stands where that OnGUI stood.
-	class EditorHost : MonoBehaviour
-	{
-		public Func<bool> edit;
-
-		void OnGUI()
-		{
-			if (edit != null && edit()) edit = null;
-		}
-	}
-
 	[Fact]
 	public void TheMapPageJumpsToThePickedMapAndLeavesTheDebugProcess()
 	{
@@ -76,19 +62,31 @@ public class DebugTests
 		}
 	}
 
+	// GameMain's menu: Menu (0, 0), on its pages Back (0, 0) and buttons every 42 pixels below: Param
+	// is the fourth of the top page, PARAM_FLAGS the first of Param's. Lists start at (8, 132) with
+	// 40-pixel rows; FlagEdit's "+1" is at (268, 132), its Back at (8, 90).
 	[Fact]
-	public void TheFlagEditorAddsOneToThePickedFlagInAnOnGuiPass()
+	public void TheDebugMenuEditsAFlagAndJumpsToTheSecondFloor()
 	{
-		Harness.NewGame();
-		Main.core.work_a[0] = 1;
-		int before = Main.core.get_flag_atai(1);
-		EditorHost host = new GameObject("DebugMenu").AddComponent<EditorHost>();
-		host.edit = DebugMenu.FlagEdit;
-		// The list starts at (8, 132) with 40-pixel rows: row 1 is flag 1; "+1" is at (268, 132).
-		Harness.Type("click 100 190", "click 298 150");
-		Assert.Equal(before + 1, Main.core.get_flag_atai(1));
-		Harness.Type("click 60 110");	// Back
-		Assert.Null(host.edit);
+		Sys.DEBUGMODE = true;
+		try {
+			Harness.NewGame();
+			int before = Work.partydata[97] & 15;	// flag 1, the low nibble
+			Harness.Type("click 30 20", "click 50 146", "click 100 62", "click 100 190", "click 298 150");
+			Assert.True(DebugMenu.m_debug_menu_opened);
+			Assert.Equal(before + 1, Work.partydata[97] & 15);
+			// FlagEdit's Back, Param's Back, MapSelect, row 1 of the floor list
+			Harness.Type("click 60 110", "click 50 20", "click 50 62", "click 100 190");
+			Assert.True(Player.RunUntil(() => Main.map.mapno == 13 && Main.core.mapchgflg == 0 && !Sys.fadeflg, 300), "no jump");
+			Assert.Equal((31, 26), (Harness.X, Harness.Y));
+			Harness.Type("click 50 20", "click 50 20", "wait 2");
+			Assert.False(DebugMenu.m_debug_menu_opened);
+		} finally {
+			Sys.DEBUGMODE = false;
+		}
+		Harness.Start();
+		Harness.Type("wait 1", "click 30 20", "wait 2");
+		Assert.False(DebugMenu.m_debug_menu_opened);
 	}
 
 	[Fact]
