@@ -76,8 +76,8 @@ public static class Player
 			new GameObject("View");
 			break;
 		case "Boot":
-			new GameObject("EndButton");
-			new GameObject("DetailButton");
+			new GameObject("EndButton").AddComponent<ButtonScript>();
+			new GameObject("DetailButton").AddComponent<ButtonScript>();
 			((Boot)root).text = new GameObject("Text").AddComponent<UnityEngine.UI.Text>();
 			((Boot)root).btntext = new GameObject("BtnText").AddComponent<UnityEngine.UI.Text>();
 			break;
@@ -85,14 +85,17 @@ public static class Player
 	}
 
 	// Queues typed lines: "<Button|KeyCode>[+...] [frames]", "touch X Y [frames]", "click X Y",
-	// "keypad N", "dialog 1|2", "allow", "deny", "wait N", "pause", "resume", "quit". X and Y are
-	// screen pixels from the top left.
+	// "keypad N", "press NAME", "dialog 1|2", "allow", "deny", "wait N", "pause", "resume", "quit".
+	// X and Y are screen pixels from the top left.
 	public static void Feed(params string[] typed)
 	{
 		foreach (string l in typed) lines.Enqueue(l);
 	}
 
 	public static bool Pending { get { return holdFrames > 0 || lines.Count > 0; } }
+
+	// An open native dialog holds the device's input: the game gets none.
+	static bool DialogOpen { get { return unity.plugins.dialog.NativeDialog.IsOpen || com.evvator.unityandroidaccessor.UnityAndroidDialog.IsOpen; } }
 
 	static bool HasInput()
 	{
@@ -117,7 +120,7 @@ public static class Player
 		int mouseButtons = 0;
 		if (holdFrames > 0) {
 			holdFrames--;
-			for (int i = 0; i < held.Length; i++) {
+			for (int i = 0; i < held.Length && !DialogOpen; i++) {
 				string h = held[i];
 				KeyCode k;
 				if (h == "touch" || h == "click") {
@@ -173,7 +176,11 @@ public static class Player
 			else com.evvator.unityandroidaccessor.UnityAndroidDialog.Press(int.Parse(w[1]));
 			held = new string[0]; holdFrames = 1; break;
 		case "allow": case "deny": UniAndroidPermission.Answer(w[0] == "allow"); held = new string[0]; holdFrames = 1; break;
-		case "keypad": Util.SetKey(int.Parse(w[1])); held = new string[0]; holdFrames = 1; break;	// a phone key (0-9 digits, 10 *, 11 #) for one frame
+		case "keypad": if (!DialogOpen) Util.SetKey(int.Parse(w[1])); held = new string[0]; holdFrames = 1; break;	// a phone key (0-9 digits, 10 *, 11 #) for one frame
+		case "press":	// a shown button's onClick, as the Boot scene wires it: ButtonScript's <name>Push
+			GameObject button = DialogOpen ? null : GameObject.Find(w[1]);
+			if (button != null) Send(new MonoBehaviour[] { button.GetComponent<ButtonScript>() }, w[1] + "Push");
+			held = new string[0]; holdFrames = 1; break;
 		default: held = w[0].Split('+'); holdFrames = w.Length > 1 ? int.Parse(w[1]) : 2; break;
 		}
 		thenRelease = true;
@@ -191,7 +198,7 @@ public static class Player
 
 	public static void End()
 	{
-		Send(GameObject.AllBehaviours(), "OnApplicationQuit");
+		Send(GameObject.AllBehaviours().Where(started.Contains).ToArray(), "OnApplicationQuit");	// to those whose Start ran
 		Console.WriteLine("[player] end after " + FrameCount + " frames");
 	}
 

@@ -49,7 +49,7 @@ public class BootTests
 	}
 
 	[Fact]
-	public void WithoutTheExpansionFileTheDownloadRunsAndAsksForARestart()
+	public void WithoutTheExpansionFileTheDownloadRunsAndItsEndButtonQuits()
 	{
 		Obb(false, true);
 		Harness.Start("Boot");
@@ -57,14 +57,15 @@ public class BootTests
 		Boot boot = GameObject.Find("Boot").GetComponent<Boot>();
 		Assert.Equal("Downloading...", boot.text.text);
 		Assert.NotNull(GameObject.Find("DetailButton"));
-		Assert.True(GooglePlayDownloader.downloading);
-		Player.Frame();
-		Assert.InRange(GooglePlayDownloader.progress, 0.001f, 0.999f);
+		Harness.Type("press EndButton");	// not shown yet
+		Assert.False(Player.Quit);
 
 		Assert.True(Player.RunUntil(() => boot.text.text == "Data Downloaded,Please restart.", 300));
 		Assert.NotNull(GameObject.Find("EndButton"));
 		Assert.Null(GameObject.Find("DetailButton"));
 		Assert.Null(Player.LeftFor);
+		Harness.Type("press EndButton");
+		Assert.True(Player.Quit);
 	}
 
 	[Fact]
@@ -75,6 +76,10 @@ public class BootTests
 		Player.Frame();
 		Assert.True(UnityAndroidDialog.IsOpen);
 		Assert.Equal(0f, Time.timeScale);
+		int x = Harness.X;
+		Harness.Type("Right 4", "Cross");	// the dialog holds the input
+		Assert.Equal(x, Harness.X);
+		Assert.Equal(0, Main.core.tono_flg);
 
 		UnityAndroidDialog.Press(2);
 		Player.Frame();
