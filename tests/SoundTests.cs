@@ -1,4 +1,5 @@
 // Sound: the tunes and effects the game plays through SoundManager on the native stand-in.
+using System;
 using System.Reflection;
 using Xunit;
 
@@ -28,14 +29,15 @@ public class SoundTests
 	}
 
 	[Fact]
-	public void PausingTheAppPausesTheTuneAndResumingResumesIt()
+	public void AfterAPauseTheTuneGoesOnAndResumingAsksAgainWhetherAnotherAppPlaysMusic()
 	{
 		Harness.ToTitle();
-		int tune = NativeSound(SoundManager.m_SoundList_BGM.GetSound(0));
+		CSound tune = SoundManager.m_SoundList_BGM.GetSound(0);
 		Harness.Type("pause");
-		Assert.Equal(1, SdLibAPI.SdSoundSystem_SoundCtrl_IsPaused(tune));
+		Environment.SetEnvironmentVariable("ANDROID_OTHER_MUSIC_ACTIVE", "1");	// began while the game was away
 		Harness.Type("resume");
-		Assert.Equal(0, SdLibAPI.SdSoundSystem_SoundCtrl_IsPaused(tune));
-		Assert.Equal(1, SdLibAPI.SdSoundSystem_SoundCtrl_IsExist(tune));
+		Environment.SetEnvironmentVariable("ANDROID_OTHER_MUSIC_ACTIVE", null);
+		Assert.True(tune.IsPlay());
+		Assert.True(SoundManager.IsPlayOtherAudio());
 	}
 }

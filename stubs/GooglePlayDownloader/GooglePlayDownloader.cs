@@ -12,8 +12,8 @@ public class GooglePlayDownloader
 	const float DownloadSeconds = 3f;
 
 	// The download: running, and how far (0 to 1).
-	public static bool downloading;
-	public static float progress;
+	static bool downloading;
+	static float progress;
 	static float started;
 	static int loggedStep;
 

@@ -13,26 +13,16 @@ namespace unity.plugins.dialog
 		static string positiveLabel = "OK";
 		static string negativeLabel = "Cancel";
 
-		// The open dialog: its title (may be null) and button labels (positive first; type 0 has
+		// The open dialog: its title and button labels (positive first; type 0 has
 		// only the positive button). ShowDialog logs it with its message.
 		public static bool IsOpen;
 		public static string Title;
 		public static string[] Buttons;
 
-		public static void SetButtonLabel(string positive)
-		{
-			positiveLabel = positive;
-		}
-
 		public static void SetButtonLabel(string positive, string negative)
 		{
 			positiveLabel = positive;
 			negativeLabel = negative;
-		}
-
-		public static void ShowDialog(string message, int type)
-		{
-			ShowDialog(null, message, type);
 		}
 
 		public static void ShowDialog(string title, string message, int type)
@@ -41,11 +31,6 @@ namespace unity.plugins.dialog
 			Buttons = type == 0 ? new string[] { positiveLabel } : new string[] { positiveLabel, negativeLabel };
 			IsOpen = true;
 			UnityEngine.Debug.Log("[dialog] " + title + ": " + message + " [" + string.Join("/", Buttons) + "]");
-		}
-
-		public static void Dismiss()
-		{
-			IsOpen = false;
 		}
 
 		// Host side: the user presses button 1 (positive) or 2 (negative) of the open dialog.

@@ -1,7 +1,7 @@
 // Stands in for the UniAndroidPermission plug-in (Android runtime permissions). A permission is
 // held when the device setting ANDROID_PERMISSION_GRANTED=1 says so or when the user allowed it
-// in this run. RequestPremission opens the system's permission prompt; the player answers it
-// with Answer.
+// in this run. RequestPremission opens the system's permission prompt (Boot passes no
+// callbacks, so none are kept); the player answers it with Answer.
 using System;
 using System.Collections.Generic;
 
@@ -12,8 +12,6 @@ public class UniAndroidPermission
 	// The open prompt, which the player answers.
 	public static bool IsAsking;
 	static AndroidPermission asked;
-	static Action onAllow;
-	static Action onDeny;
 
 	public static bool IsPermitted(AndroidPermission permission)
 	{
@@ -23,8 +21,6 @@ public class UniAndroidPermission
 	public static void RequestPremission(AndroidPermission permission, Action onAllow = null, Action onDeny = null)
 	{
 		asked = permission;
-		UniAndroidPermission.onAllow = onAllow;
-		UniAndroidPermission.onDeny = onDeny;
 		IsAsking = true;
 		UnityEngine.Debug.Log("[permission] allow " + permission + "?");
 	}
@@ -40,11 +36,6 @@ public class UniAndroidPermission
 		if (allow && !granted.Contains(asked))
 		{
 			granted.Add(asked);
-		}
-		Action callback = allow ? onAllow : onDeny;
-		if (callback != null)
-		{
-			callback();
 		}
 	}
 }

@@ -33,8 +33,6 @@ namespace UnityEngine
 		}
 
 		public void CallStatic(string methodName, params object[] args) { Invoke(methodName, true, args); }
-		public T CallStatic<T>(string methodName, params object[] args) { return Convert<T>(Invoke(methodName, true, args)); }
-		public void Call(string methodName, params object[] args) { Invoke(methodName, false, args); }
 		public T Call<T>(string methodName, params object[] args) { return Convert<T>(Invoke(methodName, false, args)); }
 
 		// A static field of the class.

@@ -1,8 +1,8 @@
 /*
  * Stands in for the native sound library sdlib_android (SdLib over sound banks) that SdLibAPI.cs
  * reaches through [DllImport("sdlib_android")]. It makes no sound: it keeps the banks and sounds
- * the game creates (ids, playing, paused, volume, pitch, panning, loop flag, time played) and
- * answers every call from that state. Only the entry points SdLibAPI.cs declares are here.
+ * the game creates (ids, playing, loop flag, time played) and answers every call from that state.
+ * Only the entry points the game calls are here.
  *
  * A bank is the placeholder layout that tools/mksound.py writes (little-endian):
  *   0  char[4]  "SDSB"
@@ -30,10 +30,6 @@ typedef struct {
 	uint32_t length;
 	int loop;
 	int playing;
-	int paused;
-	float volume;
-	float pitch;
-	float panning;
 	double played;    /* ms played so far */
 	double stop_at;   /* fade-out end (ms on the clock), 0: none */
 	double last;      /* clock at the last update */
@@ -41,7 +37,6 @@ typedef struct {
 
 static int created;
 static int suspended;
-static void *asset_manager;
 static int next_bank_id = 1;
 static int next_sound_id = 1;
 static Bank banks[MAX_BANK];
@@ -58,7 +53,7 @@ static double now_ms(void)
 static void advance(Sound *s)
 {
 	double t = now_ms();
-	if (s->playing && !s->paused && !suspended)
+	if (s->playing && !suspended)
 		s->played += t - s->last;
 	s->last = t;
 	if ((!s->loop && s->playing && s->played >= s->length) || (s->stop_at > 0 && t >= s->stop_at))
@@ -125,7 +120,6 @@ void SdSoundSystem_Release(void)
 {
 	memset(banks, 0, sizeof banks);
 	memset(sounds, 0, sizeof sounds);
-	asset_manager = NULL;
 	suspended = 0;
 	created = 0;
 }
@@ -160,11 +154,6 @@ int SdSoundSystem_AddStreamDataFromPath(const char *akbpath)
 	return akbpath == NULL ? 0 : add_bank_from_file(akbpath);
 }
 
-int SdSoundSystem_AddStreamDataFromFile(const char *scdPath)
-{
-	return scdPath == NULL ? 0 : add_bank_from_file(scdPath);
-}
-
 /* Removing a bank ends the sounds made from it. */
 int SdSoundSystem_RemoveData(int bankID)
 {
@@ -189,9 +178,6 @@ int SdSoundSystem_CreateSound(int bankID, int soundIndex)
 			s->bank = bankID;
 			s->length = b->length;
 			s->loop = b->loop;
-			s->volume = 1.0f;
-			s->pitch = 0.0f;
-			s->panning = 0.0f;
 			s->last = now_ms();
 			s->id = next_sound_id++;
 			return s->id;
@@ -206,7 +192,6 @@ int SdSoundSystem_SoundCtrl_Start(int soundID, int transTimeMSec)
 	Sound *s = find_sound(soundID);
 	if (s == NULL) return -1;
 	s->playing = 1;
-	s->paused = 0;
 	advance(s);
 	return 0;
 }
@@ -227,56 +212,16 @@ int SdSoundSystem_SoundCtrl_IsExist(int soundID)
 	return find_sound(soundID) != NULL;
 }
 
-void SdSoundSystem_SoundCtrl_SetPause(int soundID, int pauseOn, int transTimeMSec)
-{
-	(void)transTimeMSec;
-	Sound *s = find_sound(soundID);
-	if (s != NULL) s->paused = pauseOn != 0;
-}
-
-/* A sound is paused by its own pause or by the system's suspend. */
-int SdSoundSystem_SoundCtrl_IsPaused(int soundID)
-{
-	Sound *s = find_sound(soundID);
-	return s != NULL && (s->paused || suspended);
-}
-
+/* Nothing is heard, so volume and pitch are not kept. */
 void SdSoundSystem_SoundCtrl_SetVolume(int soundID, float volume, int transTimeMSec)
 {
-	(void)transTimeMSec;
-	Sound *s = find_sound(soundID);
-	if (s != NULL) s->volume = volume;
-}
-
-float SdSoundSystem_SoundCtrl_GetVolume(int soundID)
-{
-	Sound *s = find_sound(soundID);
-	return s != NULL ? s->volume : 0.0f;
 }
 
 void SdSoundSystem_SoundCtrl_SetPitch(int soundID, float pitch, int transTimeMSec)
 {
-	(void)transTimeMSec;
-	Sound *s = find_sound(soundID);
-	if (s != NULL) s->pitch = pitch;
-}
-
-void SdSoundSystem_SoundCtrl_SetPanning(int soundID, float panning, int transTimeMSec)
-{
-	(void)transTimeMSec;
-	Sound *s = find_sound(soundID);
-	if (s != NULL) s->panning = panning;
-}
-
-/* The second argument is the sound's index in the bank, as for CreateSound. */
-int SdSoundSystem_BankCtrl_IsLoop(int bankID, int soundID)
-{
-	Bank *b = find_bank(bankID);
-	return b != NULL && soundID == 0 && b->loop;
 }
 
 int SdSoundSystem_SetAssetManagerFromJava(void *assetMgr)
 {
-	asset_manager = assetMgr;
 	return 0;
 }
