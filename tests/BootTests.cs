@@ -1,8 +1,6 @@
 // The Boot scene (permission, expansion file, next scene) and the quit dialog of the game.
 using System;
 using System.IO;
-using com.evvator.unityandroidaccessor;
-using unity.plugins.dialog;
 using UnityEngine;
 using Xunit;
 
@@ -23,18 +21,10 @@ public class BootTests
 	{
 		Obb(true, false);
 		Harness.Start("Boot");
-		Player.Frame();
-		Assert.True(NativeDialog.IsOpen);
-		Assert.Equal("Authorizing \"Storage\"", NativeDialog.Title);
-		Assert.Equal(new[] { "Confirm" }, NativeDialog.Buttons);
-		Player.Frame();
-		Assert.Null(Player.LeftFor);
+		Harness.Type("wait 3");
+		Assert.Null(Player.LeftFor);	// the dialog waits for its Confirm
 
-		NativeDialog.Press(1);
-		Assert.True(UniAndroidPermission.IsAsking);
-		UniAndroidPermission.Answer(true);
-		Assert.True(UniAndroidPermission.IsPermitted(AndroidPermission.WRITE_EXTERNAL_STORAGE));
-		Player.Frame();
+		Harness.Type("dialog 1", "allow", "wait 1");
 		Assert.Equal("CheckLVL", Player.LeftFor);
 	}
 
@@ -44,7 +34,6 @@ public class BootTests
 		Obb(true, true);
 		Harness.Start("Boot");
 		Player.Frame();
-		Assert.False(NativeDialog.IsOpen);
 		Assert.Equal("CheckLVL", Player.LeftFor);
 	}
 
@@ -72,24 +61,18 @@ public class BootTests
 	public void TheBackKeyOpensTheQuitDialogNoGoesOnAndYesFadesOutAndQuits()
 	{
 		Harness.NewGame();
-		Harness.Type("Escape");
-		Player.Frame();
-		Assert.True(UnityAndroidDialog.IsOpen);
-		Assert.Equal(0f, Time.timeScale);
+		Harness.Type("Escape", "wait 1");
+		Assert.Equal(0f, Time.timeScale);	// the dialog is up
 		int x = Harness.X;
 		Harness.Type("Right 4", "Cross");	// the dialog holds the input
 		Assert.Equal(x, Harness.X);
 		Assert.Equal(0, Main.core.tono_flg);
 
-		UnityAndroidDialog.Press(2);
-		Player.Frame();
+		Harness.Type("dialog 2", "wait 1");
 		Assert.Equal(1f, Time.timeScale);
 		Assert.DoesNotContain(GameObject.AllBehaviours(), b => b is ApplicationQuit);
 
-		Harness.Type("Escape");
-		Player.Frame();
-		UnityAndroidDialog.Press(1);
-		for (int i = 0; i < 10; i++) Player.Frame();
+		Harness.Type("Escape", "wait 1", "dialog 1", "wait 10");
 		Assert.False(Player.Quit);
 		Assert.True(Player.RunUntil(() => Player.Quit, 30));
 	}

@@ -13,11 +13,10 @@ namespace unity.plugins.dialog
 		static string positiveLabel = "OK";
 		static string negativeLabel = "Cancel";
 
-		// The open dialog: its title and button labels (positive first; type 0 has
-		// only the positive button). ShowDialog logs it with its message.
+		// The open dialog and its button labels (positive first; type 0 has only the positive
+		// button). ShowDialog logs it with its title and message.
 		public static bool IsOpen;
-		public static string Title;
-		public static string[] Buttons;
+		static string[] Buttons;
 
 		public static void SetButtonLabel(string positive, string negative)
 		{
@@ -27,7 +26,6 @@ namespace unity.plugins.dialog
 
 		public static void ShowDialog(string title, string message, int type)
 		{
-			Title = title;
 			Buttons = type == 0 ? new string[] { positiveLabel } : new string[] { positiveLabel, negativeLabel };
 			IsOpen = true;
 			UnityEngine.Debug.Log("[dialog] " + title + ": " + message + " [" + string.Join("/", Buttons) + "]");

@@ -10,7 +10,7 @@ public class UniAndroidPermission
 	static readonly List<AndroidPermission> granted = new List<AndroidPermission>();
 
 	// The open prompt, which the player answers.
-	public static bool IsAsking;
+	static bool IsAsking;
 	static AndroidPermission asked;
 
 	public static bool IsPermitted(AndroidPermission permission)
