@@ -352,7 +352,7 @@ public class Battle
 	/// 1 and returns the damage dealt (0 for a miss). A slot already beaten falls to the first live
 	/// monster.
 	/// </summary>
-	public int member_attack(int no, int slot)
+	int member_attack(int no, int slot)
 	{
 		int[] w = Work.memberdata[no];
 		int kind = BARE_KIND;

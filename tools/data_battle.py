@@ -28,7 +28,9 @@ Files under data/:
                      1×1 GIF with a 16-colour global table
 
 The content: monster type 0 (the main monster: 30 HP) and type 1 (the sub monster: 12 HP), group 1
-(and group 0, which the start map has) = type 0 + type 1 at every rank; special battle 1 = formation 1 = two of type 1.
+(and group 0, which the start map has) = type 0 + type 1 at every rank; special battle 1 = formation 1 = two of type 1;
+special battle 2 = formation 2 = one type 2, the second map's foe, which a new party loses to (it takes 1 HP a
+blow and deals 40).
 """
 import struct, zlib
 
@@ -42,19 +44,21 @@ weapon_data = bytes([0, 14, 100, 0]) * 96
 armor_data = bytes(96 * 12)
 shield_data = bytes(64 * 3)
 
-# {hp, defence, agility, mon_act record}; types past 1 repeat type 1 (only the debug menus pick them).
+# {hp, defence, agility, mon_act record}; types past 2 repeat type 1 (only the debug menus pick them).
 MAIN = u16s(30) + bytes([2, 3, 0])
 SUB = u16s(12) + bytes([1, 2, 1])
-monster_data = MAIN + SUB * (MONSTER_TYPES - 1)
-# Record 0 (main monster): four blows of power 4, hit 75 %; record 1 (sub): power 3, hit 60 %.
-mon_act = bytes([0, 4, 75]) * 4 + bytes([1, 3, 60]) * 4
+FOE = u16s(99) + bytes([60, 9, 2])
+monster_data = MAIN + SUB + FOE + SUB * (MONSTER_TYPES - 3)
+# Record 0 (main monster): four blows of power 4, hit 75 %; record 1 (sub): power 3, hit 60 %;
+# record 2 (the foe): power 40, always hitting.
+mon_act = bytes([0, 4, 75]) * 4 + bytes([1, 3, 60]) * 4 + bytes([2, 40, 100]) * 4
 mon_size = bytes([4, 4]) * MONSTER_TYPES
 
 # Groups 0 and 1 (0 is what a map without battle info gives).
 main_mon_order = u16s(0) * 16
 sub_mon_order = u16s(1) * 16
-# Formation 0: one main monster; formation 1: two sub monsters.
-formation_data = (bytes([1]) + u16s(0)).ljust(16, b"\0") + (bytes([2]) + u16s(1, 1)).ljust(16, b"\0")
+# Formation 0: one main monster; formation 1: two sub monsters; formation 2: the foe.
+formation_data = b"".join((bytes([len(f)]) + u16s(*f)).ljust(16, b"\0") for f in ([0], [1, 1], [2]))
 
 GRID = [(3, 6), (8, 6), (13, 6), (3, 11), (8, 11), (13, 11), (3, 16), (8, 16), (13, 16), (8, 1)]
 ARRANGE = {1: [(8, 11)], 2: [(4, 11), (11, 11)], 3: [(8, 6), (4, 14), (12, 14)]}
@@ -65,8 +69,8 @@ for n in range(1, 11):
 chara_arrange_data = b"".join(bytes(p) for p in [(22, 8), (25, 11), (22, 14), (25, 17), (22, 20)])
 hp_exp_table = bytes([1] * 8)
 
-# Special battle 0 is unused; 1 = formation 1, no event flags, battle music 13, running allowed.
-sp_battle = bytes([0, 0, 0, 0, 13, 0]) + bytes([1, 0, 0, 0, 13, 0])
+# Special battle 0 is unused; n = formation n, no event flags, battle music 13, running allowed.
+sp_battle = b"".join(bytes([n, 0, 0, 0, 13, 0]) for n in range(3))
 
 battle_bin = b"\0"
 for i in range(230):

@@ -46,6 +46,7 @@ ROOT = os.path.dirname(os.path.dirname(os.path.abspath(__file__)))
 CHEST_ITEM = 224      # Menu: the Potion (koukan_work[16] -> item_menu sheet id+1)
 SHOP_NO = 0           # Menu: shop number for menu 17 (menu_io[0])
 FIGHT_BATTLE = 1      # Battle: special battle 1 (event 25), the fighter's battle
+FOE_BATTLE = 2        # Battle: special battle 2, the second map's foe
 JUMP_ADDON = 0x3FE    # Map: jump to the add-on place (taken only when paid)
 F_ELDER = 16          # flag: elder's answer, 1 yes 2 no
 F_FIGHTER = 17        # flag: fighter beaten
@@ -156,7 +157,7 @@ M_FIGHTER, M_FIGHT, M_FIGHTER_DONE, M_FIGHT_NO = 0x044, 0x045, 0x046, 0x047
 M_GATE, M_GATE_OPEN = 0x048, 0x049
 M_SHOP, M_STORAGE, M_DOJO, M_PRIEST, M_SAGE = 0x050, 0x051, 0x052, 0x053, 0x054
 M_CROWN, M_CROWN_NO, M_ENDING, M_ENDING_NO = 0x056, 0x057, 0x058, 0x059
-M_MONSTER = 0x00A
+M_MONSTER, M_FOE = 0x00A, 0x00B
 M_OPENING, M_CHEST, M_DEMO, M_ARRIVAL, M_PAUSE = 0x800, 0x801, 0x804, 0x805, 0x809
 M_CHEST_OK, M_CHEST_FULL = 0x806, 0x807
 
@@ -183,13 +184,20 @@ MESSAGES = {
 	# fade_now set (Core.3.cs), so the script lets events run again and fades the field in.
 	M_FIGHTER: if_flag(F_FIGHTER, 1, 1, M_FIGHTER_DONE) + text("Fighter: Care to test\nyour blade on me?\n")
 		+ yes_no(JUMP_SEL, M_FIGHT, M_FIGHT_NO),
-	M_FIGHT: cmd(CLOSE) + text("Then have at you!") + cmd(PAUSE, CLOSE) + ev(25, FIGHT_BATTLE) + ev(*EV_ONCE_ON)
+	# Battle reads the facing for scripted battles as the field left it: 0x5C dash_flag_clear sets it
+	# so that the battle starts as an ordinary one.
+	M_FIGHT: cmd(CLOSE) + text("Then have at you!") + cmd(PAUSE, CLOSE, SP, 0x5C) + ev(25, FIGHT_BATTLE) + ev(*EV_ONCE_ON)
 		+ cmd(SP, SP_FADE_IN, SET_FLAG, F_FIGHTER, 1) + text("Fighter: Well fought!"),
 	M_FIGHTER_DONE: text("Fighter: You fight\nwell, friend."),
 	M_FIGHT_NO: cmd(CLOSE) + text("Fighter: Maybe later."),
 	# the start map's monster (touch, event 0x0A00): normal battle 0x10 (Battle: main + one sub),
-	# then flag 250, which keeps it off the map from the next visit on (Map's objtbl)
-	M_MONSTER: ev(24, 0x10) + ev(*EV_ONCE_ON) + cmd(SP, SP_FADE_IN, SET_FLAG, 250, 1, END),
+	# then event 31/247 iv_clear_one_people (koukan_work[0] = 0: the person touched) takes it off the
+	# map at once, and flag 250 keeps it off from the next visit on (Map's objtbl)
+	M_MONSTER: ev(24, 0x10) + ev(*EV_ONCE_ON) + cmd(SP, SP_FADE_IN, SET_FLAG, 250, 1, WORK1, 0, 0)
+		+ ev(31, 247) + cmd(END),
+	# the second map's foe (touch, event 0x0B00): special battle FOE_BATTLE; a won or fled battle
+	# goes on here, a lost one ends at the title
+	M_FOE: ev(25, FOE_BATTLE) + ev(*EV_ONCE_ON) + cmd(SP, SP_FADE_IN, END),
 	# the sealed gate: Sys.pcf bit 0x20 (koukan_work[0] = 0) opens it; unpaid the call is skipped
 	M_GATE: cmd(WORK1, 0, 0) + ev(*EV_CHECK_CONTENTS) + call(M_GATE_OPEN) + text("The old gate is sealed.\nIt will not open."),
 	M_GATE_OPEN: jump_map(JUMP_ADDON) + cmd(END_ALL),

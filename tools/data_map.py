@@ -1,4 +1,4 @@
-"""Map data: the two shipped field maps, their tables, packed layers and HD map files.
+"""Map data: the shipped field maps, their tables, packed layers and HD map files.
 
 All integers are little-endian.
 
@@ -38,16 +38,27 @@ HD map files (BgMap, chunk files: 4 ASCII id, u32 size, data):
                   cstr data_name, cstr disp_name); FBTL int32 n, n x (int16 id, cstr data_name).
   etc/jump_data.bin JUMP 1024 x (u16 map word: number | direction << 12, u16 x | y << 8).
   common/t_box_red_1_{cl,op}.bg: the chest (floor tbox_type 0), one chip each.
-  map/btl_plain.bg: the battle stage of both maps (floor btl_id 1).
+  map/btl_plain.bg: the battle stage of every map (floor btl_id 1).
+  map/wld_01 .. wld_18.bg: the world maps (Core.15.cs, the Simple viewer's WorldMap rows): blank,
+                  one chip.
   NNN.gif: field character sheets (Sys.file[NNN], slot Data.sd_tbl[obj * 2]) of the hero and
                   the map's people: 104 x 52 dots, a 16-colour global table (ImageEfx patches it).
+
+What Resources.Load reads (Assets/Resources; FILES paths under RES, which mkdata writes there):
+  Prefabs/FldDrawer.prefab  FldObject.LoadEx's drawer: the engine stand-in's prefab form, one
+                  component type a line (FLdDrawer).
+  fld/wld_waku_open.map.bytes, fld/wld_waku_close.map.bytes  the world map's frame fields
+                  (FldObject.LoadEx, a chunk file as above): an FMAP of no objects (int32 nobj,
+                  mobj, flag, 2 unused, merge_flg), then the 0 id; no .fld model.
 
 Shipped maps:
   12 "start": room x 24..38, y 24..34; the hero starts at (31, 30) (jump 0x3FF); exit (31, 35)
      -> jump 1; the sealed gate (39, 30); the people, the chest (35, 26) and the monster
      (35, 32) below.
   13 "second": room x 26..36, y 26..32; arrival (31, 26) (jump 1); exit (31, 25) -> jump 2,
-     which returns to (31, 34) on map 12.
+     which returns to (31, 34) on map 12; a foe at (31, 31) (Battle's special battle 2).
+  0 "debug": room x 16..30, y 48..60, nothing on it: where the debug start (Sys.LOGO_SKIP, Main.cs:
+     map 0 at (23, 56)) and RSDebug's map jump to a map with no jump entry (jump 0) put the hero.
 """
 import struct
 
@@ -177,11 +188,15 @@ MAPS = [
 		],
 		chests=[(35, 26)], boxno=0),
 	dict(no=13, name="second", disp="Second", name_id=3, room=(26, 26, 36, 32),
-		events=[((31, 25), jump_event(2))], people=[], chests=[], boxno=0),
+		events=[((31, 25), jump_event(2))], chests=[], boxno=0,
+		people=[(31, 31, 1, MONSTER, 0x0B00, TOUCH) + ALWAYS]),	# the foe, facing the arrival
+	dict(no=0, name="debug", disp="Debug", name_id=0, room=(16, 48, 30, 60),
+		events=[], people=[], chests=[], boxno=0),
 ]
 
 # jump number: (map number, direction 0 down / 1 up / 2 left / 3 right, x, y)
 JUMPS = {
+	0: (0, 1, 23, 56),       # the debug start's cell; RSDebug's fallback
 	0x3FF: (12, 0, 31, 30),  # new game (Core.3.cs first_routine)
 	0x3FE: (13, 0, 31, 29),  # the sealed gate, when paid (Events)
 	1: (13, 0, 31, 26),      # start map exit
@@ -193,6 +208,7 @@ JUMPS = {
 SHEETS = (0, PERSON, MONSTER)
 
 BATTLE_STAGE = "btl_plain"
+RES = "../../Resources/"	# FILES paths are under data/: this prefix reaches Assets/Resources
 
 
 def build():
@@ -270,6 +286,12 @@ def build():
 		files.update(pages(box))
 	files["map/%s.bg" % BATTLE_STAGE] = bg_file(960, 540, [0] * (27 * 15))
 	files.update(pages("map/" + BATTLE_STAGE))
+	for n in range(1, 19):
+		files["map/wld_%02d.bg" % n] = bg_file(36, 36, [0])
+		files.update(pages("map/wld_%02d" % n))
+	files[RES + "Prefabs/FldDrawer.prefab"] = b"FLdDrawer\n"
+	for frame in ("open", "close"):
+		files[RES + "fld/wld_waku_%s.map.bytes" % frame] = chunk("FMAP", bytes(24)) + bytes(4)
 	for obj in SHEETS:
 		files["%03d.gif" % obj] = gif(104, 52, 16)
 	return files
