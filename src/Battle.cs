@@ -91,10 +91,6 @@ public class Battle
 	const int P_HOLD = 8;
 	const int P_END = 9;
 
-	// Upper bounds of the battle-count bands 0..6 (band 7 is the rest); the same bands as
-	// Work.getBattleCount and Work.checkBCRank use.
-	static readonly int[] bc_rank = { 42, 146, 275, 412, 565, 741, 871 };
-
 	int phase;
 	int wait;
 	int lost;
@@ -305,12 +301,12 @@ public class Battle
 	}
 
 	/// <summary>
-	/// The battle-count band 0..7 of a count.
+	/// The battle-count band 0..7 of a count (Work.bc_band; band 7 takes the rest).
 	/// </summary>
 	static int get_rank(int count)
 	{
 		int r = 0;
-		while (r < bc_rank.Length && count >= bc_rank[r])
+		while (r < 7 && count >= Work.bc_band[r + 1])
 		{
 			r++;
 		}

@@ -1184,25 +1184,28 @@ public class Work
 		return new byte[10133];
 	}
 
+	/// <summary>
+	/// The band boundaries for battle counts. Band n covers bc_band[n] up to bc_band[n+1].
+	/// getBattleCount, checkBCRank and Battle read this one table.
+	/// </summary>
+	public static readonly int[] bc_band = new int[]
+	{
+		0,
+		42,
+		146,
+		275,
+		412,
+		565,
+		741,
+		871,
+		1225
+	};
+
 	public static int getBattleCount()
 	{
 		if (Main.map.mapno >= 496)
 		{
-			// These are the band boundaries for battle counts. Band n covers array[n] up to
-			// array[n+1]. checkBCRank repeats the same values, so the two tables have to be kept
-			// identical.
-			int[] array = new int[]
-			{
-				0,
-				42,
-				146,
-				275,
-				412,
-				565,
-				741,
-				871,
-				1225
-			};
+			int[] array = Work.bc_band;
 			// Flag 32 holds the floor number counted from 1. Subtracting 1 in unsigned arithmetic
 			// and masking with 15 keeps the result in 0..15. A flag value of 0 wraps around and
 			// lands on 15.
@@ -1245,18 +1248,7 @@ public class Work
 		if (Main.map.mapno >= 496)
 		{
 			int num = 0;
-			int[] array = new int[]
-			{
-				0,
-				42,
-				146,
-				275,
-				412,
-				565,
-				741,
-				871,
-				1225
-			};
+			int[] array = Work.bc_band;
 			// This finds the first band whose upper bound is above the stored count. A count of
 			// 1225 or more never breaks out of the loop, so num ends at 8.
 			for (num = 0; num < array.Length - 1; num++)
