@@ -118,16 +118,19 @@ public static class Player
 		List<Touch> touches = new List<Touch>();
 		Vector3? mouse = null;
 		int mouseButtons = 0;
+		float wheel = 0f;
 		if (holdFrames > 0) {
 			holdFrames--;
 			for (int i = 0; i < held.Length && !DialogOpen; i++) {
 				string h = held[i];
 				KeyCode k;
-				if (h == "touch" || h == "click") {
+				if (h == "touch" || h == "click" || h == "wheel") {
 					Vector2 p = new Vector2 { x = float.Parse(held[i + 1]), y = Screen.height - float.Parse(held[i + 2]) };
 					if (h == "touch") touches.Add(new Touch { fingerId = 0, position = p });
-					else { mouse = new Vector3(p.x, p.y, 0f); mouseButtons = 1; }
-					i += 2;
+					else mouse = new Vector3(p.x, p.y, 0f);
+					if (h == "click") mouseButtons = 1;
+					if (h == "wheel") wheel = float.Parse(held[i + 3]);
+					i += h == "wheel" ? 3 : 2;
 				} else if (Buttons.Contains(h)) {
 					buttons.Add(h);
 				} else if (Enum.TryParse(h, true, out k)) {
@@ -140,7 +143,7 @@ public static class Player
 				thenRelease = false;
 			}
 		}
-		Input.HostSetFrame(keys, buttons, touches, mouse, mouseButtons);
+		Input.HostSetFrame(keys, buttons, touches, mouse, mouseButtons, wheel);
 		Time.HostAdvance(1f / FrameRate);
 		MonoBehaviour[] all = GameObject.AllBehaviours();
 		MonoBehaviour[] fresh = all.Where(b => !started.Contains(b)).ToArray();
@@ -171,6 +174,7 @@ public static class Player
 		case "quit": Quit = true; return;
 		case "touch": held = w.Take(3).ToArray(); holdFrames = w.Length > 3 ? int.Parse(w[3]) : 2; break;
 		case "click": held = w.Take(3).ToArray(); holdFrames = 1; break;
+		case "wheel": held = w.Take(4).ToArray(); holdFrames = 1; break;	// the mouse wheel at x y scrolls n pixels
 		case "dialog":	// the open dialog's button: 1 yes/OK, 2 no/cancel
 			if (unity.plugins.dialog.NativeDialog.IsOpen) unity.plugins.dialog.NativeDialog.Press(int.Parse(w[1]));
 			else com.evvator.unityandroidaccessor.UnityAndroidDialog.Press(int.Parse(w[1]));

@@ -179,12 +179,15 @@ namespace UnityEngine
 		public static void BeginVertical(GUIStyle style) { }
 		public static void EndVertical() { }
 
-		// The view shows its content shifted up/left by scrollPosition; the position is returned as
-		// it came (the host scrolls by setting the caller's value).
+		// The view shows its content shifted up/left by scrollPosition; the mouse wheel over it
+		// scrolls it down (not above the top).
 		public static Vector2 BeginScrollView(Vector2 scrollPosition, params GUILayoutOption[] options)
 		{
 			Group g = Top;
 			Rect view = Next(options, Math.Max(0f, g.clip.yMax - (g.y + g.cursor)));
+			if (GUI.Inside(view)) {
+				scrollPosition.y = Math.Max(0f, scrollPosition.y + Input.wheel);
+			}
 			Push(view, view.x - scrollPosition.x, view.y - scrollPosition.y);
 			return scrollPosition;
 		}

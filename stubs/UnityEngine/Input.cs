@@ -33,14 +33,15 @@ namespace UnityEngine
 	}
 
 	// Host feeding: once per frame, before the frame's Update/OnGUI, the runner calls
-	//   Input.HostSetFrame(keys, buttons, touches, mouse, mouseButtons)
+	//   Input.HostSetFrame(keys, buttons, touches, mouse, mouseButtons, wheel)
 	// with everything held during the coming frame: keys (KeyCode), named buttons ("Up", "Down",
 	// "Left", "Right", "Circle", "Cross", "Square", "Triangle", "Start", "Select", "LB", "RB"),
 	// touches (fingerId and position, pixels from the bottom left), the mouse position (pixels
 	// from the bottom left; null keeps the last one) and the held mouse buttons as bits (1 = left,
 	// 2 = right, 4 = middle). Down/Up and the touch phases come from comparing with the previous
 	// call. A GUI click is one frame with the left button held at the point, then a frame without
-	// it. The arrow keys move the Horizontal/Vertical axes.
+	// it. The arrow keys move the Horizontal/Vertical axes. wheel: pixels the mouse wheel scrolls
+	// the GUI scroll view under the mouse this frame.
 	public static class Input
 	{
 		static HashSet<KeyCode> keys = new HashSet<KeyCode>(), prevKeys = new HashSet<KeyCode>();
@@ -52,10 +53,12 @@ namespace UnityEngine
 		static int frame, lastTapFrame = -1000, lastTapCount;
 		static Vector2 lastTapPos;
 		internal static bool clickUsed;
+		internal static float wheel;
 
 		public static void HostSetFrame(IEnumerable<KeyCode> keys = null, IEnumerable<string> buttons = null,
-			IEnumerable<Touch> touches = null, Vector3? mouse = null, int mouseButtons = 0)
+			IEnumerable<Touch> touches = null, Vector3? mouse = null, int mouseButtons = 0, float wheel = 0f)
 		{
+			Input.wheel = wheel;
 			frame++;
 			prevKeys = Input.keys;
 			Input.keys = keys == null ? new HashSet<KeyCode>() : new HashSet<KeyCode>(keys);
