@@ -190,16 +190,6 @@ public static class Player
 		thenRelease = true;
 	}
 
-	// Runs frames until the condition holds; false when maxFrames pass first.
-	public static bool RunUntil(Func<bool> done, int maxFrames)
-	{
-		for (int i = 0; i < maxFrames && !Quit && LeftFor == null; i++) {
-			if (done()) return true;
-			Frame();
-		}
-		return done();
-	}
-
 	public static void End()
 	{
 		Send(GameObject.AllBehaviours().Where(started.Contains).ToArray(), "OnApplicationQuit");	// to those whose Start ran

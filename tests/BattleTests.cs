@@ -9,7 +9,7 @@ public class BattleTests
 	{
 		Harness.Walk(x, y);
 		Harness.Step(key);
-		Assert.True(Player.RunUntil(() => Main.core.battle_flg != 0 && Main.core.battle_proc[1] == 110 && !Sys.fadeflg, 600), "no battle");
+		Assert.True(Harness.RunUntil(() => Main.core.battle_flg != 0 && Main.core.battle_proc[1] == 110 && !Sys.fadeflg, 600), "no battle");
 		Harness.Type("wait 1");	// the commands open the frame after the fade
 	}
 
@@ -18,7 +18,7 @@ public class BattleTests
 	{
 		int hp = Work.monsterdata[0][Work.MEMBER_hp];
 		Harness.Type("Circle", "wait 20", "Circle");
-		Assert.True(Player.RunUntil(() => Work.monsterdata[0][Work.MEMBER_hp] < hp, 300), "no blow landed");
+		Assert.True(Harness.RunUntil(() => Work.monsterdata[0][Work.MEMBER_hp] < hp, 300), "no blow landed");
 		return hp - Work.monsterdata[0][Work.MEMBER_hp];
 	}
 
@@ -28,7 +28,7 @@ public class BattleTests
 		for (int i = 0; i < 40 && Main.core.battle_flg != 0; i++) {
 			Harness.Type("Circle", "wait 20");
 		}
-		Assert.True(Player.RunUntil(() => Main.core.battle_flg == 0, 600), "the battle did not end");
+		Assert.True(Harness.RunUntil(() => Main.core.battle_flg == 0, 600), "the battle did not end");
 	}
 
 	[Fact]
@@ -46,7 +46,7 @@ public class BattleTests
 		Assert.Equal(count + 1, Work.partydata[Work.PARTY_battle_count]);
 		Assert.Equal(hpMax + 1, Work.memberdata[0][Work.MEMBER_hp_max]);
 		Assert.Equal(Work.memberdata[0][Work.MEMBER_hp_max], Work.memberdata[0][Work.MEMBER_hp]);
-		Assert.True(Player.RunUntil(() => Main.core.proc[0] == 1 && !Sys.fadeflg && Main.core.mess_flag == 0, 300), "not back on the field");
+		Assert.True(Harness.RunUntil(() => Main.core.proc[0] == 1 && !Sys.fadeflg && Main.core.mess_flag == 0, 300), "not back on the field");
 		Harness.Step("Right");	// onto the monster's cell: it left at once
 		Assert.Equal((35, 32, 0), (Harness.X, Harness.Y, Main.core.battle_flg));
 		Assert.Empty(Player.Errors);
@@ -59,9 +59,9 @@ public class BattleTests
 		ToBattle(34, 32, "Right");
 		int count = Work.partydata[Work.PARTY_battle_count];
 		Harness.Type("Down", "wait 5", "Circle");
-		Assert.True(Player.RunUntil(() => Main.core.battle_flg == 0, 600), "did not run away");
+		Assert.True(Harness.RunUntil(() => Main.core.battle_flg == 0, 600), "did not run away");
 		Assert.Equal(count, Work.partydata[Work.PARTY_battle_count]);
-		Assert.True(Player.RunUntil(() => Main.core.proc[0] == 1 && !Sys.fadeflg, 300), "not back on the field");
+		Assert.True(Harness.RunUntil(() => Main.core.proc[0] == 1 && !Sys.fadeflg, 300), "not back on the field");
 		Assert.Empty(Player.Errors);
 	}
 
@@ -71,13 +71,13 @@ public class BattleTests
 		Harness.NewGame();
 		Harness.Walk(31, 34);
 		Harness.Step("Down");	// the exit to the second map
-		Assert.True(Player.RunUntil(() => Main.map.mapno == 13 && Main.core.mapchgflg == 0, 300));
+		Assert.True(Harness.RunUntil(() => Main.map.mapno == 13 && Main.core.mapchgflg == 0, 300));
 		ToBattle(31, 30, "Down");	// the foe at (31,31)
 		int lp = Work.memberdata[0][Work.MEMBER_lp];
 		Assert.Equal(1, FirstBlow());	// its defence is above the hero's attack: at least 1
 		AttackUntilOver();
 		Assert.Equal(lp - 1, Work.memberdata[0][Work.MEMBER_lp]);
-		Assert.True(Player.RunUntil(() => Main.menu.menu_type == 22 && Main.core.proc[1] == 110, 900), "title not reached");
+		Assert.True(Harness.RunUntil(() => Main.menu.menu_type == 22 && Main.core.proc[1] == 110, 900), "title not reached");
 		Assert.Equal(0, Work.partydata[Work.PARTY_battle_count]);
 		Assert.Empty(Player.Errors);
 	}

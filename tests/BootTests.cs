@@ -49,7 +49,7 @@ public class BootTests
 		Harness.Type("press EndButton");	// not shown yet
 		Assert.False(Player.Quit);
 
-		Assert.True(Player.RunUntil(() => boot.text.text == "Data Downloaded,Please restart.", 300));
+		Assert.True(Harness.RunUntil(() => boot.text.text == "Data Downloaded,Please restart.", 300));
 		Assert.NotNull(GameObject.Find("EndButton"));
 		Assert.Null(GameObject.Find("DetailButton"));
 		Assert.Null(Player.LeftFor);
@@ -74,6 +74,6 @@ public class BootTests
 
 		Harness.Type("Escape", "wait 1", "dialog 1", "wait 10");
 		Assert.False(Player.Quit);
-		Assert.True(Player.RunUntil(() => Player.Quit, 30));
+		Assert.True(Harness.RunUntil(() => Player.Quit, 30));
 	}
 }

@@ -18,7 +18,7 @@ public class DebugTests
 			Assert.Equal(4, Main.proc);
 			Harness.Type("Right 1", "Circle 1");
 			Assert.Equal(2, Main.proc);
-			Assert.True(Player.RunUntil(() => Main.map.mapno == 13 && Main.core.mapchgflg == 0 && !Sys.fadeflg, 300), "no jump");
+			Assert.True(Harness.RunUntil(() => Main.map.mapno == 13 && Main.core.mapchgflg == 0 && !Sys.fadeflg, 300), "no jump");
 			Assert.Equal((31, 26), (Harness.X, Harness.Y));	// the first jump entry of map 13
 		} finally {
 			Sys.DEBUGMODE = false;
@@ -55,7 +55,7 @@ public class DebugTests
 				"Down 1", "Down 1", "Down 1", "Right 1", "Circle 1");
 			Assert.Equal(2, Main.proc);
 			Assert.Equal(1, Main.core.battle_flg);
-			Assert.True(Player.RunUntil(() => Main.battle.monster_now > 0, 600), "no battle");
+			Assert.True(Harness.RunUntil(() => Main.battle.monster_now > 0, 600), "no battle");
 			Assert.Equal(1, Work.monsterdata[0][0] & 0x1FF);
 		} finally {
 			Sys.DEBUGMODE = false;
@@ -77,7 +77,7 @@ public class DebugTests
 			Assert.Equal(before + 1, Work.partydata[97] & 15);
 			// FlagEdit's Back, Param's Back, MapSelect, row 1 of the floor list
 			Harness.Type("click 60 110", "click 50 20", "click 50 62", "click 100 190");
-			Assert.True(Player.RunUntil(() => Main.map.mapno == 13 && Main.core.mapchgflg == 0 && !Sys.fadeflg, 300), "no jump");
+			Assert.True(Harness.RunUntil(() => Main.map.mapno == 13 && Main.core.mapchgflg == 0 && !Sys.fadeflg, 300), "no jump");
 			Assert.Equal((31, 26), (Harness.X, Harness.Y));
 			Harness.Type("click 50 20", "click 50 20", "wait 2");
 			Assert.False(DebugMenu.m_debug_menu_opened);

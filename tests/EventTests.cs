@@ -8,13 +8,13 @@ public class EventTests
 	static bool Talk()
 	{
 		Harness.Type("Circle");
-		return Player.RunUntil(() => Main.core.pauseflg != 0 || Main.core.is_message_select, 200);
+		return Harness.RunUntil(() => Main.core.pauseflg != 0 || Main.core.is_message_select, 200);
 	}
 
 	static void Answer(params string[] keys)
 	{
 		Harness.Type(keys);
-		Assert.True(Player.RunUntil(() => Main.core.pauseflg != 0, 200));
+		Assert.True(Harness.RunUntil(() => Main.core.pauseflg != 0, 200));
 		Harness.Type("Circle", "wait 10");
 		Assert.Equal(0, Main.core.mess_flag);
 	}
@@ -59,9 +59,9 @@ public class EventTests
 
 		Harness.Walk(31, 34);
 		Harness.Step("Down");	// the exit to the second map
-		Assert.True(Player.RunUntil(() => Main.map.mapno == 13 && Main.core.mapchgflg == 0, 300));
+		Assert.True(Harness.RunUntil(() => Main.map.mapno == 13 && Main.core.mapchgflg == 0, 300));
 		Harness.Step("Up");		// and back
-		Assert.True(Player.RunUntil(() => Main.map.mapno == 12 && Main.core.mapchgflg == 0 && !AutoSave.m_IsAutoSave, 300));
+		Assert.True(Harness.RunUntil(() => Main.map.mapno == 12 && Main.core.mapchgflg == 0 && !AutoSave.m_IsAutoSave, 300));
 		Harness.Walk(31, 28);
 		Harness.Walk(35, 28);
 		Harness.Step("Up");
@@ -70,7 +70,7 @@ public class EventTests
 
 		Harness.ToTitle(true);	// a restart, then Continue with the auto-save
 		Harness.Type("Down", "wait 2", "Circle", "wait 2", "Circle", "wait 2");
-		Assert.True(Player.RunUntil(() => Main.core.proc[0] == 1 && !Sys.fadeflg, 600));
+		Assert.True(Harness.RunUntil(() => Main.core.proc[0] == 1 && !Sys.fadeflg, 600));
 		Assert.Equal(1, Main.core.get_takara_flag(0));
 		Harness.Walk(31, 28);
 		Harness.Walk(35, 28);
@@ -87,12 +87,12 @@ public class EventTests
 		Harness.Step("Left");	// (29,32), facing the fighter at (28,32)
 		Assert.True(Talk());
 		Harness.Type("Circle");	// Yes
-		Assert.True(Player.RunUntil(() => Main.core.pauseflg != 0, 200));
+		Assert.True(Harness.RunUntil(() => Main.core.pauseflg != 0, 200));
 		Harness.Type("Circle");
-		Assert.True(Player.RunUntil(() => Main.core.battle_flg != 0, 200));
+		Assert.True(Harness.RunUntil(() => Main.core.battle_flg != 0, 200));
 		Assert.Equal((1, 1), (Main.battle.event_kind, Main.battle.event_num));
 		for (int i = 0; i < 60 && Main.core.battle_flg != 0; i++) Harness.Type("Circle", "wait 20");
-		Assert.True(Player.RunUntil(() => Main.core.pauseflg != 0, 300));	// "Well fought!"
+		Assert.True(Harness.RunUntil(() => Main.core.pauseflg != 0, 300));	// "Well fought!"
 		Assert.Equal(1, Main.core.get_flag_atai(17));
 		Harness.Type("Circle", "wait 10");
 		Harness.Step("Up");
@@ -106,7 +106,7 @@ public class EventTests
 		Assert.Equal(0, Sys.pcf);
 		Harness.Walk(38, 30);
 		Harness.Step("Right");	// onto the gate cell (39,30)
-		Assert.True(Player.RunUntil(() => Main.core.pauseflg != 0, 200));
+		Assert.True(Harness.RunUntil(() => Main.core.pauseflg != 0, 200));
 		Assert.Equal(0x048, RecordAssist.mess_no);
 		Harness.Type("Circle", "wait 60");
 		Assert.Equal(0, Main.core.mess_flag);

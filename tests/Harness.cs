@@ -27,9 +27,9 @@ public static class Harness
 		Start("GameMain", keepSaves);
 		Player.Frame();	// GameMain starts Main afresh, so no state of an earlier run is read
 		// The boot stops on the sound test (menu 18); backing out of it leads to the title.
-		Assert.True(Player.RunUntil(() => Main.menu.menu_type == 18 && Main.core.proc[1] == 10 && !Sys.fadeflg, 900), "sound test not reached");
+		Assert.True(RunUntil(() => Main.menu.menu_type == 18 && Main.core.proc[1] == 10 && !Sys.fadeflg, 900), "sound test not reached");
 		Type("Cross");
-		Assert.True(Player.RunUntil(() => Main.proc == 2 && Main.menu.menu_type == 22 && Main.core.proc[1] == 110 && !Sys.fadeflg, 900), "title not reached");
+		Assert.True(RunUntil(() => Main.proc == 2 && Main.menu.menu_type == 22 && Main.core.proc[1] == 110 && !Sys.fadeflg, 900), "title not reached");
 	}
 
 	// New game from the title, the opening's messages read on to the idle field.
@@ -37,7 +37,7 @@ public static class Harness
 	{
 		ToTitle();
 		Type("Circle");
-		Assert.True(Player.RunUntil(() => Main.core.proc[0] == 1 && !Sys.fadeflg, 1500), "field not reached");
+		Assert.True(RunUntil(() => Main.core.proc[0] == 1 && !Sys.fadeflg, 1500), "field not reached");
 		for (int i = 0; i < 30 && (Main.core.mess_flag != 0 || Main.core.ivent_sw != 0); i++) {
 			Type("Circle", "wait 10");
 		}
@@ -51,7 +51,7 @@ public static class Harness
 	public static void Step(string key)
 	{
 		Type(key + " 1");
-		Player.RunUntil(() => (Main.core.man_move_flag_h | Main.core.man_move_flag_v | Main.core.map_scrol_flag_h
+		RunUntil(() => (Main.core.man_move_flag_h | Main.core.man_move_flag_v | Main.core.map_scrol_flag_h
 			| Main.core.map_scrol_flag_v | Main.core.mapchgflg) == 0, 300);
 	}
 
@@ -61,6 +61,16 @@ public static class Harness
 		for (int i = 0; i < 16 && X != x; i++) Step(X > x ? "Left" : "Right");
 		for (int i = 0; i < 16 && Y != y; i++) Step(Y > y ? "Up" : "Down");
 		Assert.Equal((x, y), (X, Y));
+	}
+
+	// Runs frames until the condition holds; false when maxFrames pass first.
+	public static bool RunUntil(Func<bool> done, int maxFrames)
+	{
+		for (int i = 0; i < maxFrames && !Player.Quit && Player.LeftFor == null; i++) {
+			if (done()) return true;
+			Player.Frame();
+		}
+		return done();
 	}
 
 	// Types lines as the user would and runs the frames they take.

@@ -27,7 +27,7 @@ public class MapTests
 		Harness.Walk(31, 34);
 		bool faded = false;
 		Harness.Type("Down 2");
-		Assert.True(Player.RunUntil(() => (faded |= Sys.fadeflg) && Main.map.mapno == 13 && Main.core.mapchgflg == 0 && !Sys.fadeflg && !AutoSave.m_IsAutoSave, 300));
+		Assert.True(Harness.RunUntil(() => (faded |= Sys.fadeflg) && Main.map.mapno == 13 && Main.core.mapchgflg == 0 && !Sys.fadeflg && !AutoSave.m_IsAutoSave, 300));
 		Assert.Equal((31, 26), (Harness.X, Harness.Y));
 		Assert.Equal("second", Main.map.m_bg_map.m_info.data_name);
 		byte[] save = File.ReadAllBytes(Path.Combine(Harness.SaveDir, "data2"));

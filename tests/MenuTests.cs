@@ -17,9 +17,9 @@ public class MenuTests
 	// A modal menu (Core's tono_flg) is up and faded in.
 	static void MenuUp(int type)
 	{
-		Assert.True(Player.RunUntil(() => Main.core.tono_flg != 0 && Main.core.tono_proc[1] == 10, 300), "no menu");
+		Assert.True(Harness.RunUntil(() => Main.core.tono_flg != 0 && Main.core.tono_proc[1] == 10, 300), "no menu");
 		Player.Frame();	// the menu's first frame starts its fade-in
-		Assert.True(Player.RunUntil(() => !Sys.fadeflg, 100), "menu not shown");
+		Assert.True(Harness.RunUntil(() => !Sys.fadeflg, 100), "menu not shown");
 		Assert.Equal(type, Main.core.tono_proc[0]);
 	}
 
@@ -27,7 +27,7 @@ public class MenuTests
 	static void OpenMenuOfThePersonAbove(int type)
 	{
 		Harness.Type("Circle");
-		Assert.True(Player.RunUntil(() => Main.core.pauseflg != 0, 200), "no greeting");
+		Assert.True(Harness.RunUntil(() => Main.core.pauseflg != 0, 200), "no greeting");
 		Harness.Type("Circle");
 		MenuUp(type);
 	}
@@ -35,8 +35,8 @@ public class MenuTests
 	// The menu closes and the person's last words are read.
 	static void CloseMenuAndMessage()
 	{
-		Assert.True(Player.RunUntil(() => Main.core.tono_flg == 0, 300), "menu not closed");
-		Assert.True(Player.RunUntil(() => Main.core.pauseflg != 0, 200), "no last words");
+		Assert.True(Harness.RunUntil(() => Main.core.tono_flg == 0, 300), "menu not closed");
+		Assert.True(Harness.RunUntil(() => Main.core.pauseflg != 0, 200), "no last words");
 		Harness.Type("Circle", "wait 10");
 		Assert.Equal(0, Main.core.mess_flag);
 	}
@@ -46,7 +46,7 @@ public class MenuTests
 	{
 		Harness.ToTitle();
 		Harness.Type("Circle");
-		Assert.True(Player.RunUntil(() => Main.core.proc[1] >= 120, 100), "no game start");
+		Assert.True(Harness.RunUntil(() => Main.core.proc[1] >= 120, 100), "no game start");
 		Assert.Equal(0, Main.menu.menu_io[0]);
 		Assert.Equal(1, Work.partydata[Work.PARTY_party_number]);
 		Assert.Equal(0x8000, Work.memberdata[0][Work.MEMBER_number]);
@@ -62,27 +62,27 @@ public class MenuTests
 	{
 		Harness.Start();
 		Player.Frame();
-		Assert.True(Player.RunUntil(() => Main.menu.menu_type == 18 && Main.core.proc[1] == 10 && !Sys.fadeflg, 900), "no sound test");
+		Assert.True(Harness.RunUntil(() => Main.menu.menu_type == 18 && Main.core.proc[1] == 10 && !Sys.fadeflg, 900), "no sound test");
 		Harness.Type("Down", "Circle");
 		Assert.Equal(3, Sound.bgmwork[1]);
 		Harness.Type("Up", "Circle");
-		Assert.True(Player.RunUntil(() => Main.core.proc[1] == 25, 600), "no demo");
-		Assert.True(Player.RunUntil(() => Main.menu.menu_type == 22 && !Sys.fadeflg, 300), "no title");
+		Assert.True(Harness.RunUntil(() => Main.core.proc[1] == 25, 600), "no demo");
+		Assert.True(Harness.RunUntil(() => Main.menu.menu_type == 22 && !Sys.fadeflg, 300), "no title");
 		Assert.Equal(0x38, Work.autodata[2531]);	// the auto-save holds the new party
 		Assert.Equal(1, Work.partydata[Work.PARTY_party_number]);
 		Harness.Type("Down");
 		Assert.NotNull(SoundManager.m_SoundList_SE.GetSound("Sound/Battle_se/0D4.akb"));	// the cursor's sound (effect 212)
 		Harness.Type("Cross");
-		Assert.True(Player.RunUntil(() => Main.menu.menu_type == 18, 300), "not back at the sound test");
+		Assert.True(Harness.RunUntil(() => Main.menu.menu_type == 18, 300), "not back at the sound test");
 	}
 
 	// The field menu (Cross) saves to file 1, which also writes the auto-save.
 	static void SaveToFileOne()
 	{
 		Harness.Type("Cross");
-		Assert.True(Player.RunUntil(() => Main.core.tono_proc[1] == 10 && !Sys.fadeflg && !Sys.fadedisp, 300), "no menu");
+		Assert.True(Harness.RunUntil(() => Main.core.tono_proc[1] == 10 && !Sys.fadeflg && !Sys.fadedisp, 300), "no menu");
 		Harness.Type("Down", "Down", "Circle", "Circle", "Cross", "Cross");	// Save, file 1, back, close
-		Assert.True(Player.RunUntil(() => Main.core.tono_flg == 0, 300), "menu not closed");
+		Assert.True(Harness.RunUntil(() => Main.core.tono_flg == 0, 300), "menu not closed");
 		Assert.True(File.Exists(Path.Combine(Harness.SaveDir, "data0")));
 	}
 
@@ -100,7 +100,7 @@ public class MenuTests
 		Array.Clear(Work.memberdata[0], 0, 256);
 		Harness.ToTitle(true);
 		Harness.Type("Down", "Circle", "Down", "Circle");	// Continue, then file 1 (row 0 is the auto-save)
-		Assert.True(Player.RunUntil(() => Main.core.proc[0] == 1 && !Sys.fadeflg, 900), "field not reached");
+		Assert.True(Harness.RunUntil(() => Main.core.proc[0] == 1 && !Sys.fadeflg, 900), "field not reached");
 		Assert.Equal(1, Work.partydata[Work.PARTY_party_number]);
 		Assert.Equal(7, Work.memberdata[0][Work.MEMBER_lp]);
 		Assert.Equal(map, Main.map.mapno);
@@ -120,12 +120,12 @@ public class MenuTests
 
 		Harness.ToTitle(true);
 		Harness.Type("Down", "Circle", "Down", "Circle");
-		Player.RunUntil(() => false, 30);
+		Harness.RunUntil(() => false, 30);
 		Assert.Equal(0, Work.partydata[Work.PARTY_party_number]);
 		Assert.Equal(110, Main.core.proc[1]);
 
 		Harness.Type("Up", "Circle");
-		Assert.True(Player.RunUntil(() => Main.core.proc[1] >= 120, 100), "no game start");
+		Assert.True(Harness.RunUntil(() => Main.core.proc[1] >= 120, 100), "no game start");
 		Assert.Equal(1, Main.menu.menu_io[0]);
 		Assert.Equal(1, Work.partydata[Work.PARTY_party_number]);
 	}
@@ -206,7 +206,7 @@ public class MenuTests
 		Assert.Equal(1, Main.menu.menu_io[0]);	// Aldo, the Fighter line's next colour after the hero
 		MenuUp(2);
 		Harness.Type("Circle");
-		Assert.True(Player.RunUntil(() => Main.core.tono_flg == 0, 300), "menu not closed");
+		Assert.True(Harness.RunUntil(() => Main.core.tono_flg == 0, 300), "menu not closed");
 		Assert.Equal(0x8001, Work.memberdata[0][Work.MEMBER_number]);
 		Assert.Equal(58, Work.memberdata[0][Work.MEMBER_hp]);
 		Assert.Equal(0, Work.memberdata[0][Work.MEMBER_weapon0]);	// the crown's sword passes on
@@ -222,7 +222,7 @@ public class MenuTests
 		Walk(37, 25);
 		Harness.Step("Up");	// facing the sage at (37,24)
 		Harness.Type("Circle");
-		Assert.True(Player.RunUntil(() => Main.core.is_message_select, 200), "no question");
+		Assert.True(Harness.RunUntil(() => Main.core.is_message_select, 200), "no question");
 		Harness.Type("Circle");	// Yes
 		MenuUp(29);
 		var seen = new System.Collections.Generic.SortedSet<int>();
@@ -231,6 +231,6 @@ public class MenuTests
 			Harness.Type("Circle", "wait 2");	// the next page
 		}
 		Assert.Equal(new[] { 29, 30, 31, 32 }, seen);
-		Assert.True(Player.RunUntil(() => Main.menu.menu_type == 22 && Main.core.proc[1] == 110, 900), "title not reached");
+		Assert.True(Harness.RunUntil(() => Main.menu.menu_type == 22 && Main.core.proc[1] == 110, 900), "title not reached");
 	}
 }
