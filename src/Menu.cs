@@ -134,11 +134,15 @@ public class Menu
 				open(PAGE_TEXT);
 				break;
 			case 18:
-				// 曲はデータにあるものだけ (SoundManager.PlayBGM が読む Sound/BGM/ の名前)
+				// 曲はデータにあるものだけ (SoundManager.PlayBGM が読む Sound/BGM/ の名前)。
+				// 確かめたバンクは SoundManager.regist_sound と同じくすぐ手放す
 				item_count = 0;
 				for (int i = 0; i < CSoundData.BGMFileName.Length; i++)
 				{
-					if (Resources.Load("Sound/BGM/" + CSoundData.BGMFileName[i]) != null) item_slot[item_count++] = i;
+					Object bank = Resources.Load("Sound/BGM/" + CSoundData.BGMFileName[i]);
+					if (bank == null) continue;
+					Resources.UnloadAsset(bank);
+					item_slot[item_count++] = i;
 				}
 				open(PAGE_SOUND);
 				break;
