@@ -250,7 +250,7 @@ public class GameMain : MonoBehaviour
 				while(j < n && (Data.jump_data[j * 4] + Data.jump_data[j * 4 + 1] * 256 & 511) != no) j++;
 				DebugMenu.m_debug_jump = true;
 				Main.core.proc_change(1, 1);
-				Main.core.work_a[0] = j % n;
+				Main.core.work_a[0] = (j < n) ? j : 0;
 				Main.core.map_jump_set_sub();
 			}
 			break;
