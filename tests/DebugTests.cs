@@ -103,4 +103,24 @@ public class DebugTests
 		Assert.False(bg.isWall(31, 26));
 		Assert.True(bg.isWall(25, 26));
 	}
+
+	// test_tk: wallpaper_01's areas (mtxt_cmd_215 at (330, 30), 300 x 60 after its 1.5 scale); its
+	// buttons hide (10, 150) and show (10, 100) the sprites.
+	[Fact]
+	public void TheTouchTestSeesATouchOnAnAreaAndNoneOutsideAndHidesAndShowsItsSprites()
+	{
+		Harness.Start("test_tk");
+		Harness.Type("wait 2");
+		Player.Feed("touch 480 60 1");
+		Player.Frame();
+		Assert.Equal("mtxt_cmd_215", InputManager.get_button_name_down());
+		Harness.Type("wait 1");
+		Player.Feed("touch 700 300 1");
+		Player.Frame();
+		Assert.Equal("", InputManager.get_button_name_down());
+		Harness.Type("wait 1", "click 85 170");
+		Assert.Null(SpriteStudioManager.GetSpriteStudio("2_a/wallpaper_01_Control"));
+		Harness.Type("click 85 120");
+		Assert.NotNull(SpriteStudioManager.GetSpriteStudio("2_a/wallpaper_01_Control"));
+	}
 }

@@ -3,8 +3,8 @@ using System.IO;
 using Xunit;
 
 // The menus through the game's own loop: the title, the field menu's save, continue after a restart,
-// a scripted instant menu type, and the menus the start map's people open (shop, storage, succession,
-// endings).
+// a scripted instant menu type, and the menus the start map's people open (shop, storage, dojo,
+// succession, endings).
 public class MenuTests
 {
 	// Up or down to row y first (the elder stands in column 27), then along it.
@@ -195,6 +195,22 @@ public class MenuTests
 		CloseMenuAndMessage();
 		Assert.Equal((224, 1), (Work.partydata[33], Work.partydata[34]));
 		Assert.Equal(0, Work.partydata[Work.PARTY_stock_item + 224]);
+	}
+
+	// The dojo (menu 14): the member, then a technique the party knows; it goes into his first free
+	// slot of eight, and picking it again takes it off.
+	[Fact]
+	public void TheDojoMasterSetsAKnownTechniqueOnTheChosenMemberAndTakesItOffAgain()
+	{
+		Harness.NewGame();
+		Walk(29, 25);
+		Harness.Step("Up");	// facing the master at (29,24)
+		OpenMenuOfThePersonAbove(14);
+		Harness.Type("Circle", "Circle");	// the hero, technique 0
+		Assert.Equal(new[] { 0, 0xFF }, Work.memberdata[0][61..63]);
+		Harness.Type("Circle", "Cross", "Cross");
+		Assert.Equal(0xFF, Work.memberdata[0][61]);
+		CloseMenuAndMessage();
 	}
 
 	[Fact]

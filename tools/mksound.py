@@ -1,6 +1,7 @@
 #!/usr/bin/env python3
 """Makes the blank placeholder sound banks under Assets/Resources/Sound (what CSound and
-SoundManager load with Resources.Load("Sound/BGM/<name>") and ("Sound/Battle_se/<name>")).
+SoundManager load with Resources.Load("Sound/BGM/<name>") and ("Sound/Battle_se/<name>")), and the
+one bank the scene SoundPluginTest loads from Assets/Resources by the name its Start gives.
 
 Run from the project's root: python3 tools/mksound.py
 The file names are read from CSoundData.BGMFileName / SEFileName in src/SdLibAPI.cs, by the
@@ -14,7 +15,7 @@ Bank layout (little-endian), read only by the native stand-in stubs/sdlib_androi
 import os, re, struct
 
 ROOT = os.path.dirname(os.path.dirname(os.path.abspath(__file__)))
-OUT = os.path.join(ROOT, "Assets", "Resources", "Sound")
+OUT = os.path.join(ROOT, "Assets", "Resources")
 
 # BGM numbers the shipped content plays: 16 title (Core.3.cs), 3 field map, 13 battle,
 # 15 victory, 4 defeat.
@@ -26,6 +27,8 @@ SE = [1, 14, 39, 0x2D, 166, 212, 213]
 # The test scene test_sound plays BGM 21, 26 and 33 and three effects by their own names.
 BGM += [21, 26, 33]
 TEST_SE = ["027_hirameki.akb", "212_cursor.akb", "213_kettei.akb"]
+# SoundPluginTest plays its bank's first sound once, to its end.
+PLUGIN_TEST = re.search(r'RegisterBank\s*\("([^"]*)"', open(os.path.join(ROOT, "src", "SoundPluginTest.cs"), encoding="utf-8").read()).group(1)
 
 BGM_MS, SE_MS = 60000, 500
 
@@ -45,12 +48,13 @@ def main():
 	files = {}
 	bgm = names(src, "BGMFileName")
 	for n in BGM:
-		files["BGM/" + bgm[n]] = bank(BGM_MS, 1)
+		files["Sound/BGM/" + bgm[n]] = bank(BGM_MS, 1)
 	se = names(src, "SEFileName")
 	for n in SE:
-		files["Battle_se/" + se[n]] = bank(SE_MS, 0)
+		files["Sound/Battle_se/" + se[n]] = bank(SE_MS, 0)
 	for name in TEST_SE:
-		files["Battle_se/" + name] = bank(SE_MS, 0)
+		files["Sound/Battle_se/" + name] = bank(SE_MS, 0)
+	files[PLUGIN_TEST] = bank(SE_MS, 0)
 	for name, data in sorted(files.items()):
 		p = os.path.join(OUT, name + ".bytes")
 		os.makedirs(os.path.dirname(p), exist_ok=True)
