@@ -27,8 +27,6 @@ SE = [1, 14, 39, 0x2D, 166, 212, 213]
 # The test scene test_sound plays BGM 21, 26 and 33 and three effects by their own names.
 BGM += [21, 26, 33]
 TEST_SE = ["027_hirameki.akb", "212_cursor.akb", "213_kettei.akb"]
-# SoundPluginTest plays its bank's first sound once, to its end.
-PLUGIN_TEST = re.search(r'RegisterBank\s*\("([^"]*)"', open(os.path.join(ROOT, "src", "SoundPluginTest.cs"), encoding="utf-8").read()).group(1)
 
 BGM_MS, SE_MS = 60000, 500
 
@@ -54,7 +52,9 @@ def main():
 		files["Sound/Battle_se/" + se[n]] = bank(SE_MS, 0)
 	for name in TEST_SE:
 		files["Sound/Battle_se/" + name] = bank(SE_MS, 0)
-	files[PLUGIN_TEST] = bank(SE_MS, 0)
+	# SoundPluginTest plays its bank's first sound once, to its end.
+	plugin = open(os.path.join(ROOT, "src", "SoundPluginTest.cs"), encoding="utf-8").read()
+	files[re.search(r'RegisterBank\s*\("([^"]*)"', plugin).group(1)] = bank(SE_MS, 0)
 	for name, data in sorted(files.items()):
 		p = os.path.join(OUT, name + ".bytes")
 		os.makedirs(os.path.dirname(p), exist_ok=True)
