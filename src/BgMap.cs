@@ -400,7 +400,7 @@ public class BgMap {
                     return false;
                 }
                 m_load_num = 0;
-                m_load_state = LoadState.TEX;
+                m_load_state = LoadState.BG;
                 result = false;
                 }
                 break;
