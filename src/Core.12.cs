@@ -910,7 +910,8 @@ public partial class Core
             cant_move_sa_by_peo(ww);
             return;
         }
-        set_man_there();
+        this.map_tenkai_data2[work_a[0] + 2] |= 32;
+        ok_set_man_there();
         return;
     }
 
