@@ -1058,7 +1058,7 @@ public partial class Core
 								break;
 							}
 						}
-						else if (((Sys.checkKey2(1, 1048577)) || (stick_input == 1048577)) && (autoCancel == 0) || sel_enter)
+						else if (((Sys.checkKey2(1, 1048577)) || (stick_input == 1048577) || sel_enter) && (autoCancel == 0))
 						{
 							if ((world_r_mode != 0) && (cursor_ivent_no != 65535))
 							{
