@@ -273,9 +273,9 @@ public partial class Core
 
 	private void remove_world_touch_id( )
 	{
-		// Clears all of ID_WLD_0 to ID_WLD_13; touch areas with higher indexes are not cleared
+		// Clears all of ID_WLD_0 to ID_WLD_15; touch areas with higher indexes are not cleared
 		// here.
-		for ( int i = 0; i < 14; i++ )
+		for ( int i = 0; i < 16; i++ )
 		{
 			InputManager.remove_touch_rect( "ID_WLD_" + i );
 		}
