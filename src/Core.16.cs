@@ -477,7 +477,7 @@ public partial class Core{
 
 		    people[iii].yotte_mode[0]=0;
 
-		    people[iii].people_move_count = get_move_data(iii2 & 255, 0)+1;
+		    people[iii].people_move_count = get_move_data(iii2 & 0x3f, 0)+1;
 
 
 		    //速度の指定設定
