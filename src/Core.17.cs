@@ -336,9 +336,9 @@ public partial class Core
 					ad = (Data.tsuioku_objpos_data[ofs] & 255) | ((Data.tsuioku_objpos_data[ofs + 1] & 255) << 8);
 					continue;
 				}
-				// This test reads pair i without adding ofs and masks the value with 15. That
-				// result can never equal 255, so every object takes the position branch.
-				if ((Data.tsuioku_objpos_data[i * 2] & 15) != 255)
+				// This test reads the first byte of pair i for this floor. A value of 255 marks
+				// an absent object, which is hidden instead of placed.
+				if ((Data.tsuioku_objpos_data[ofs + i * 2] & 255) != 255)
 				{
 					// Word 2 takes the low 6 bits of the first byte, and word 3 takes the second
 					// byte.
@@ -635,8 +635,8 @@ public partial class Core
 		}
 		if (sw)
 		{
-			// The start address keeps x in its low 6 bits and y in bits 8 to 13. Note that map_y
-			// is taken from the x bits, while the screen y uses the high byte.
+			// The start address keeps x in its low 6 bits and y in bits 8 to 13. Both map_y and
+			// the screen y are taken from the high byte.
 			work_c[0] = ad;
 			int pos = work_c[0] & 0x3F;
 			pos -= 10;
@@ -649,7 +649,7 @@ public partial class Core
 			pos = (pos - 7) * 16 & 0x3FF;
 			gamen_x = pos;
 			map_scrol_h = map_scrol_h2 = gamen_x;
-			pos = work_c[0] & 0x3F;
+			pos = work_c[0] / 256 & 0x3F;
 			pos -= 10;
 			map_y = pos;
 			map_y2 = pos;
