@@ -12,10 +12,14 @@ public partial class Core {
 		if (storedata == 0) {
 			Util.GC();
 			Stream stream = Sys.file[198].jar.getInputStream("move_data_tbl.bin");
-			// A single Read call may return fewer bytes than requested. Its return value is not
-			// checked, so any part of move_data_tbl that is not filled keeps its previous
-			// contents.
-			stream.Read(move_data_tbl, 0, move_data_tbl.Length);
+			// A single Read call may return fewer bytes than requested, so reading repeats until
+			// move_data_tbl is full or the stream ends.
+			int readTotal = 0;
+			int readCount;
+			while (readTotal < move_data_tbl.Length && (readCount = stream.Read(move_data_tbl, readTotal, move_data_tbl.Length - readTotal)) > 0)
+			{
+				readTotal += readCount;
+			}
 			stream.Close();
 			script = Util.falloc("script_en.bin");
 			mestbl[0] = script;
