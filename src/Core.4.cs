@@ -1139,7 +1139,8 @@ public void velsatec_routine()
 		    	i=(tenkai_work[j]<<3)&NEWIVENT_JOUSAN;
 				work[ptr++]|=(byte)i;    	//Attribute1
 			    i=(tenkai_work[j]<<6)&0xc0;
-			    work[ptr++]|=(byte)i;             	//Attribute2
+			    work[ptr]=(byte)((work[ptr]&0x3f)|i);	//Attribute2: bits 6-7 replaced, the occupant bits 0-5 kept
+			    ptr++;
 
 		    	work[ptr++]=(tenkai_work2[j]);
 	      set_map_attributeXX(t);
