@@ -54,7 +54,7 @@ public partial class Core
 			// e.g. 0x1020 means window 1, offset 0x20.
 			Window window = meswin[select_adrs[key] / 0x1000];
 			int x = window.x + window.mx;
-			int y = (window.y + window.my) + (select_adrs[key] & 0x7fff);
+			int y = (window.y + window.my) + (select_adrs[key] & 0xfff);
 			int w = window.w + window.mw;
 			int h = window.h + window.mh;
 
@@ -63,7 +63,7 @@ public partial class Core
 			
 			//タッチ系の制御
 			InputManager.add_touch_rect(x,y, w, 32,"Select0"+key,true,true );
-			meswin[select_adrs[key] / 0x1000].drawFonts2(select_work[key], 0, select_adrs[key] & 0x7fff, 3, 1, tap);
+			meswin[select_adrs[key] / 0x1000].drawFonts2(select_work[key], 0, select_adrs[key] & 0xfff, 3, 1, tap);
 			if(key == select_now)
 			{
 				SpriteStudioCursor.SetVisibleFreeCursor(0,true,x-64,y);
@@ -673,9 +673,9 @@ public partial class Core
 			int v = Main.menu.menu_io[i * 2] & 0x1ff;
 			if (v >= 0x120 && v < 0x130) {
 				work_c[0] = v;
-				// IDs 0x120 to 0x12F map to the new flag indices 203 and 204, e.g. 0x12A gives (10
-				// / 8) + 203 = 204.
-				work_b[0] = ((v - 0x120) / 8) + 203;
+				// IDs 0x120 to 0x12F map to the new flag indices 203 and 205, e.g. 0x12A gives (10
+				// / 8) * 2 + 203 = 205.
+				work_b[0] = ((v - 0x120) / 8) * 2 + 203;
 				if (get_new_flag_atai(work_b[0]) >= 8) {
 					break;
 				}
