@@ -1023,9 +1023,9 @@ public partial class Core
 		while (num2 < 3)
 		{
 			int num4 = this.hanyou_work[num2 + 2];
-			// Unlike ten_put, glyph 80 is skipped here, shortening the text rather than keeping
-			// width.
-			if (num4 != 80)
+			// Unlike ten_put, blank glyph 173 is skipped here, shortening the text rather than
+			// keeping width.
+			if (num4 != 173)
 			{
 				if (num4 > 256)
 				{
