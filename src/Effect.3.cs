@@ -186,6 +186,10 @@ public partial class Effect
 				{
 					// A part moved entirely past sy is skipped. A part that crosses sy has its
 					// height cut to fit.
+					if (num3 != 0)
+					{
+						Sys.setFlipMode(0);
+					}
 					continue;
 				}
 				if (num5 + num6 > sy)
