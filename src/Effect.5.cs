@@ -727,8 +727,9 @@ public partial class Effect {
                 a = Main.battle.mbox[6];
                 tmpw_a = 0;
                 tmp_a = 1;
-                // Unlike the turner at 0x14, the weapon code is not mapped or range checked here.
-                a = weapon_typ[a] + 21 + t_axe + oppo_pose;
+                // As in the turner at 0x14, code 254 is mapped onto entry 86 and codes above 95 use type 0.
+                if (a == 254) a = 86;  // otoko_no_ko
+                a = (a <= 95 ? weapon_typ[a] : 0) + 21 + t_axe + oppo_pose;
                 efe_tenkai(a, ((tbl[tblofs + 5] >> 1) & 7) + 8);
                 ptr++;
                 tbl[tblofs] = ptr;
@@ -1692,6 +1693,7 @@ public partial class Effect {
 
             case 147: // pro_com_dummy2
                 if (EFEDBG) { debugstr[0] = "pro_com_dummy2"; debugval = 0; }
+                pro_com_data_inc(tbl, tblofs, num);
                 return 0;
 
             case 148: // pro_com_pput
@@ -1776,6 +1778,7 @@ public partial class Effect {
 
             case 153: // pro_com_turnh2_dummy
                 if (EFEDBG) { debugstr[0] = "pro_com_turnh2_dummy"; debugval = 0; }
+                pro_com_data_inc(tbl, tblofs, num);
                 return 0;
 
             case 155: // pro_com_ppalc
