@@ -2019,7 +2019,7 @@ public partial class Effect
 					// m_palete_chnage is cleared before the recolour so the recolour runs once per
 					// request. The colour comes from bytes 3 to 5 of the palette, which is its
 					// second colour entry.
-					if (this.m_monster[0].m_palete_chnage)
+					if (bossPal < 16 && this.m_monster[0].m_palete_chnage)
 					{
 						this.m_monster[0].m_palete_chnage = false;
 						byte rChangeColor = this.colmain[bossPal * 48 + 3];
