@@ -511,7 +511,7 @@ public class FldObject
 
         // A motion with no keys or a zero repeat count leaves the camera at the default pose:
         // origin, looking down +Z, with +Y up.
-        if (mot != null && mot.repeat_num != 0 && mot.nkey != 0)
+        if (mot != null && mot._repeat_num != 0 && mot.nkey != 0)
         {
             // Restarts the motion from its loaded delay and repeat count and applies key 0 at
             // once, so the camera is correct before the next Update.
@@ -1102,7 +1102,7 @@ public class FldObject
         }
         else
         {
-            if (no > m_canim[obj.canim_id].ndata)
+            if (obj.canim_id < 0 || no > m_canim[obj.canim_id].ndata)
             {
                 return 0;
             }
@@ -1188,7 +1188,7 @@ public class FldObject
         FLD_MAP_OBJ obj = GetMapObjPtr(obj_id);
         Int32 end = 1;
 
-        if (m_canim == null)
+        if (m_canim == null || obj == null)
         {
             return 1;
         }
