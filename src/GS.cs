@@ -728,6 +728,9 @@ static public class GS{
 
 		if(window){
 			//材質を無理やり、窓枠扱い
+			if(!color_set){
+				mtl = GetTempMaterial(m_font_mtl[m_font_id]);
+			}
 			ShaderUtil.SetDepthTest(mtl, UnityEngine.Rendering.CompareFunction.Equal);
 			ShaderUtil.SetDepth(mtl, 0.99f);
 			if(shadow){
