@@ -231,13 +231,14 @@ public class Image
                     // next byte read here is the one that follows the image data.
                     LZWDecoder decode = new LZWDecoder(b.BaseStream);
                     m_px = decode.DecodeImageData(m_width, m_height, pixel_bits);
-                    // A 0x3B straight after the image ends the loop; any other byte is consumed
-                    // and dropped, so only the first image frame is kept.
+                    // The loop ends after the first image whatever byte follows it, so only the
+                    // first image frame is kept.
                     byte last = b.ReadByte();
                     if (last == 0x3b)
                     {
                         isEnd = true;
                     }
+                    isEnd = true;
                     break;
                 // 終わり
                 case 0x3b:
@@ -298,7 +299,7 @@ public class Image
         switch( color_bit )
         {
             case 1:
-                m_palette = new Color32[2];
+                m_palette = new Color32[256];
         
                 for( int i = 0; i < 2; i++ )
                 {
@@ -421,8 +422,8 @@ public class Image
             }
         }
 
-        // The palette texture is always 256 wide; SetPixels32 needs exactly 256 colours, which a
-        // 1-bit BMP with a 2-entry palette does not give.
+        // The palette texture is always 256 wide; SetPixels32 needs exactly 256 colours, so every
+        // palette above is allocated with 256 entries.
         m_palette_tex = new Texture2D( 256, 1, TextureFormat.ARGB32, false );
         m_palette_tex.filterMode = FilterMode.Point;
 
