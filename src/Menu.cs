@@ -940,7 +940,7 @@ public class Menu
 				break;
 			case PAGE_SOUND:
 				add_row(msg(350), true);
-				for (i = 0; i < item_count; i++) add_row(msg(351) + " " + item_slot[i], true);
+				for (i = top; i < item_count && i < top + ITEM_ROWS; i++) add_row(msg(351) + " " + item_slot[i], true);
 				break;
 		}
 		// 行のタッチ範囲 (名前ごとに 1 つ、close で外す)
@@ -953,7 +953,7 @@ public class Menu
 	// アイテムや技を 8 行ずつずらして見るページ
 	private bool paged()
 	{
-		return page == PAGE_ITEM || page == PAGE_SHOP || page == PAGE_DEPOSIT || page == PAGE_WITHDRAW || page == PAGE_WAZA;
+		return page == PAGE_ITEM || page == PAGE_SHOP || page == PAGE_DEPOSIT || page == PAGE_WITHDRAW || page == PAGE_WAZA || page == PAGE_SOUND;
 	}
 
 	// 行 row のアイテム (アイテムの一覧でなければ -1)
@@ -1164,7 +1164,7 @@ public class Menu
 					menu_io[0] = 0;
 					end();
 				}
-				else Sound.setBgm(item_slot[sel - 1]);
+				else Sound.setBgm(item_slot[top + sel - 1]);
 				break;
 		}
 	}
