@@ -140,6 +140,8 @@ public class Monster : SSObject {
         SSObject.m_default_shader = ShaderUtil.Type.SSOBJECT_NORMAL;        //アニメ矩形を戻す
 
         SetDepth(0.98f);
+        m_offset_x = 0;
+        m_offset_y = 0;
 
         if (no == 294)
         {
@@ -160,6 +162,7 @@ public class Monster : SSObject {
             m_null_kage.m_pos.y += (int)(m_offset_y * 2.25f);
         }
         // The lookup uses the remapped number, so 305 matches as 276.
+        m_is_boss = false;
         foreach(short tbl in m_boss_tbl)
         {
             if(no == tbl)
