@@ -108,6 +108,10 @@ public class NetConnection
                 }
             }
         }
+        else
+        {
+            SetState(18);
+        }
     }
     private IEnumerator CloudSyncFileCheck()
     {
