@@ -719,6 +719,8 @@ public class RSConnect  {
 			linepos = (putWindowStr(WND_STR[MSGID_COMMON4], linepos, 3) + 14) / 14 * 14;
 			break;
 		}
+		labeldispBuf[0] = Sys.labeldispno[0][0];
+		labeldispBuf[1] = Sys.labeldispno[0][1];
 		Sys.setSoftLabel(0, -1);
 		Sys.setSoftLabel(1, -1);
 		if (state == WND_OK || state == WND_YESNO)
