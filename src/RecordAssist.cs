@@ -264,6 +264,7 @@ public static void FlagCheck(int mess){
 			Main.core.set_record_flag (47, 6, false);
 			Main.core.set_record_flag (48, 6, true);
 			Main.core.set_record_flag (48, 7, true);
+			scriptFlg = (int)SCRIPT_FLG.MONSTER_NOEL_M;
 			break;
 		case 1746:
 			Main.core.set_record_flag (34, 8, true);
