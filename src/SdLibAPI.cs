@@ -451,7 +451,7 @@ public class CSoundList
 
 	public void AddSound( string FileName, bool IsOverlap )
 	{
-		// With IsOverlap false a file already in the list, in any mode, is not added again.
+		// With IsOverlap false a file already in the list, in any mode, is not added again unless it is fading out.
 		if( IsPlaySound( FileName ) && !IsOverlap )
 		{
 			/* 追加しない */
@@ -488,7 +488,7 @@ public class CSoundList
 	{
 		for (int i = 0; i < m_SoundList.Count; i++)
 		{
-			if( m_SoundList[i].GetMode() == CSound.MODE.PLAY )
+			if( m_SoundList[i].GetMode() == CSound.MODE.PLAY && !m_SoundList[i].IsFading() )
 			{
 				// This only starts a one-second fade stop. The entries stay in PLAY until IsExist
 				// turns false, and Update then releases them.
@@ -523,7 +523,7 @@ public class CSoundList
 	{
 		for (int i = 0; i < m_SoundList.Count; i++)
 		{
-			if( m_SoundList[i].GetFileName() == FileName )
+			if( m_SoundList[i].GetFileName() == FileName && !m_SoundList[i].IsFading() )
 			{
 				return true;
 			}
@@ -555,6 +555,7 @@ public class CSound
     IntPtr m_Binary;
     int m_BankID;
     int m_SoundID;
+    bool m_Fading;	// Stop with a fade time: the sound ends by itself, and it is not counted as playing
     public enum MODE { INITIALIZE , PLAY , END };
     MODE m_Mode;
 
@@ -625,12 +626,24 @@ public class CSound
 	public void Stop(int TimeMSec = 0)
 	{
 		SdLibAPI.SdSoundSystem_SoundCtrl_Stop(m_SoundID, TimeMSec);
-		m_SoundID = SdLibAPI.INVALID_SOUND_ID;
+		if( TimeMSec == 0 )
+		{
+			m_SoundID = SdLibAPI.INVALID_SOUND_ID;
+		}
+		else
+		{
+			m_Fading = true;
+		}
+	}
+
+	public bool IsFading()
+	{
+		return m_Fading;
 	}
 
 	public bool IsPlay()
 	{
-       // Nonzero means the native sound still exists; after Stop the ID is invalid.
+       // Nonzero means the native sound still exists; after an immediate Stop the ID is invalid.
        if( SdLibAPI.SdSoundSystem_SoundCtrl_IsExist(m_SoundID) != 0 )
 	   {
 			return true;
