@@ -229,6 +229,7 @@ public class SpriteStudioCursor
 	public static void Reset()
 	{
 		m_TouchObject = string.Empty;
+		m_PrevTouchObject = string.Empty;
 		m_StringColor = 1.0f;
 		m_StringColorAdd = -0.1f;
 		m_Cursor.Reset(true);
