@@ -367,9 +367,9 @@ public class UiField
 	/// </summary>
 	public void WorldButtonSpecial()
 	{
-		// Unlike DrawPlace, this uses the unmasked FLOOR value. It can only hide the world button,
+		// Like DrawPlace, this uses only the low 9 bits of FLOOR. It can only hide the world button,
 		// never show it.
-		int value = Work.partydata[(int)Work.UserData.FLOOR];
+		int value = Work.partydata[(int)Work.UserData.FLOOR] & 511;
 		BgMap.FloorInfo info = BgMap.GetFloorInfo(value, true);
 		int mapId = info.name_id;
 		if (mapId == 2)
