@@ -432,6 +432,7 @@ public class Util {
 		m_mtl_texture3d = ShaderUtil.CreateMaterial(ShaderUtil.Type.TEXTURE_2D);
 
 		m_mtl_texture2d_add = ShaderUtil.CreateMaterial(ShaderUtil.Type.TEXTURE_2D);
+		ShaderUtil.SetBlendMode(m_mtl_texture2d_add, ShaderUtil.Blend.ADD);
 		m_mtl_texture2d_sub = ShaderUtil.CreateMaterial(ShaderUtil.Type.TEXTURE_2D);
 
 		m_mtl_tex_copy = ShaderUtil.CreateMaterial(ShaderUtil.Type.TEX_COPY);
