@@ -780,9 +780,9 @@ public class Work
 
 	public const int SAVE_p_air_exp = 411;
 
-	public const int SAVE_p_earth_exp = 412;
+	public const int SAVE_p_earth_exp = 413;
 
-	public const int SAVE_p_astral_exp = 414;
+	public const int SAVE_p_astral_exp = 415;
 
 	public const int SAVE_p_abyss_exp = 417;
 
