@@ -92,9 +92,10 @@ public partial class Core
 			}
 			else
 			{
-				// Unknown types drop out of the total, but `count` still advances. The slot is
-				// skipped, not reused.
+				// Unknown types drop out of the total and take no slot, so the next entry reuses
+				// this slot.
 				this.anime_kazu--;
+				count--;
 			}
 			count++;
 			i++;
