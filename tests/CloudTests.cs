@@ -32,6 +32,7 @@ public class CloudTests
 		Assert.Equal(25, Run(net, 28));
 		Assert.Equal(19, Run(net, 21));
 		Assert.Single(Directory.GetFiles(cloud));
+		Assert.Equal(18, Run(net, 2));	// signing in again in the same session
 
 		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", empty);
 		Array.Clear(Work.savedata, 0, Work.savedata.Length);

@@ -36,6 +36,24 @@ public class SoundTests
 		Assert.Equal(0, SdLibAPI.SdSoundSystem_SoundCtrl_IsExist(titleSound));
 	}
 
+	// Stopping the tune fades it out over a second; the same tune asked for during the fade starts anew.
+	[Fact]
+	public void StopBgmFadesTheTuneOutAndTheSameTuneCanStartAgainDuringTheFade()
+	{
+		Harness.ToTitle();
+		CSound title = SoundManager.m_SoundList_BGM.GetSound(0);
+		int fading = NativeSound(title);
+		Sound.stopBgm();
+		Harness.Type("wait 5");
+		Assert.Equal(1, SdLibAPI.SdSoundSystem_SoundCtrl_IsExist(fading));
+
+		Sound.setBgm(16);
+		Harness.Type("wait 2");
+		CSound again = SoundManager.m_SoundList_BGM.GetSound(0);
+		Assert.NotSame(title, again);
+		Assert.Equal(1, SdLibAPI.SdSoundSystem_SoundCtrl_IsExist(NativeSound(again)));
+	}
+
 	[Fact]
 	public void AfterAPauseTheTuneGoesOnAndResumingAsksAgainWhetherAnotherAppPlaysMusic()
 	{
