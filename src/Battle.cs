@@ -16,7 +16,7 @@ using UnityEngine;
 /// - Hit: a roll of Sys.getRandLimit(100) below the weapon's (or the monster action's) hit %.
 /// - Damage: attack − defence, at least 1 (damage()). A member's attack is the weapon's power plus
 ///   the member's level in that weapon kind (MEMBER_sword + kind); a monster's is its action's
-///   power. A member's defence is the armour and shields as Core.16 adds them; a monster's is in
+///   power. A member's defence is the armour and shields as Core.AddedEvents.cs adds them; a monster's is in
 ///   monster_data.
 /// - HP and LP: HP reaching 0 downs a member and costs one LP; a member with HP 0 or LP 0 is down.
 ///   After a won or fled battle every member with LP left is back at full HP.
@@ -320,7 +320,7 @@ public class Battle
 
 	/// <summary>
 	/// A member's defence: armour (item codes 96..191, armor_data byte 11) and shields (192 up,
-	/// shield_data byte 2, low 3 bits) added as Core.16 adds them.
+	/// shield_data byte 2, low 3 bits) added as Core.AddedEvents.cs adds them.
 	/// </summary>
 	static int member_defence(int no)
 	{

@@ -318,7 +318,7 @@ public class Sys
 		return m_col_tbl[col & 3];
 	}
 
-	// 240x240 の座標を 960x540 の画面座標へ(core.5.cs get_new_screen_posx/posy と同じ)
+	// 240x240 の座標を 960x540 の画面座標へ(Core.Messages.cs get_new_screen_posx/posy と同じ)
 	public static float get_screen_xf(int x)
 	{
 		return x * 540f / 240f + 210;

@@ -2,8 +2,8 @@
 
 table.bin blocks (layouts as Battle.cs documents them; multi-byte values little endian):
   weapon_data        per weapon item code 0..95: {kind 0..7, power, hit %, effect anim}
-  armor_data         per armour code 96..191: 12 bytes, byte 10 fatigue bits, byte 11 defence (Core.16)
-  shield_data        per shield code 192..255: 3 bytes, byte 2 & 7 defence (Core.16)
+  armor_data         per armour code 96..191: 12 bytes, byte 10 fatigue bits, byte 11 defence (Core.AddedEvents.cs)
+  shield_data        per shield code 192..255: 3 bytes, byte 2 & 7 defence (Core.AddedEvents.cs)
   monster_data       per monster type 0..332: {hp u16, defence, agility, mon_act record}
   mon_act            per record 4 actions × {effect anim, power, hit %}
   mon_size           per monster type: {width, height} in 8-pixel units (Effect.mon_data_trn)

@@ -9,13 +9,13 @@ BLOCKS
   tbox_event           table.bin: chest number -> event (Core.search_ivent).
   new_contens blocks   the add-on places' tables; empty, the add-ons stay locked (Sys.pcf = 0).
 
-script_en.bin (Core.message_r, core.5.cs)
+script_en.bin (Core.message_r, Core.Messages.cs)
   offset 0: one 4-byte row per message number N = 0 .. ROWS-1: bytes 0-2 = LE start address of
   message N in this file, byte 3 = 0. Message N runs from its start to the start of row N+1, so
   an unused number is an empty message (it ends at once). A person, cell or chest runs message N
   with the event (ivent_no) N>>8, N&255 (types 0-12 go to its_message_ivent), so ROWS covers
   13*256 numbers. A jump target is 2 bytes N>>8, N&255 and must be below 0xC00.
-  Message bytes (core.5.cs message_lop2):
+  Message bytes (Core.Messages.cs message_lop2):
     0x00-0x1F t n      run event t/n now (field events: 0-12 message N=t*256+n, nested like a
                        call; 13 appnew_ivent n; 16-21 map jump (t-16)*256+n; 24/25 battle n; 27
                        item n; 31 special n ...). The message goes on after it.
@@ -24,7 +24,7 @@ script_en.bin (Core.message_r, core.5.cs)
   After a branch command's target (IF_FLAG, GET_ITEM's last target) the next byte must be 12 or
   more, or it is read as one more target.
 
-move_data_tbl.bin (Core.get_move_data, Core.11.cs curse_move)
+move_data_tbl.bin (Core.get_move_data, Core.PeopleMove.cs curse_move)
   256 LE words: pattern p's script address + 0x2D06 (the table's base in the original memory),
   then the scripts: pairs (count, command), 255 = back to the start. Every pattern here points at
   STAND = [1, 52 move_not_mode, 255]: the person stays where the map puts him.
@@ -50,7 +50,7 @@ FOE_BATTLE = 2        # Battle: special battle 2, the second map's foe
 JUMP_ADDON = 0x3FE    # Map: jump to the add-on place (taken only when paid)
 F_ELDER = 16          # flag: elder's answer, 1 yes 2 no
 F_FIGHTER = 17        # flag: fighter beaten
-F_ARRIVED = 73        # flag the engine checks after every battle (Core.3.cs battle end)
+F_ARRIVED = 73        # flag the engine checks after every battle (Core.MainLoop.cs battle end)
 
 # ---- glyphs: Window.fonttbl as the code has it ----
 def _fonttbl():
@@ -169,7 +169,7 @@ MESSAGES = {
 	# the opening demo (menu 18's start): it plays by itself, as confirm interrupts it (opening_sa)
 	M_DEMO: text("Long ago, emperors\nguarded this land.") + cmd(WAIT, 90, CLOSE) + ev(*EV_END_DEMO) + cmd(END),
 	M_ARRIVAL: cmd(SET_FLAG, F_ARRIVED, 1),	# Core runs it after a battle while flag 73 is 0
-	M_PAUSE: b"",	# the pause key runs event 8/9 (Core.4.cs debug_message_put): nothing to say
+	M_PAUSE: b"",	# the pause key runs event 8/9 (Core.System.cs debug_message_put): nothing to say
 	# chest: event 27 put the item id in koukan_work[16]
 	M_CHEST: text("You found ") + cmd(ITEM_NAME, 16) + text("!") + cmd(GET_ITEM, 16)
 		+ target(M_CHEST_OK) + target(M_CHEST_FULL) + target(M_CHEST_FULL),
@@ -182,7 +182,7 @@ MESSAGES = {
 	M_ELDER_NO: cmd(CLOSE, SET_FLAG, F_ELDER, 2) + text("I see. Come back if\nyou change your mind."),
 	M_ELDER_AGAIN: text("Elder: Thank you for\nyour help, friend."),
 	# the fighter: a battle (event 25), then F_FIGHTER. A battle ends on a black screen with
-	# fade_now set (Core.3.cs), so the script lets events run again and fades the field in.
+	# fade_now set (Core.MainLoop.cs), so the script lets events run again and fades the field in.
 	M_FIGHTER: if_flag(F_FIGHTER, 1, 1, M_FIGHTER_DONE) + text("Fighter: Care to test\nyour blade on me?\n")
 		+ yes_no(JUMP_SEL, M_FIGHT, M_FIGHT_NO),
 	# Battle reads the facing for scripted battles as the field left it: 0x5C dash_flag_clear sets it

@@ -10,7 +10,7 @@ Map resource entries (Sys.file[199].getJarfile(name), top-level files of data/):
              boxcnt, boxcell, boxno, boxtbl[2 * boxcnt], blackout[2],
              bg1chgcnt, bg1chgtbl[2 * bg1chgcnt], bg2chgcnt, bg2chgtbl[2 * bg2chgcnt],
              animecnt, animetbl[2 * animecnt]
-           (meanings as Core reads them: Core.10.cs jump_here_on_2, Core.9.cs, core.5.cs).
+           (meanings as Core reads them: Core.MapEntry.cs jump_here_on_2, Core.MapJump.cs, Core.Messages.cs).
            An objtbl record is 8 words: header (which of the next fields it sets: 0x20 flag,
            0x10 x/y, 0x08 obj, 0x04 event + the show-by-flag check, 0x02 type/move, 0x01 keep
            as the default), flag | range << 8 (shown while low4 + 1 > flag value >= high4),
@@ -18,7 +18,7 @@ Map resource entries (Sys.file[199].getJarfile(name), top-level files of data/):
            1 touch), move (bits 0-5 move pattern, 6-7 speed).
   scrtbl   u16 per map number and layer: scrtbl[no * 2 + bg] = scrpack entry of that layer.
   scrpack  u16 n, n x u32 offset, then per entry: u8 in_tenkai, u8 out_tenkai, the packed tile
-           stream, the packed hv stream (Core.4.cs map_tenkai). A stream unpacks to 64 x 64 cells
+           stream, the packed hv stream (Core.System.cs map_tenkai). A stream unpacks to 64 x 64 cells
            (Map.map_tenkai_sub): a byte is one cell, except that in_tenkai or out_tenkai is
            followed by a count n (1..255) and gives n cells of that code.
            Tile cells: the legacy chip number (byte +3 of a Core map cell). hv cells: bits 2-4 go
@@ -39,7 +39,7 @@ HD map files (BgMap, chunk files: 4 ASCII id, u32 size, data):
   etc/jump_data.bin JUMP 1024 x (u16 map word: number | direction << 12, u16 x | y << 8).
   common/t_box_red_1_{cl,op}.bg: the chest (floor tbox_type 0), one chip each.
   map/btl_plain.bg: the battle stage of every map (floor btl_id 1).
-  map/wld_01 .. wld_18.bg: the world maps (Core.15.cs, the Simple viewer's WorldMap rows): blank,
+  map/wld_01 .. wld_18.bg: the world maps (Core.WorldMap.cs, the Simple viewer's WorldMap rows): blank,
                   one chip.
   NNN.gif: field character sheets (Sys.file[NNN], slot Data.sd_tbl[obj * 2]) of the hero and
                   the map's people: 104 x 52 dots, a 16-colour global table (ImageEfx patches it).
@@ -162,7 +162,7 @@ def person(x, y, direction, obj, event, kind, flag, rng, move=0):
 
 
 def jump_event(no):
-	"""Event word of a map jump (Core.13.cs its_sub_map_jump_ivent: types 16..21)."""
+	"""Event word of a map jump (Core.Events.cs its_sub_map_jump_ivent: types 16..21)."""
 	return (16 + (no >> 8)) | (no & 255) << 8
 
 
@@ -197,7 +197,7 @@ MAPS = [
 # jump number: (map number, direction 0 down / 1 up / 2 left / 3 right, x, y)
 JUMPS = {
 	0: (0, 1, 23, 56),       # the debug start's cell; RSDebug's fallback
-	0x3FF: (12, 0, 31, 30),  # new game (Core.3.cs first_routine)
+	0x3FF: (12, 0, 31, 30),  # new game (Core.MainLoop.cs first_routine)
 	0x3FE: (13, 0, 31, 29),  # the sealed gate, when paid (Events)
 	1: (13, 0, 31, 26),      # start map exit
 	2: (12, 1, 31, 34),      # second map exit
@@ -298,5 +298,5 @@ def build():
 
 
 FILES = build()
-# object number -> people_chara_tblvct row (Core.10.cs set_obj_pat_work): 0 for every object
+# object number -> people_chara_tblvct row (Core.MapEntry.cs set_obj_pat_work): 0 for every object
 BLOCKS = {"people_chara_tbl": bytes(256)}

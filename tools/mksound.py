@@ -17,11 +17,11 @@ import os, re, struct
 ROOT = os.path.dirname(os.path.dirname(os.path.abspath(__file__)))
 OUT = os.path.join(ROOT, "Assets", "Resources")
 
-# BGM numbers the shipped content plays: 16 title (Core.3.cs), 3 field map, 13 battle,
+# BGM numbers the shipped content plays: 16 title (Core.MainLoop.cs), 3 field map, 13 battle,
 # 15 victory, 4 defeat.
 BGM = [3, 4, 13, 15, 16]
-# Effect numbers: 1 battle effect, 14 a missed attack (Effect.5.cs), 39 a battle's start,
-# 166 running away (Effect.8.cs escape), 0x2D menu (Core.6.cs), 212 cursor (SpriteStudioCursor.cs),
+# Effect numbers: 1 battle effect, 14 a missed attack (Effect.Commands.cs), 39 a battle's start,
+# 166 running away (Effect.Players.cs escape), 0x2D menu (Core.Commands.cs), 212 cursor (SpriteStudioCursor.cs),
 # 213 confirm (Menu.cs).
 SE = [1, 14, 39, 0x2D, 166, 212, 213]
 # The test scene test_sound plays BGM 21, 26 and 33 and three effects by their own names.
