@@ -1205,7 +1205,6 @@ public class Work
 	{
 		if (Main.map.mapno >= 496)
 		{
-			int[] array = Work.bc_band;
 			// Flag 32 holds the floor number counted from 1. Subtracting 1 in unsigned arithmetic
 			// and masking with 15 keeps the result in 0..15. A flag value of 0 wraps around and
 			// lands on 15.
@@ -1226,7 +1225,7 @@ public class Work
 			// The count is drawn from the band's span and offset by the band's lower bound. For
 			// band 2 this is getRandLimit(275 - 146) + 146. The result starts at 146, and its
 			// upper reach depends on how getRandLimit treats its argument.
-			return Sys.getRandLimit(array[num2 + 1] - 1 - array[num2] + 1) + array[num2];
+			return Sys.getRandLimit(bc_band[num2 + 1] - 1 - bc_band[num2] + 1) + bc_band[num2];
 		}
 		// Maps 494 and 495 always report the top boundary, 1225, whatever the party's real count
 		// is.
@@ -1248,12 +1247,11 @@ public class Work
 		if (Main.map.mapno >= 496)
 		{
 			int num = 0;
-			int[] array = Work.bc_band;
 			// This finds the first band whose upper bound is above the stored count. A count of
 			// 1225 or more never breaks out of the loop, so num ends at 8.
-			for (num = 0; num < array.Length - 1; num++)
+			for (num = 0; num < bc_band.Length - 1; num++)
 			{
-				if (Work.partydata[686] < array[num + 1])
+				if (Work.partydata[686] < bc_band[num + 1])
 				{
 					break;
 				}
