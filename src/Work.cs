@@ -1235,7 +1235,7 @@ public class Work
 		}
 		// Index 686 is PARTY_battle_count, so on ordinary maps the stored count is returned
 		// unchanged.
-		return Work.partydata[686];
+		return Work.partydata[Work.PARTY_battle_count];
 	}
 
 	/// <summary>
@@ -1251,7 +1251,7 @@ public class Work
 			// 1225 or more never breaks out of the loop, so num ends at 8.
 			for (num = 0; num < bc_band.Length - 1; num++)
 			{
-				if (Work.partydata[686] < bc_band[num + 1])
+				if (Work.partydata[Work.PARTY_battle_count] < bc_band[num + 1])
 				{
 					break;
 				}
@@ -1261,7 +1261,7 @@ public class Work
 			int num2 = (int)(Main.core.get_new_flag_atai(32) - 1 & 15u);
 			// From a count of 1024 up, the reward is never limited. This check comes before the
 			// band comparison, so ranks 7 and 8 only matter for counts below 1024.
-			if (Work.partydata[686] >= 1024)
+			if (Work.partydata[Work.PARTY_battle_count] >= 1024)
 			{
 				return up;
 			}
