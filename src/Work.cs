@@ -1208,24 +1208,24 @@ public class Work
 			// Flag 32 holds the floor number counted from 1. Subtracting 1 in unsigned arithmetic
 			// and masking with 15 keeps the result in 0..15. A flag value of 0 wraps around and
 			// lands on 15.
-			int num = (int)(Main.core.get_new_flag_atai(32) - 1 & 15u);
+			int floor = (int)(Main.core.get_new_flag_atai(32) - 1 & 15u);
 			// Each map from 496 up owns 5 bytes of tsuioku_btl_level, and each byte packs two
-			// floors, one per 4-bit half. For example, floor 3 (num 2) on map 497 reads byte 2/2 +
+			// floors, one per 4-bit half. For example, floor 3 (index 2) on map 497 reads byte 2/2 +
 			// 1*5 = 6.
-			int num2 = (int)Data.tsuioku_btl_level[num / 2 + (Main.map.mapno - 496) * 5];
+			int band = (int)Data.tsuioku_btl_level[floor / 2 + (Main.map.mapno - 496) * 5];
 			// Even floor indices use the high nibble and odd ones use the low nibble. Swapping
 			// this test would give every floor its neighbour's band.
-			if (num % 2 == 0)
+			if (floor % 2 == 0)
 			{
-				num2 >>= 4;
+				band >>= 4;
 			}
-			// Only the low 3 bits count, so the band is 0..7. That keeps num2 + 1 within the
+			// Only the low 3 bits count, so the band is 0..7. That keeps band + 1 within the
 			// 9-entry table.
-			num2 &= 7;
+			band &= 7;
 			// The count is drawn from the band's span and offset by the band's lower bound. For
 			// band 2 this is getRandLimit(275 - 146) + 146. The result starts at 146, and its
 			// upper reach depends on how getRandLimit treats its argument.
-			return Sys.getRandLimit(bc_band[num2 + 1] - 1 - bc_band[num2] + 1) + bc_band[num2];
+			return Sys.getRandLimit(bc_band[band + 1] - 1 - bc_band[band] + 1) + bc_band[band];
 		}
 		// Maps 494 and 495 always report the top boundary, 1225, whatever the party's real count
 		// is.
@@ -1246,19 +1246,19 @@ public class Work
 	{
 		if (Main.map.mapno >= 496)
 		{
-			int num = 0;
+			int rank = 0;
 			// This finds the first band whose upper bound is above the stored count. A count of
-			// 1225 or more never breaks out of the loop, so num ends at 8.
-			for (num = 0; num < bc_band.Length - 1; num++)
+			// 1225 or more never breaks out of the loop, so rank ends at 8.
+			for (rank = 0; rank < bc_band.Length - 1; rank++)
 			{
-				if (Work.partydata[Work.PARTY_battle_count] < bc_band[num + 1])
+				if (Work.partydata[Work.PARTY_battle_count] < bc_band[rank + 1])
 				{
 					break;
 				}
 			}
 			// The floor index is decoded the same way as in getBattleCount. It is read here even
 			// on the early-return path below, where it goes unused.
-			int num2 = (int)(Main.core.get_new_flag_atai(32) - 1 & 15u);
+			int floor = (int)(Main.core.get_new_flag_atai(32) - 1 & 15u);
 			// From a count of 1024 up, the reward is never limited. This check comes before the
 			// band comparison, so ranks 7 and 8 only matter for counts below 1024.
 			if (Work.partydata[Work.PARTY_battle_count] >= 1024)
@@ -1268,15 +1268,15 @@ public class Work
 			// This is the same nibble lookup as in getBattleCount. It has to stay in step with
 			// that method, so that the band used for the comparison is the band the floor draws
 			// from.
-			int num3 = (int)Data.tsuioku_btl_level[num2 / 2 + (Main.map.mapno - 496) * 5];
-			if (num2 % 2 == 0)
+			int band = (int)Data.tsuioku_btl_level[floor / 2 + (Main.map.mapno - 496) * 5];
+			if (floor % 2 == 0)
 			{
-				num3 >>= 4;
+				band >>= 4;
 			}
-			num3 &= 7;
+			band &= 7;
 			// One band of slack is allowed. For example, a count of 300 gives rank 3 (275 <= 300 <
 			// 412). On a band-1 floor, 1 < 2, so up becomes 0. A band-2 floor keeps up.
-			if (num3 < num - 1)
+			if (band < rank - 1)
 			{
 				up = 0;
 			}
