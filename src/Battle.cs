@@ -416,15 +416,15 @@ public class Battle
 	/// </summary>
 	int set_action(int actor, int anim, int target, int hit, int dmg, int[] tw)
 	{
-		mbox[0] = actor;
-		mbox[1] = 0;
-		mbox[3] = 0;
-		mbox[5] = anim;
-		mbox[7] = 0;
-		mbox[8] = 0;
-		mbox[10] = 1;
-		mbox[11] = target;
-		mbox[12] = 0;
+		mbox[Effect.exec_id] = actor;
+		mbox[Effect.exec_status] = 0;
+		mbox[Effect.exec_after] = 0;
+		mbox[Effect.exec_anim] = anim;
+		mbox[Effect.exec_type] = 0;
+		mbox[Effect.exec_value] = 0;
+		mbox[Effect.exec_number] = 1;
+		mbox[Effect.oppo_id] = target;
+		mbox[Effect.oppo_pose] = 0;
 		mbox[13] = 0;
 		mbox[15] = 0;
 		mbox[18] = 0;
@@ -435,16 +435,16 @@ public class Battle
 			{
 				tw[Work.MEMBER_hp] = 0;
 			}
-			mbox[16] = 1;
-			mbox[17] = dmg;
+			mbox[Effect.oppo_type] = 1;
+			mbox[Effect.oppo_value] = dmg;
 		}
 		else
 		{
 			dmg = 0;
-			mbox[16] = 32;
-			mbox[17] = 0;
+			mbox[Effect.oppo_type] = 32;
+			mbox[Effect.oppo_value] = 0;
 		}
-		mbox[14] = (tw[Work.MEMBER_hp] == 0) ? 32768 : 0;
+		mbox[Effect.oppo_after] = (tw[Work.MEMBER_hp] == 0) ? 32768 : 0;
 		return dmg;
 	}
 
@@ -511,8 +511,8 @@ public class Battle
 			else if (no_escape == 0)
 			{
 				// The whole party runs.
-				mbox[0] = 255;
-				mbox[10] = 0;
+				mbox[Effect.exec_id] = 255;
+				mbox[Effect.exec_number] = 0;
 				tag = 5;
 				Main.effect.attack_start();
 				phase = P_ESCAPE;
