@@ -81,8 +81,8 @@ public class Menu
 	private Window win;
 
 	// スロットの見出しを作るための展開先
-	private int[][] tmp_member = Util.IntArray2(6, 256);
-	private int[] tmp_party = new int[2081];
+	private int[][] tmp_member = Util.IntArray2(6, Work.MEMBER_MAX);
+	private int[] tmp_party = new int[Work.PARTY_MAX];
 
 	public void init()
 	{
@@ -297,7 +297,7 @@ public class Menu
 		byte[] d = Data.initial_data;
 		for (i = 0; i < 6; i++)
 		{
-			System.Array.Clear(Work.memberdata[i], 0, 256);
+			System.Array.Clear(Work.memberdata[i], 0, Work.MEMBER_MAX);
 		}
 		System.Array.Clear(Work.partydata, 0, Work.partydata.Length);
 		// 持ち物と人の記録は 0xFF が空き
@@ -353,7 +353,7 @@ public class Menu
 	{
 		int i;
 		int[] w = Work.memberdata[id];
-		System.Array.Clear(w, 0, 256);
+		System.Array.Clear(w, 0, Work.MEMBER_MAX);
 		for (i = 0; i < 11; i++)
 		{
 			w[24 + i] = Work.partydata[385 + i];
@@ -418,12 +418,12 @@ public class Menu
 		for (int i = 0; i < n; i++)
 		{
 			if (i > 0 && Work.memberdata[i][18] == 0) continue;
-			if (i != j) System.Array.Copy(Work.memberdata[i], Work.memberdata[j], 256);
+			if (i != j) System.Array.Copy(Work.memberdata[i], Work.memberdata[j], Work.MEMBER_MAX);
 			j++;
 		}
 		for (int i = j; i < n; i++)
 		{
-			System.Array.Clear(Work.memberdata[i], 0, 256);
+			System.Array.Clear(Work.memberdata[i], 0, Work.MEMBER_MAX);
 		}
 		Work.partydata[24] = j;
 	}
@@ -611,7 +611,7 @@ public class Menu
 	{
 		for (int per = 0; per < 6; per++)
 		{
-			System.Array.Clear(member[per], 0, 256);
+			System.Array.Clear(member[per], 0, Work.MEMBER_MAX);
 			ofs = unpack_table(AutoSave.save_adr_table1, buf, ofs, member[per], null);
 		}
 		System.Array.Clear(party, 0, party.Length);
