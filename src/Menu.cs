@@ -192,7 +192,7 @@ public class Menu
 				party_item_off();
 				break;
 			case 28:
-				Work.partydata[421 + menu_io[0]] += menu_io[1];
+				Work.partydata[Work.PARTY_stock_item + menu_io[0]] += menu_io[1];
 				break;
 			case 41:
 				waza_out2in();
@@ -228,7 +228,7 @@ public class Menu
 	public string get_lastempname(int no)
 	{
 		string s = string.Empty;
-		for (int i = 688; i < 696; i++)
+		for (int i = Work.PARTY_last_emper_na; i < Work.PARTY_last_emper_na + 8; i++)
 		{
 			int c = Work.partydata[i];
 			if (c == 0x50 || c == 0) break;
@@ -303,12 +303,12 @@ public class Menu
 		// 持ち物と人の記録は 0xFF が空き
 		for (i = 0; i < 32; i++)
 		{
-			Work.partydata[33 + i * 2] = 0xFF;
-			Work.partydata[794 + i * 24] = 0xFF;
+			Work.partydata[Work.PARTY_party_item + i * 2] = 0xFF;
+			Work.partydata[Work.PARTY_s_people_number + i * 24] = 0xFF;
 		}
 		for (i = 0; i < Data.standard_waza_bit.Length; i++)
 		{
-			Work.partydata[257 + i] = Data.standard_waza_bit[i];
+			Work.partydata[Work.PARTY_waza_flag + i] = Data.standard_waza_bit[i];
 		}
 		// 標準アイテムはビットの立った番号を 1 つずつ (ビットは上位から)
 		n = 0;
@@ -316,8 +316,8 @@ public class Menu
 		{
 			if ((Data.standard_item_bit[i / 8] & (0x80 >> (i & 7))) != 0)
 			{
-				Work.partydata[33 + n * 2] = i;
-				Work.partydata[34 + n * 2] = 1;
+				Work.partydata[Work.PARTY_party_item + n * 2] = i;
+				Work.partydata[Work.PARTY_party_item + n * 2 + 1] = 1;
 				n++;
 			}
 		}
@@ -333,7 +333,7 @@ public class Menu
 			_npc_set();
 			for (i = 0; i < 8; i++)
 			{
-				Work.memberdata[Work.partydata[24] - 1][77 + i] = d[p + 2 + i];
+				Work.memberdata[Work.partydata[Work.PARTY_party_number] - 1][77 + i] = d[p + 2 + i];
 			}
 		}
 	}
@@ -344,8 +344,8 @@ public class Menu
 	/// </summary>
 	public void _npc_set()
 	{
-		npc_set(Work.partydata[24], menu_io[0] + menu_io[1] * 256);
-		Work.partydata[24]++;
+		npc_set(Work.partydata[Work.PARTY_party_number], menu_io[0] + menu_io[1] * 256);
+		Work.partydata[Work.PARTY_party_number]++;
 	}
 
 	// 仲間 id を人 value の新しい仲間にする
@@ -356,7 +356,7 @@ public class Menu
 		System.Array.Clear(w, 0, Work.MEMBER_MAX);
 		for (i = 0; i < 11; i++)
 		{
-			w[24 + i] = Work.partydata[385 + i];
+			w[24 + i] = Work.partydata[Work.PARTY_p_slash_lev + i];
 		}
 		for (i = 61; i < 85; i++)
 		{
@@ -413,7 +413,7 @@ public class Menu
 	/// </summary>
 	public void _dead_work_pless()
 	{
-		int n = Work.partydata[24];
+		int n = Work.partydata[Work.PARTY_party_number];
 		int j = 0;
 		for (int i = 0; i < n; i++)
 		{
@@ -425,7 +425,7 @@ public class Menu
 		{
 			System.Array.Clear(Work.memberdata[i], 0, Work.MEMBER_MAX);
 		}
-		Work.partydata[24] = j;
+		Work.partydata[Work.PARTY_party_number] = j;
 	}
 
 	/// <summary>
@@ -440,18 +440,18 @@ public class Menu
 	private static void time_tick()
 	{
 		int[] p = Work.partydata;
-		if (++p[1565] < 1000 / Sys.frametime) return;
-		p[1565] = 0;
-		if (++p[1564] < 60) return;
-		p[1564] = 0;
-		if (++p[1563] < 60) return;
-		if (p[1562] == 99)
+		if (++p[Work.PARTY_time + 3] < 1000 / Sys.frametime) return;
+		p[Work.PARTY_time + 3] = 0;
+		if (++p[Work.PARTY_time + 2] < 60) return;
+		p[Work.PARTY_time + 2] = 0;
+		if (++p[Work.PARTY_time + 1] < 60) return;
+		if (p[Work.PARTY_time] == 99)
 		{
-			p[1563] = 59;
+			p[Work.PARTY_time + 1] = 59;
 			return;
 		}
-		p[1563] = 0;
-		p[1562]++;
+		p[Work.PARTY_time + 1] = 0;
+		p[Work.PARTY_time]++;
 	}
 
 	// 6: 仲間 a と b を入れ替える
@@ -471,7 +471,7 @@ public class Menu
 	// 7〜10: 選ばれた仲間の値 now を最大値 max にする
 	private void full(int now, int max)
 	{
-		for (int i = 0; i < Work.partydata[24]; i++)
+		for (int i = 0; i < Work.partydata[Work.PARTY_party_number]; i++)
 		{
 			if (chosen(i)) Work.memberdata[i][now] = Work.memberdata[i][max];
 		}
@@ -480,12 +480,12 @@ public class Menu
 	// 12: 全員の装備を外して倉庫へ
 	private static void eq_item_off()
 	{
-		for (int n = 0; n < Work.partydata[24]; n++)
+		for (int n = 0; n < Work.partydata[Work.PARTY_party_number]; n++)
 		{
 			for (int i = 77; i < 85; i++)
 			{
 				if (Work.memberdata[n][i] == 0xFF) continue;
-				Work.partydata[421 + Work.memberdata[n][i]]++;
+				Work.partydata[Work.PARTY_stock_item + Work.memberdata[n][i]]++;
 				Work.memberdata[n][i] = 0xFF;
 			}
 		}
@@ -494,7 +494,7 @@ public class Menu
 	// 15: 全員の LP を 1 減らす
 	private static void lp_1_dec()
 	{
-		for (int i = 0; i < Work.partydata[24]; i++)
+		for (int i = 0; i < Work.partydata[Work.PARTY_party_number]; i++)
 		{
 			if (Work.memberdata[i][18] > 0) Work.memberdata[i][18]--;
 		}
@@ -503,7 +503,7 @@ public class Menu
 	// 16: 選ばれた仲間の LP 最大値を 1 上げ、LP も 1 足す
 	private void lp_item_max()
 	{
-		for (int i = 0; i < Work.partydata[24]; i++)
+		for (int i = 0; i < Work.partydata[Work.PARTY_party_number]; i++)
 		{
 			if (!chosen(i)) continue;
 			Work.memberdata[i][19]++;
@@ -515,7 +515,7 @@ public class Menu
 	private void tumeru(int adr)
 	{
 		int no = menu_io[0] + menu_io[1] * 256;
-		for (int n = 0; n < Work.partydata[24]; n++)
+		for (int n = 0; n < Work.partydata[Work.PARTY_party_number]; n++)
 		{
 			int[] w = Work.memberdata[n];
 			if ((w[0] & 0x7FFF) != (no & 0x7FFF)) continue;
@@ -533,11 +533,11 @@ public class Menu
 	{
 		for (int i = 0; i < 32; i++)
 		{
-			int id = Work.partydata[33 + i * 2];
+			int id = Work.partydata[Work.PARTY_party_item + i * 2];
 			if (id == 0xFF) continue;
-			Work.partydata[421 + id] += Work.partydata[34 + i * 2];
-			Work.partydata[33 + i * 2] = 0xFF;
-			Work.partydata[34 + i * 2] = 0;
+			Work.partydata[Work.PARTY_stock_item + id] += Work.partydata[Work.PARTY_party_item + i * 2 + 1];
+			Work.partydata[Work.PARTY_party_item + i * 2] = 0xFF;
+			Work.partydata[Work.PARTY_party_item + i * 2 + 1] = 0;
 		}
 	}
 
@@ -546,15 +546,15 @@ public class Menu
 	{
 		for (int i = 0; i < 64; i++)
 		{
-			Work.partydata[257 + i] |= Work.partydata[321 + i];
-			Work.partydata[321 + i] = 0;
+			Work.partydata[Work.PARTY_waza_flag + i] |= Work.partydata[Work.PARTY_r_waza_flag + i];
+			Work.partydata[Work.PARTY_r_waza_flag + i] = 0;
 		}
 	}
 
 	// 42: 全員の LP 最大値を人の表から読み直し、LP をそれ以下にする
 	private static void all_lp_recal()
 	{
-		for (int i = 0; i < Work.partydata[24]; i++)
+		for (int i = 0; i < Work.partydata[Work.PARTY_party_number]; i++)
 		{
 			int[] w = Work.memberdata[i];
 			npc_data_set(i, w[0]);
@@ -599,7 +599,7 @@ public class Menu
 	private static void load(byte[] buf, int ofs)
 	{
 		unpack(buf, ofs, Work.memberdata, Work.partydata);
-		for (int i = 0; i < Work.partydata[24]; i++)
+		for (int i = 0; i < Work.partydata[Work.PARTY_party_number]; i++)
 		{
 			int[] w = Work.memberdata[i];
 			npc_data_set(i, w[0]);
@@ -669,14 +669,14 @@ public class Menu
 			return;
 		}
 		unpack(buf, ofs, tmp_member, tmp_party);
-		BgMap.FloorInfo floor = BgMap.GetFloorInfoSave(tmp_party[0] & 0x1FF, no);
+		BgMap.FloorInfo floor = BgMap.GetFloorInfoSave(tmp_party[Work.PARTY_hero_map] & 0x1FF, no);
 		rows[row] = head + "  " + member_name(tmp_member[0]) + "  " + MsgDataManager.GetMenuMsg(1, floor.name_id)
 			+ "  " + play_time(tmp_party);
 	}
 
 	private static string play_time(int[] p)
 	{
-		return p[1562].ToString("00") + ":" + p[1563].ToString("00");
+		return p[Work.PARTY_time].ToString("00") + ":" + p[Work.PARTY_time + 1].ToString("00");
 	}
 
 	//------------------------------------------------------------
@@ -686,14 +686,14 @@ public class Menu
 	// 持ち物の枠 slot から 1 つ減らす。空いた枠は後ろを詰める (数 0 の枠で探すのを止めるため)
 	private static void bag_remove(int slot)
 	{
-		if (--Work.partydata[34 + slot * 2] > 0) return;
+		if (--Work.partydata[Work.PARTY_party_item + slot * 2 + 1] > 0) return;
 		for (int i = slot; i < 31; i++)
 		{
-			Work.partydata[33 + i * 2] = Work.partydata[35 + i * 2];
-			Work.partydata[34 + i * 2] = Work.partydata[36 + i * 2];
+			Work.partydata[Work.PARTY_party_item + i * 2] = Work.partydata[Work.PARTY_party_item + i * 2 + 2];
+			Work.partydata[Work.PARTY_party_item + i * 2 + 1] = Work.partydata[Work.PARTY_party_item + i * 2 + 3];
 		}
-		Work.partydata[33 + 31 * 2] = 0xFF;
-		Work.partydata[34 + 31 * 2] = 0;
+		Work.partydata[Work.PARTY_party_item + 31 * 2] = 0xFF;
+		Work.partydata[Work.PARTY_party_item + 31 * 2 + 1] = 0;
 	}
 
 	// item_value: アイテムごとの 16 ビットの値段
@@ -705,11 +705,11 @@ public class Menu
 	// 17: 店 shop の品を 1 つ買う。お金が足りないか持ちきれなければ買えない
 	private void buy(int id)
 	{
-		if (Work.partydata[25] < price(id)) note = msg(337);
+		if (Work.partydata[Work.PARTY_party_money] < price(id)) note = msg(337);
 		else if (Main.core.get_item_add(id) != 1) note = msg(338);
 		else
 		{
-			Work.partydata[25] -= price(id);
+			Work.partydata[Work.PARTY_party_money] -= price(id);
 			note = msg(339);
 		}
 	}
@@ -717,7 +717,7 @@ public class Menu
 	// 技 t をパーティが覚えているか (partydata[257..] のビット, 上位から)
 	private static bool waza_known(int t)
 	{
-		return (Work.partydata[257 + t / 8] & (0x80 >> (t & 7))) != 0;
+		return (Work.partydata[Work.PARTY_waza_flag + t / 8] & (0x80 >> (t & 7))) != 0;
 	}
 
 	// 14: 仲間 w の技の 8 枠 (61〜68) に技 t があれば外して詰め、なければ空き (0xFF) に付ける
@@ -749,14 +749,14 @@ public class Menu
 		System.Array.Copy(worn, 0, w, 77, 8);
 		if (no < 256)
 		{
-			Work.partydata[697 + no / 8] |= 1 << (no & 7);
+			Work.partydata[Work.PARTY_emp_flag + no / 8] |= 1 << (no & 7);
 		}
 		else
 		{
 			int adr = Data.get_nameAdd(Data.NAMESTR_NPC, no);
 			for (int i = 0; i < 8; i++)
 			{
-				Work.partydata[688 + i] = Data.namestr[adr + i];
+				Work.partydata[Work.PARTY_last_emper_na + i] = Data.namestr[adr + i];
 			}
 		}
 		menu_io[0] = no & 0xFF;
@@ -780,7 +780,7 @@ public class Menu
 		p.Add(s);
 		for (int i = 0; i < 16; i++)
 		{
-			int v = Work.partydata[729 + i * 4];
+			int v = Work.partydata[Work.PARTY_emp_number + i * 4];
 			if (v != 0) p.Add(person_name(v) + "\n\n" + Data.koutei_mes[i]);
 		}
 		return p.ToArray();
@@ -839,7 +839,7 @@ public class Menu
 				for (i = 0; i < 4; i++) add_row(msg(301 + i), true);
 				break;
 			case PAGE_PARTY:
-				for (i = 0; i < Work.partydata[24]; i++)
+				for (i = 0; i < Work.partydata[Work.PARTY_party_number]; i++)
 				{
 					int[] w = Work.memberdata[i];
 					add_row(member_name(w) + "  HP " + w[16] + "  LP " + w[18] + "/" + w[19], true);
@@ -850,12 +850,12 @@ public class Menu
 				n = 0;
 				for (i = 0; i < 32; i++)
 				{
-					if (Work.partydata[33 + i * 2] != 0xFF && Work.partydata[34 + i * 2] > 0) item_slot[n++] = i;
+					if (Work.partydata[Work.PARTY_party_item + i * 2] != 0xFF && Work.partydata[Work.PARTY_party_item + i * 2 + 1] > 0) item_slot[n++] = i;
 				}
 				for (i = top; i < n && i < top + ITEM_ROWS; i++)
 				{
 					int s = item_slot[i];
-					add_row(item_name(Work.partydata[33 + s * 2]) + "  x" + Work.partydata[34 + s * 2], true);
+					add_row(item_name(Work.partydata[Work.PARTY_party_item + s * 2]) + "  x" + Work.partydata[Work.PARTY_party_item + s * 2 + 1], true);
 				}
 				if (n == 0) note = msg(308);
 				item_count = n;
@@ -901,17 +901,17 @@ public class Menu
 				n = 0;
 				for (i = 0; i < 256; i++)
 				{
-					if (Work.partydata[421 + i] > 0) item_slot[n++] = i;
+					if (Work.partydata[Work.PARTY_stock_item + i] > 0) item_slot[n++] = i;
 				}
 				for (i = top; i < n && i < top + ITEM_ROWS; i++)
 				{
-					add_row(item_name(item_slot[i]) + "  x" + Work.partydata[421 + item_slot[i]], true);
+					add_row(item_name(item_slot[i]) + "  x" + Work.partydata[Work.PARTY_stock_item + item_slot[i]], true);
 				}
 				if (n == 0) note = msg(343);
 				item_count = n;
 				break;
 			case PAGE_DOJO:
-				for (i = 0; i < Work.partydata[24]; i++) add_row(member_name(Work.memberdata[i]), true);
+				for (i = 0; i < Work.partydata[Work.PARTY_party_number]; i++) add_row(member_name(Work.memberdata[i]), true);
 				break;
 			case PAGE_WAZA:
 				n = 0;
@@ -963,7 +963,7 @@ public class Menu
 		{
 			case PAGE_ITEM:
 			case PAGE_DEPOSIT:
-				return Work.partydata[33 + item_slot[top + row] * 2];
+				return Work.partydata[Work.PARTY_party_item + item_slot[top + row] * 2];
 			case PAGE_SHOP:
 			case PAGE_WITHDRAW:
 				return item_slot[top + row];
@@ -1064,7 +1064,7 @@ public class Menu
 	{
 		string btn = InputManager.get_button_name_touch_up(0);
 		int key = InputManager.GetMenuInput(false);
-		int n = Work.partydata[24];
+		int n = Work.partydata[Work.PARTY_party_number];
 		if (key == KEY_CANCEL || btn == MENU_BUTTON_ID.menu_close.ToString())
 		{
 			set_page(PAGE_PARTY);
@@ -1129,7 +1129,7 @@ public class Menu
 				set_page(PAGE_DEPOSIT + sel);
 				break;
 			case PAGE_DEPOSIT:
-				Work.partydata[421 + row_item(sel)]++;
+				Work.partydata[Work.PARTY_stock_item + row_item(sel)]++;
 				bag_remove(item_slot[top + sel]);
 				refresh();
 				note = msg(340);
@@ -1138,7 +1138,7 @@ public class Menu
 				int id = item_slot[top + sel];
 				if (Main.core.get_item_add(id) == 1)
 				{
-					Work.partydata[421 + id]--;
+					Work.partydata[Work.PARTY_stock_item + id]--;
 					refresh();
 					note = msg(341);
 				}
@@ -1247,8 +1247,8 @@ public class Menu
 		}
 		if (page == PAGE_MAIN)
 		{
-			put(msg(305) + " " + Work.partydata[25] + "   " + msg(306) + " " + play_time(Work.partydata), X0, 400, COL_TEXT);
-			put(MsgDataManager.GetMenuMsg(1, BgMap.GetFloorInfo(Work.partydata[0] & 0x1FF).name_id), X0, 436, COL_TEXT);
+			put(msg(305) + " " + Work.partydata[Work.PARTY_party_money] + "   " + msg(306) + " " + play_time(Work.partydata), X0, 400, COL_TEXT);
+			put(MsgDataManager.GetMenuMsg(1, BgMap.GetFloorInfo(Work.partydata[Work.PARTY_hero_map] & 0x1FF).name_id), X0, 436, COL_TEXT);
 		}
 		if (row_cnt > 0 && row_item(cursor) >= 0)
 		{
@@ -1256,7 +1256,7 @@ public class Menu
 		}
 		if (page == PAGE_SHOP)
 		{
-			put(msg(305) + " " + Work.partydata[25], X0, 436, COL_TEXT);
+			put(msg(305) + " " + Work.partydata[Work.PARTY_party_money], X0, 436, COL_TEXT);
 		}
 		put(note, X0, 470, COL_CURSOR);
 	}
