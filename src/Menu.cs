@@ -159,16 +159,16 @@ public class Menu
 				narabikae(menu_io[0], menu_io[1]);
 				break;
 			case 7:
-				full(14, 16);
+				full(Work.MEMBER_hp, Work.MEMBER_hp_max);
 				break;
 			case 8:
-				full(20, 21);
+				full(Work.MEMBER_jp, Work.MEMBER_jp_max);
 				break;
 			case 9:
-				full(22, 23);
+				full(Work.MEMBER_wp, Work.MEMBER_wp_max);
 				break;
 			case 10:
-				full(18, 19);
+				full(Work.MEMBER_lp, Work.MEMBER_lp_max);
 				break;
 			case 11:
 				_dead_work_pless();
@@ -183,10 +183,10 @@ public class Menu
 				lp_item_max();
 				break;
 			case 20:
-				tumeru(61);
+				tumeru(Work.MEMBER_waza_equip);
 				break;
 			case 21:
-				tumeru(69);
+				tumeru(Work.MEMBER_jyutu_equip);
 				break;
 			case 24:
 				party_item_off();
@@ -256,7 +256,7 @@ public class Menu
 
 	private static string member_name(int[] w)
 	{
-		return person_name(w[0]);
+		return person_name(w[Work.MEMBER_number]);
 	}
 
 	// 人の番号 (0x8000 は皇帝) の名前
@@ -333,7 +333,7 @@ public class Menu
 			_npc_set();
 			for (i = 0; i < 8; i++)
 			{
-				Work.memberdata[Work.partydata[Work.PARTY_party_number] - 1][77 + i] = d[p + 2 + i];
+				Work.memberdata[Work.partydata[Work.PARTY_party_number] - 1][Work.MEMBER_weapon0 + i] = d[p + 2 + i];
 			}
 		}
 	}
@@ -356,17 +356,17 @@ public class Menu
 		System.Array.Clear(w, 0, Work.MEMBER_MAX);
 		for (i = 0; i < 11; i++)
 		{
-			w[24 + i] = Work.partydata[Work.PARTY_p_slash_lev + i];
+			w[Work.MEMBER_slash_lev + i] = Work.partydata[Work.PARTY_p_slash_lev + i];
 		}
-		for (i = 61; i < 85; i++)
+		for (i = Work.MEMBER_waza_equip; i < Work.MEMBER_weapon0 + 8; i++)
 		{
 			w[i] = 0xFF;
 		}
 		npc_data_set(id, value);
-		w[14] = w[16] = npc_value(value, 6);
-		w[18] = w[19] = npc_value(value, 4);
-		w[22] = w[23] = npc_value(value, 7);
-		w[20] = w[21] = npc_value(value, 8);
+		w[Work.MEMBER_hp] = w[Work.MEMBER_hp_max] = npc_value(value, 6);
+		w[Work.MEMBER_lp] = w[Work.MEMBER_lp_max] = npc_value(value, 4);
+		w[Work.MEMBER_wp] = w[Work.MEMBER_wp_max] = npc_value(value, 7);
+		w[Work.MEMBER_jp] = w[Work.MEMBER_jp_max] = npc_value(value, 8);
 	}
 
 	// 武器ごとのレベル (35〜48: 剣 大剣 斧 棍棒 槍 小剣 弓 体術 火 水 風 土 天 冥) の元になる技能 (24〜34)
@@ -382,11 +382,11 @@ public class Menu
 		int[] w = Work.memberdata[id];
 		for (int i = 0; i < weapon_lev.Length; i++)
 		{
-			w[35 + i] = w[weapon_lev[i]];
+			w[Work.MEMBER_sword + i] = w[weapon_lev[i]];
 		}
 		for (int i = 0; i < 6; i++)
 		{
-			w[97 + i] = w[128 + i];
+			w[Work.MEMBER_str_now + i] = w[Work.MEMBER_strength_a + i];
 		}
 	}
 
@@ -417,7 +417,7 @@ public class Menu
 		int j = 0;
 		for (int i = 0; i < n; i++)
 		{
-			if (i > 0 && Work.memberdata[i][18] == 0) continue;
+			if (i > 0 && Work.memberdata[i][Work.MEMBER_lp] == 0) continue;
 			if (i != j) System.Array.Copy(Work.memberdata[i], Work.memberdata[j], Work.MEMBER_MAX);
 			j++;
 		}
@@ -482,7 +482,7 @@ public class Menu
 	{
 		for (int n = 0; n < Work.partydata[Work.PARTY_party_number]; n++)
 		{
-			for (int i = 77; i < 85; i++)
+			for (int i = Work.MEMBER_weapon0; i < Work.MEMBER_weapon0 + 8; i++)
 			{
 				if (Work.memberdata[n][i] == 0xFF) continue;
 				Work.partydata[Work.PARTY_stock_item + Work.memberdata[n][i]]++;
@@ -496,7 +496,7 @@ public class Menu
 	{
 		for (int i = 0; i < Work.partydata[Work.PARTY_party_number]; i++)
 		{
-			if (Work.memberdata[i][18] > 0) Work.memberdata[i][18]--;
+			if (Work.memberdata[i][Work.MEMBER_lp] > 0) Work.memberdata[i][Work.MEMBER_lp]--;
 		}
 	}
 
@@ -506,8 +506,8 @@ public class Menu
 		for (int i = 0; i < Work.partydata[Work.PARTY_party_number]; i++)
 		{
 			if (!chosen(i)) continue;
-			Work.memberdata[i][19]++;
-			Work.memberdata[i][18]++;
+			Work.memberdata[i][Work.MEMBER_lp_max]++;
+			Work.memberdata[i][Work.MEMBER_lp]++;
 		}
 	}
 
@@ -518,7 +518,7 @@ public class Menu
 		for (int n = 0; n < Work.partydata[Work.PARTY_party_number]; n++)
 		{
 			int[] w = Work.memberdata[n];
-			if ((w[0] & 0x7FFF) != (no & 0x7FFF)) continue;
+			if ((w[Work.MEMBER_number] & 0x7FFF) != (no & 0x7FFF)) continue;
 			int j = adr;
 			for (int i = adr; i < adr + 8; i++)
 			{
@@ -557,9 +557,9 @@ public class Menu
 		for (int i = 0; i < Work.partydata[Work.PARTY_party_number]; i++)
 		{
 			int[] w = Work.memberdata[i];
-			npc_data_set(i, w[0]);
-			w[19] = npc_value(w[0], 4);
-			if (w[18] > w[19]) w[18] = w[19];
+			npc_data_set(i, w[Work.MEMBER_number]);
+			w[Work.MEMBER_lp_max] = npc_value(w[Work.MEMBER_number], 4);
+			if (w[Work.MEMBER_lp] > w[Work.MEMBER_lp_max]) w[Work.MEMBER_lp] = w[Work.MEMBER_lp_max];
 		}
 	}
 
@@ -602,8 +602,8 @@ public class Menu
 		for (int i = 0; i < Work.partydata[Work.PARTY_party_number]; i++)
 		{
 			int[] w = Work.memberdata[i];
-			npc_data_set(i, w[0]);
-			w[14] = w[16];
+			npc_data_set(i, w[Work.MEMBER_number]);
+			w[Work.MEMBER_hp] = w[Work.MEMBER_hp_max];
 		}
 	}
 
@@ -723,14 +723,14 @@ public class Menu
 	// 14: 仲間 w の技の 8 枠 (61〜68) に技 t があれば外して詰め、なければ空き (0xFF) に付ける
 	private void waza_set(int[] w, int t)
 	{
-		int j = System.Array.IndexOf(w, t, 61, 8);
+		int j = System.Array.IndexOf(w, t, Work.MEMBER_waza_equip, 8);
 		if (j >= 0)
 		{
-			for (; j < 68; j++) w[j] = w[j + 1];
-			w[68] = 0xFF;
+			for (; j < Work.MEMBER_waza_equip + 7; j++) w[j] = w[j + 1];
+			w[Work.MEMBER_waza_equip + 7] = 0xFF;
 			return;
 		}
-		j = System.Array.IndexOf(w, 0xFF, 61, 8);
+		j = System.Array.IndexOf(w, 0xFF, Work.MEMBER_waza_equip, 8);
 		if (j < 0) note = msg(342);
 		else w[j] = t;
 	}
@@ -744,9 +744,9 @@ public class Menu
 	{
 		int[] w = Work.memberdata[0];
 		int[] worn = new int[8];
-		System.Array.Copy(w, 77, worn, 0, 8);
+		System.Array.Copy(w, Work.MEMBER_weapon0, worn, 0, 8);
 		npc_set(0, 0x8000 | no);
-		System.Array.Copy(worn, 0, w, 77, 8);
+		System.Array.Copy(worn, 0, w, Work.MEMBER_weapon0, 8);
 		if (no < 256)
 		{
 			Work.partydata[Work.PARTY_emp_flag + no / 8] |= 1 << (no & 7);
@@ -776,7 +776,7 @@ public class Menu
 		{
 			if (Main.core.what_emp_flag(i) != 0) s += "\n" + person_name(i);
 		}
-		if ((Work.memberdata[0][0] & 0x7FFF) >= 256) s += "\n" + member_name(Work.memberdata[0]);
+		if ((Work.memberdata[0][Work.MEMBER_number] & 0x7FFF) >= 256) s += "\n" + member_name(Work.memberdata[0]);
 		p.Add(s);
 		for (int i = 0; i < 16; i++)
 		{
@@ -842,7 +842,7 @@ public class Menu
 				for (i = 0; i < Work.partydata[Work.PARTY_party_number]; i++)
 				{
 					int[] w = Work.memberdata[i];
-					add_row(member_name(w) + "  HP " + w[16] + "  LP " + w[18] + "/" + w[19], true);
+					add_row(member_name(w) + "  HP " + w[Work.MEMBER_hp_max] + "  LP " + w[Work.MEMBER_lp] + "/" + w[Work.MEMBER_lp_max], true);
 				}
 				break;
 			case PAGE_ITEM:
@@ -921,7 +921,7 @@ public class Menu
 				}
 				for (i = top; i < n && i < top + ITEM_ROWS; i++)
 				{
-					bool on = System.Array.IndexOf(Work.memberdata[member], item_slot[i], 61, 8) >= 0;
+					bool on = System.Array.IndexOf(Work.memberdata[member], item_slot[i], Work.MEMBER_waza_equip, 8) >= 0;
 					add_row(MsgDataManager.GetMenuMsg(13, item_slot[i] + 1) + (on ? "  " + msg(348) : ""), true);
 				}
 				if (n == 0) note = msg(344);
@@ -1265,14 +1265,14 @@ public class Menu
 	private void draw_status(int[] w)
 	{
 		string eq = string.Empty;
-		for (int i = 77; i < 85; i++)
+		for (int i = Work.MEMBER_weapon0; i < Work.MEMBER_weapon0 + 8; i++)
 		{
 			if (w[i] != 0xFF) eq += item_name(w[i]) + " ";
 		}
 		string[] line = {
-			member_name(w) + "  " + GetClassName(w[2]),
-			"HP " + w[14] + "/" + w[16] + "  LP " + w[18] + "/" + w[19],
-			"WP " + w[22] + "/" + w[23] + "  JP " + w[20] + "/" + w[21],
+			member_name(w) + "  " + GetClassName(w[Work.MEMBER_obj_number]),
+			"HP " + w[Work.MEMBER_hp] + "/" + w[Work.MEMBER_hp_max] + "  LP " + w[Work.MEMBER_lp] + "/" + w[Work.MEMBER_lp_max],
+			"WP " + w[Work.MEMBER_wp] + "/" + w[Work.MEMBER_wp_max] + "  JP " + w[Work.MEMBER_jp] + "/" + w[Work.MEMBER_jp_max],
 			msg(321) + " " + w[128] + "  " + msg(322) + " " + w[129] + "  " + msg(323) + " " + w[131] + "  " + msg(324) + " " + w[133],
 			msg(325) + " " + eq,
 		};
