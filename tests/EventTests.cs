@@ -48,12 +48,12 @@ public class EventTests
 	public void TheChestGivesItsPotionOnceAlsoAfterAMapChangeAndAReload()
 	{
 		Harness.NewGame();
-		Assert.Equal((224, 1), (Work.partydata[33], Work.partydata[34]));
+		Assert.Equal((224, 1), (Work.partydata[Work.PARTY_party_item], Work.partydata[Work.PARTY_party_item + 1]));
 		Harness.Walk(35, 28);
 		Harness.Step("Up");	// (35,27), facing the chest at (35,26)
 		Assert.True(Talk());
 		Harness.Type("Circle", "wait 10");
-		Assert.Equal(2, Work.partydata[34]);
+		Assert.Equal(2, Work.partydata[Work.PARTY_party_item + 1]);
 		Assert.Equal(1, Main.core.get_takara_flag(0));
 		Assert.False(Talk());
 
@@ -66,7 +66,7 @@ public class EventTests
 		Harness.Walk(35, 28);
 		Harness.Step("Up");
 		Assert.False(Talk());
-		Assert.Equal(2, Work.partydata[34]);
+		Assert.Equal(2, Work.partydata[Work.PARTY_party_item + 1]);
 
 		Harness.ToTitle(true);	// a restart, then Continue with the auto-save
 		Harness.Type("Down", "wait 2", "Circle", "wait 2", "Circle", "wait 2");
@@ -76,7 +76,7 @@ public class EventTests
 		Harness.Walk(35, 28);
 		Harness.Step("Up");
 		Assert.False(Talk());
-		Assert.Equal(2, Work.partydata[34]);
+		Assert.Equal(2, Work.partydata[Work.PARTY_party_item + 1]);
 	}
 
 	[Fact]
