@@ -160,7 +160,7 @@ public class MenuTests
 		Harness.Type("Down", "Down", "Circle", "Cross");	// the Potion (10 gold), then leave
 		CloseMenuAndMessage();
 		Assert.Equal(90, Work.partydata[Work.PARTY_party_money]);
-		Assert.Equal((224, 2), (Work.partydata[33], Work.partydata[34]));
+		Assert.Equal((224, 2), (Work.partydata[Work.PARTY_party_item], Work.partydata[Work.PARTY_party_item + 1]));
 		Harness.Step("Down");
 		Assert.Equal(26, Harness.Y);
 	}
@@ -176,7 +176,7 @@ public class MenuTests
 		MenuUp(17);
 		Harness.Type("Down", "Down", "Circle");
 		Assert.Equal(5, Work.partydata[Work.PARTY_party_money]);
-		Assert.Equal((224, 1), (Work.partydata[33], Work.partydata[34]));
+		Assert.Equal((224, 1), (Work.partydata[Work.PARTY_party_item], Work.partydata[Work.PARTY_party_item + 1]));
 	}
 
 	[Fact]
@@ -188,12 +188,12 @@ public class MenuTests
 		OpenMenuOfThePersonAbove(5);
 		Harness.Type("Circle", "Circle", "Cross", "Cross");	// Deposit, the Potion, back, leave
 		CloseMenuAndMessage();
-		Assert.Equal(0, Work.partydata[34]);
+		Assert.Equal(0, Work.partydata[Work.PARTY_party_item + 1]);
 
 		OpenMenuOfThePersonAbove(5);
 		Harness.Type("Down", "Circle", "Circle", "Cross", "Cross");	// Take out, the Potion
 		CloseMenuAndMessage();
-		Assert.Equal((224, 1), (Work.partydata[33], Work.partydata[34]));
+		Assert.Equal((224, 1), (Work.partydata[Work.PARTY_party_item], Work.partydata[Work.PARTY_party_item + 1]));
 		Assert.Equal(0, Work.partydata[Work.PARTY_stock_item + 224]);
 	}
 
@@ -207,9 +207,9 @@ public class MenuTests
 		Harness.Step("Up");	// facing the master at (29,24)
 		OpenMenuOfThePersonAbove(14);
 		Harness.Type("Circle", "Circle");	// the hero, technique 0
-		Assert.Equal(new[] { 0, 0xFF }, Work.memberdata[0][61..63]);
+		Assert.Equal(new[] { 0, 0xFF }, Work.memberdata[0][Work.MEMBER_waza_equip..(Work.MEMBER_waza_equip + 2)]);
 		Harness.Type("Circle", "Cross", "Cross");
-		Assert.Equal(0xFF, Work.memberdata[0][61]);
+		Assert.Equal(0xFF, Work.memberdata[0][Work.MEMBER_waza_equip]);
 		CloseMenuAndMessage();
 	}
 
