@@ -71,10 +71,10 @@ public class DebugTests
 		Sys.DEBUGMODE = true;
 		try {
 			Harness.NewGame();
-			int before = Work.partydata[97] & 15;	// flag 1, the low nibble
+			int before = Work.partydata[Work.PARTY_flag_tbl] & 15;	// flag 1, the low nibble
 			Harness.Type("click 30 20", "click 50 146", "click 100 62", "click 100 190", "click 298 150");
 			Assert.True(DebugMenu.m_debug_menu_opened);
-			Assert.Equal(before + 1, Work.partydata[97] & 15);
+			Assert.Equal(before + 1, Work.partydata[Work.PARTY_flag_tbl] & 15);
 			// FlagEdit's Back, Param's Back, MapSelect, row 1 of the floor list
 			Harness.Type("click 60 110", "click 50 20", "click 50 62", "click 100 190");
 			Assert.True(Harness.RunUntil(() => Main.map.mapno == 13 && Main.core.mapchgflg == 0 && !Sys.fadeflg, 300), "no jump");
