@@ -5,20 +5,20 @@ public partial class Core
 	public void look_chiiki_only()
 	{
 		Core.mess_adrs++;
-		this.world_jump_pos = (int)(this.mestbl[this.mess_type][Core.mess_adrs] & 255);
+		this.world_jump_pos = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
 		Core.mess_adrs++;
-		this.look_wait = (int)(this.mestbl[this.mess_type][Core.mess_adrs] & 255);
+		this.look_wait = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
 		this.select_chiikimap_look();
 	}
 
 	public void flag_add_atai_to_work()
 	{
 		Core.mess_adrs++;
-		int num = this.get_flag_atai((int)(this.mestbl[this.mess_type][Core.mess_adrs] & 255));
+		int num = this.get_flag_atai(this.mestbl[this.mess_type][Core.mess_adrs] & 255);
 		Core.mess_adrs++;
-		num += (int)(this.mestbl[this.mess_type][Core.mess_adrs] & 255);
+		num += this.mestbl[this.mess_type][Core.mess_adrs] & 255;
 		Core.mess_adrs++;
-		int num2 = (int)this.mestbl[this.mess_type][Core.mess_adrs];
+		int num2 = this.mestbl[this.mess_type][Core.mess_adrs];
 		// Results are stored little-endian in two work bytes; num2 + 1 is also written.
 		this.koukan_work[num2] = (num & 255);
 		this.koukan_work[num2 + 1] = num / 256;
@@ -28,7 +28,7 @@ public partial class Core
 	public void btl_counter_add()
 	{
 		Core.mess_adrs++;
-		int num = (int)(this.mestbl[this.mess_type][Core.mess_adrs] & 255);
+		int num = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
 		num = this.koukan_work[num];
 		// The raw count passes through checkBCRank before adding, and the total saturates at
 		// 65535.
@@ -45,7 +45,7 @@ public partial class Core
 	public void party_time_add()
 	{
 		Core.mess_adrs++;
-		int num = (int)(this.mestbl[this.mess_type][Core.mess_adrs] & 255);
+		int num = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
 		num = this.koukan_work[num];
 		num += Work.partydata[684];
 		// Party time saturates at 9999.
@@ -60,14 +60,14 @@ public partial class Core
 	public void dire_set()
 	{
 		Core.mess_adrs++;
-		this.directions = (int)this.mestbl[this.mess_type][Core.mess_adrs];
+		this.directions = this.mestbl[this.mess_type][Core.mess_adrs];
 		this.increment_adrs();
 	}
 
 	public void inc_flag_0to7()
 	{
 		Core.mess_adrs++;
-		int num = (int)(this.mestbl[this.mess_type][Core.mess_adrs] & 255);
+		int num = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
 		num = this.koukan_work[num];
 		int num2 = this.get_flag_atai(num);
 		num2++;
@@ -84,9 +84,9 @@ public partial class Core
 	public void flag_work_add()
 	{
 		Core.mess_adrs++;
-		int num = (int)(this.mestbl[this.mess_type][Core.mess_adrs] & 255);
+		int num = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
 		Core.mess_adrs++;
-		int num2 = (int)(this.mestbl[this.mess_type][Core.mess_adrs] & 255);
+		int num2 = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
 		num2 += Work.partydata[97 + num];
 		// These party counters saturate at 255; the store command writes without a cap.
 		if (num2 > 255)
@@ -100,9 +100,9 @@ public partial class Core
 	public void flag_work_store()
 	{
 		Core.mess_adrs++;
-		int num = (int)(this.mestbl[this.mess_type][Core.mess_adrs] & 255);
+		int num = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
 		Core.mess_adrs++;
-		int num2 = (int)(this.mestbl[this.mess_type][Core.mess_adrs] & 255);
+		int num2 = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
 		Work.partydata[97 + num] = num2;
 		this.increment_adrs();
 	}
@@ -110,16 +110,16 @@ public partial class Core
 	public void flag_atai_to_work()
 	{
 		Core.mess_adrs++;
-		int num = this.get_flag_atai((int)(this.mestbl[this.mess_type][Core.mess_adrs] & 255));
+		int num = this.get_flag_atai(this.mestbl[this.mess_type][Core.mess_adrs] & 255);
 		Core.mess_adrs++;
-		this.koukan_work[(int)(this.mestbl[this.mess_type][Core.mess_adrs] & 255)] = num;
+		this.koukan_work[this.mestbl[this.mess_type][Core.mess_adrs] & 255] = num;
 		this.increment_adrs();
 	}
 
 	public void work_to_flag()
 	{
 		Core.mess_adrs++;
-		int num = (int)(this.mestbl[this.mess_type][Core.mess_adrs] & 255);
+		int num = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
 		num = this.koukan_work[num];
 		// Flag values are clamped to 15, the largest four-bit value.
 		if (num > 15)
@@ -127,7 +127,7 @@ public partial class Core
 			num = 15;
 		}
 		Core.mess_adrs++;
-		this.work_a[0] = (int)(this.mestbl[this.mess_type][Core.mess_adrs] & 255);
+		this.work_a[0] = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
 		this.set_flag_atai(num);
 		this.increment_adrs();
 	}
@@ -135,9 +135,9 @@ public partial class Core
 	public void flag_work_store_koukan()
 	{
 		Core.mess_adrs++;
-		int num = (int)(this.mestbl[this.mess_type][Core.mess_adrs] & 255);
+		int num = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
 		Core.mess_adrs++;
-		int num2 = (int)(this.mestbl[this.mess_type][Core.mess_adrs] & 255);
+		int num2 = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
 		this.koukan_work[num2] = Work.partydata[97 + num];
 		if (num == 55)
 		{
@@ -152,34 +152,34 @@ public partial class Core
 	public void flag_work_sep()
 	{
 		Core.mess_adrs++;
-		int num = (int)(this.mestbl[this.mess_type][Core.mess_adrs] & 255);
+		int num = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
 		Core.mess_adrs++;
-		int num2 = (int)(this.mestbl[this.mess_type][Core.mess_adrs] & 255);
+		int num2 = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
 		if (Work.partydata[97 + num] >= num2)
 		{
 			Core.mess_adrs++;
 			Core.mess_adrs++;
 		}
 		Core.mess_adrs++;
-		num = (int)(this.mestbl[this.mess_type][Core.mess_adrs] & 255);
+		num = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
 		if (num >= 12)
 		{
 			return;
 		}
-		this.work_a[0] = num * 256 + (int)(this.mestbl[this.mess_type][Core.mess_adrs + 1] & 255);
+		this.work_a[0] = num * 256 + (this.mestbl[this.mess_type][Core.mess_adrs + 1] & 255);
 		this.message_r();
 	}
 
 	public void add_budget()
 	{
 		Core.mess_adrs++;
-		int num = (int)(this.mestbl[this.mess_type][Core.mess_adrs] & 255);
+		int num = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
 		int num2 = this.koukan_work[num];
 		// The amount is two bytes here but three in sub_budget. Addition is done in long before
 		// the cap of 16777215 (24 bits).
 		num2 += this.koukan_work[num + 1] * 256;
 		Debug.Log("add_budget " + num2);
-		num2 = (int)((long)Work.partydata[418] + (long)num2);
+		num2 = (int)((long)Work.partydata[418] + num2);
 		if (num2 > 16777215)
 		{
 			num2 = 16777215;
@@ -191,7 +191,7 @@ public partial class Core
 	public void sub_budget()
 	{
 		Core.mess_adrs++;
-		int num = (int)(this.mestbl[this.mess_type][Core.mess_adrs] & 255);
+		int num = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
 		int num2 = this.koukan_work[num];
 		num2 += this.koukan_work[num + 1] * 256;
 		num2 += this.koukan_work[num + 2] * 256 * 256;
@@ -208,7 +208,7 @@ public partial class Core
 	public void budget_sep()
 	{
 		Core.mess_adrs++;
-		int num = (int)(this.mestbl[this.mess_type][Core.mess_adrs] & 255);
+		int num = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
 		int num2 = this.koukan_work[num];
 		num2 += this.koukan_work[num + 1] * 256;
 		// Compares in units of 256: the budget divided by 256 against a 16-bit work value; equal
@@ -220,21 +220,21 @@ public partial class Core
 			Core.mess_adrs++;
 		}
 		Core.mess_adrs++;
-		num = (int)(this.mestbl[this.mess_type][Core.mess_adrs] & 255);
+		num = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
 		if (num >= 12)
 		{
 			return;
 		}
-		this.work_a[0] = num * 256 + (int)(this.mestbl[this.mess_type][Core.mess_adrs + 1] & 255);
+		this.work_a[0] = num * 256 + (this.mestbl[this.mess_type][Core.mess_adrs + 1] & 255);
 		this.message_r();
 	}
 
 	public void work_gezan()
 	{
 		Core.mess_adrs++;
-		int num = (int)(this.mestbl[this.mess_type][Core.mess_adrs] & 255);
+		int num = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
 		Core.mess_adrs++;
-		int num2 = (int)(this.mestbl[this.mess_type][Core.mess_adrs] & 255);
+		int num2 = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
 		// Subtraction is floored at 0; addition and multiplication write two bytes, dropping
 		// anything above 65535.
 		int num3 = this.koukan_work[num] - this.koukan_work[num2];
@@ -243,7 +243,7 @@ public partial class Core
 			num3 = 0;
 		}
 		Core.mess_adrs++;
-		num = (int)(this.mestbl[this.mess_type][Core.mess_adrs] & 255);
+		num = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
 		this.koukan_work[num] = num3;
 		this.increment_adrs();
 	}
@@ -251,12 +251,12 @@ public partial class Core
 	public void work_kasan()
 	{
 		Core.mess_adrs++;
-		int num = (int)(this.mestbl[this.mess_type][Core.mess_adrs] & 255);
+		int num = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
 		Core.mess_adrs++;
-		int num2 = (int)(this.mestbl[this.mess_type][Core.mess_adrs] & 255);
+		int num2 = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
 		int num3 = this.koukan_work[num] + this.koukan_work[num2];
 		Core.mess_adrs++;
-		num = (int)(this.mestbl[this.mess_type][Core.mess_adrs] & 255);
+		num = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
 		this.koukan_work[num] = (num3 & 255);
 		this.koukan_work[num + 1] = num3 / 256;
 		this.increment_adrs();
@@ -265,12 +265,12 @@ public partial class Core
 	public void work_josan()
 	{
 		Core.mess_adrs++;
-		int num = (int)(this.mestbl[this.mess_type][Core.mess_adrs] & 255);
+		int num = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
 		Core.mess_adrs++;
-		int num2 = (int)(this.mestbl[this.mess_type][Core.mess_adrs] & 255);
+		int num2 = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
 		int num3 = this.koukan_work[num] * this.koukan_work[num2];
 		Core.mess_adrs++;
-		num = (int)(this.mestbl[this.mess_type][Core.mess_adrs] & 255);
+		num = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
 		this.koukan_work[num] = (num3 & 255);
 		this.koukan_work[num + 1] = num3 / 256;
 		this.increment_adrs();
@@ -302,19 +302,19 @@ public partial class Core
 			Core.mess_adrs++;
 		}
 		Core.mess_adrs++;
-		num = (int)(this.mestbl[this.mess_type][Core.mess_adrs] & 255);
+		num = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
 		if (num >= 12)
 		{
 			return;
 		}
-		this.work_a[0] = num * 256 + (int)(this.mestbl[this.mess_type][Core.mess_adrs + 1] & 255);
+		this.work_a[0] = num * 256 + (this.mestbl[this.mess_type][Core.mess_adrs + 1] & 255);
 		this.message_r();
 	}
 
 	public void get_okane_sep()
 	{
 		Core.mess_adrs++;
-		int num = (int)(this.mestbl[this.mess_type][Core.mess_adrs] & 255);
+		int num = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
 		// Every branch ends the same way: a target whose first byte is 12 or more is not a jump
 		// and execution stays at that byte; otherwise the two bytes form a big-endian address
 		// passed to message_r.
@@ -322,14 +322,14 @@ public partial class Core
 		{
 			return;
 		}
-		this.work_a[0] = num * 256 + (int)(this.mestbl[this.mess_type][Core.mess_adrs + 1] & 255);
+		this.work_a[0] = num * 256 + (this.mestbl[this.mess_type][Core.mess_adrs + 1] & 255);
 		this.message_r();
 	}
 
 	public void search_item()
 	{
 		Core.mess_adrs++;
-		this.work_a[0] = (int)(this.mestbl[this.mess_type][Core.mess_adrs] & 255);
+		this.work_a[0] = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
 		int num = 0;
 		for (int i = 0; i < 32; i++)
 		{
@@ -360,19 +360,19 @@ public partial class Core
 			Core.mess_adrs += 2;
 		}
 		Core.mess_adrs++;
-		num = (int)(this.mestbl[this.mess_type][Core.mess_adrs] & 255);
+		num = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
 		if (num >= 12)
 		{
 			return;
 		}
-		this.work_a[0] = num * 256 + (int)(this.mestbl[this.mess_type][Core.mess_adrs + 1] & 255);
+		this.work_a[0] = num * 256 + (this.mestbl[this.mess_type][Core.mess_adrs + 1] & 255);
 		this.message_r();
 	}
 
 	public void putoff_item()
 	{
 		Core.mess_adrs++;
-		this.work_a[0] = (int)(this.mestbl[this.mess_type][Core.mess_adrs] & 255);
+		this.work_a[0] = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
 		for (int i = 0; i < 32; i++)
 		{
 			if (Work.partydata[Core.NEWIVENT_AVALON_THRONE + i * 2] == this.work_a[0])
@@ -395,7 +395,7 @@ public partial class Core
 	public void work_inc()
 	{ 
 		Core.mess_adrs++;
-		int num = (int)(this.mestbl[this.mess_type][Core.mess_adrs] & 255);
+		int num = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
 		int num2 = this.koukan_work[num] + 1;
 		// Saturates at 255.
 		if (num2 > 255)
@@ -410,28 +410,28 @@ public partial class Core
 	public void work_cmp_equ()
 	{
 		Core.mess_adrs++;
-		int num = (int)(this.mestbl[this.mess_type][Core.mess_adrs] & 255);
+		int num = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
 		Core.mess_adrs++;
-		int num2 = (int)(this.mestbl[this.mess_type][Core.mess_adrs] & 255);
+		int num2 = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
 		if (this.koukan_work[num] != this.koukan_work[num2])
 		{
 			Core.mess_adrs++;
 			Core.mess_adrs++;
 		}
 		Core.mess_adrs++;
-		num = (int)(this.mestbl[this.mess_type][Core.mess_adrs] & 255);
+		num = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
 		if (num >= 12)
 		{
 			return;
 		}
-		this.work_a[0] = num * 256 + (int)(this.mestbl[this.mess_type][Core.mess_adrs + 1] & 255);
+		this.work_a[0] = num * 256 + (this.mestbl[this.mess_type][Core.mess_adrs + 1] & 255);
 		this.message_r();
 	}
 
 	public void get_item_sep()
 	{
 		Core.mess_adrs++;
-		int num = (int)(this.mestbl[this.mess_type][Core.mess_adrs] & 255);
+		int num = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
 		this.work_a[0] = this.koukan_work[num];
 		RecordAssist.ItemFlagCheck(this.work_a[0]);
 		int num2 = this.get_item_add(this.work_a[0]);
@@ -444,12 +444,12 @@ public partial class Core
 			Core.mess_adrs += 4;
 		}
 		Core.mess_adrs++;
-		num = (int)(this.mestbl[this.mess_type][Core.mess_adrs] & 255);
+		num = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
 		if (num >= 12)
 		{
 			return;
 		}
-		this.work_a[0] = num * 256 + (int)(this.mestbl[this.mess_type][Core.mess_adrs + 1] & 255);
+		this.work_a[0] = num * 256 + (this.mestbl[this.mess_type][Core.mess_adrs + 1] & 255);
 		this.message_r();
 	}
 
@@ -500,12 +500,12 @@ public partial class Core
 		// Skips num two-byte jump targets to reach the chosen one; 255 maps to the last choice.
 		Core.mess_adrs += num * 2;
 		Core.mess_adrs++;
-		num = (int)(this.mestbl[this.mess_type][Core.mess_adrs] & 255);
+		num = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
 		if (num >= 12)
 		{
 			return;
 		}
-		this.work_a[0] = num * 256 + (int)(this.mestbl[this.mess_type][Core.mess_adrs + 1] & 255);
+		this.work_a[0] = num * 256 + (this.mestbl[this.mess_type][Core.mess_adrs + 1] & 255);
 		this.message_r();
 	}
 
@@ -520,8 +520,8 @@ public partial class Core
 		// moving mess_adrs, then skips the whole table (select_count entries). A select_now of 255
 		// means the last choice.
 		int num2 = Core.mess_adrs + num * 2 + 1;
-		this.ivent_no[0] = (int)(this.mestbl[this.mess_type][num2] & 255);
-		this.ivent_no[1] = (int)(this.mestbl[this.mess_type][num2 + 1] & 255);
+		this.ivent_no[0] = this.mestbl[this.mess_type][num2] & 255;
+		this.ivent_no[1] = this.mestbl[this.mess_type][num2 + 1] & 255;
 		this.ivent_sw = 1;
 		Core.mess_adrs += this.select_count * 2 + 1;
 	}
@@ -529,35 +529,35 @@ public partial class Core
 	public void jump_sa()
 	{
 		Core.mess_adrs++;
-		this.work_a[0] = (int)(this.mestbl[this.mess_type][Core.mess_adrs] & 255) * 256 + (int)(this.mestbl[this.mess_type][Core.mess_adrs + 1] & 255);
+		this.work_a[0] = (this.mestbl[this.mess_type][Core.mess_adrs] & 255) * 256 + (this.mestbl[this.mess_type][Core.mess_adrs + 1] & 255);
 		this.message_r();
 	}
 
 	public void chara_no_sep()
 	{
 		Core.mess_adrs++;
-		int num = (int)(this.mestbl[this.mess_type][Core.mess_adrs] & 255) * 256;
+		int num = (this.mestbl[this.mess_type][Core.mess_adrs] & 255) * 256;
 		Core.mess_adrs++;
-		num += (int)(this.mestbl[this.mess_type][Core.mess_adrs] & 255);
+		num += this.mestbl[this.mess_type][Core.mess_adrs] & 255;
 		if (num != Work.memberdata[0][0])
 		{
 			Core.mess_adrs++;
 			Core.mess_adrs++;
 		}
 		Core.mess_adrs++;
-		num = (int)(this.mestbl[this.mess_type][Core.mess_adrs] & 255);
+		num = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
 		if (num >= 12)
 		{
 			return;
 		}
-		this.work_a[0] = num * 256 + (int)(this.mestbl[this.mess_type][Core.mess_adrs + 1] & 255);
+		this.work_a[0] = num * 256 + (this.mestbl[this.mess_type][Core.mess_adrs + 1] & 255);
 		this.message_r();
 	}
 
 	public void chara_pat_sep()
 	{
 		Core.mess_adrs++;
-		int num = (int)(this.mestbl[this.mess_type][Core.mess_adrs] & 255);
+		int num = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
 		Core.mess_adrs++;
 		num = this.koukan_work[num + 1] * 256 + this.koukan_work[num];
 		int num2;
@@ -581,18 +581,18 @@ public partial class Core
 			Core.mess_adrs++;
 			Core.mess_adrs++;
 		}
-		else if (num2 != (int)(this.mestbl[this.mess_type][Core.mess_adrs] & 255))
+		else if (num2 != (this.mestbl[this.mess_type][Core.mess_adrs] & 255))
 		{
 			Core.mess_adrs++;
 			Core.mess_adrs++;
 		}
 		Core.mess_adrs++;
-		num = (int)(this.mestbl[this.mess_type][Core.mess_adrs] & 255);
+		num = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
 		if (num >= 12)
 		{
 			return;
 		}
-		this.work_a[0] = num * 256 + (int)(this.mestbl[this.mess_type][Core.mess_adrs + 1] & 255);
+		this.work_a[0] = num * 256 + (this.mestbl[this.mess_type][Core.mess_adrs + 1] & 255);
 		this.message_r();
 	}
 
@@ -600,9 +600,9 @@ public partial class Core
 	public void flag_sepa(bool rev)
 	{
 		Core.mess_adrs++;
-		int num = this.get_flag_atai((int)(this.mestbl[this.mess_type][Core.mess_adrs] & 255));
+		int num = this.get_flag_atai(this.mestbl[this.mess_type][Core.mess_adrs] & 255);
 		Core.mess_adrs++;
-		int num2 = (int)(this.mestbl[this.mess_type][Core.mess_adrs] & 255);
+		int num2 = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
 		// The operand packs a range: high nibble is the low bound, low nibble the inclusive high
 		// bound, e.g. 0x35 tests 3..5. rev inverts which path skips the first target.
 		int num3 = (num2 & 15) + 1;
@@ -621,12 +621,12 @@ public partial class Core
 			Core.mess_adrs++;
 			Core.mess_adrs++;
 		}
-		num = (int)(this.mestbl[this.mess_type][Core.mess_adrs] & 255);
+		num = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
 		if (num >= 12)
 		{
 			return;
 		}
-		this.work_a[0] = num * 256 + (int)(this.mestbl[this.mess_type][Core.mess_adrs + 1] & 255);
+		this.work_a[0] = num * 256 + (this.mestbl[this.mess_type][Core.mess_adrs + 1] & 255);
 		this.message_r();
 	}
 
@@ -635,9 +635,9 @@ public partial class Core
 	public void flag_sepa2(bool rev)
 	{
 		Core.mess_adrs++;
-		int num = this.get_flag_atai((int)(this.mestbl[this.mess_type][Core.mess_adrs] & 255));
+		int num = this.get_flag_atai(this.mestbl[this.mess_type][Core.mess_adrs] & 255);
 		Core.mess_adrs++;
-		int num2 = (int)(this.mestbl[this.mess_type][Core.mess_adrs] & 255);
+		int num2 = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
 		// Low nibble is a bit mask; bit 7 selects whether the first target is taken when a masked
 		// bit is set (set) or clear (unset). rev swaps the outcome.
 		int num3 = num2;
@@ -676,22 +676,22 @@ public partial class Core
 			Core.mess_adrs++;
 		}
 		Core.mess_adrs++;
-		num = (int)(this.mestbl[this.mess_type][Core.mess_adrs] & 255);
+		num = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
 		if (num >= 12)
 		{
 			return;
 		}
-		this.work_a[0] = num * 256 + (int)(this.mestbl[this.mess_type][Core.mess_adrs + 1] & 255);
+		this.work_a[0] = num * 256 + (this.mestbl[this.mess_type][Core.mess_adrs + 1] & 255);
 		this.message_r();
 	}
 
 	public void set_flag_or_and()
 	{
 		Core.mess_adrs++;
-		this.work_a[0] = (int)(this.mestbl[this.mess_type][Core.mess_adrs] & 255);
+		this.work_a[0] = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
 		int num = this.get_flag_atai(this.work_a[0]);
 		Core.mess_adrs++;
-		int num2 = (int)(this.mestbl[this.mess_type][Core.mess_adrs] & 255);
+		int num2 = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
 		// Bit 7 chooses OR, otherwise AND, with the low nibble; flags hold four bits.
 		if ((num2 & 128) != 0)
 		{
@@ -708,30 +708,30 @@ public partial class Core
 	public void takara_flag_reset()
 	{
 		Core.mess_adrs++;
-		this.reset_takara_flag((int)(this.mestbl[this.mess_type][Core.mess_adrs] & 255));
+		this.reset_takara_flag(this.mestbl[this.mess_type][Core.mess_adrs] & 255);
 		this.increment_adrs();
 	}
 
 	public void takara_flag_set()
 	{
 		Core.mess_adrs++;
-		this.set_takara_flag((int)(this.mestbl[this.mess_type][Core.mess_adrs] & 255));
+		this.set_takara_flag(this.mestbl[this.mess_type][Core.mess_adrs] & 255);
 		this.increment_adrs();
 	}
 
 	public void set_flag()
 	{
 		Core.mess_adrs++;
-		this.work_a[0] = (int)(this.mestbl[this.mess_type][Core.mess_adrs] & 255);
+		this.work_a[0] = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
 		Core.mess_adrs++;
-		this.set_flag_atai((int)(this.mestbl[this.mess_type][Core.mess_adrs] & 255));
+		this.set_flag_atai(this.mestbl[this.mess_type][Core.mess_adrs] & 255);
 		this.increment_adrs();
 	}
 
 	public void set_flag_inc()
 	{
 		Core.mess_adrs++;
-		this.work_a[0] = (int)(this.mestbl[this.mess_type][Core.mess_adrs] & 255);
+		this.work_a[0] = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
 		int num = this.get_flag_atai(this.work_a[0]);
 		if (num < 15)
 		{
@@ -744,7 +744,7 @@ public partial class Core
 	public void set_flag_dec()
 	{
 		Core.mess_adrs++;
-		this.work_a[0] = (int)(this.mestbl[this.mess_type][Core.mess_adrs] & 255);
+		this.work_a[0] = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
 		int num = this.get_flag_atai(this.work_a[0]);
 		if (num > 0)
 		{
@@ -757,7 +757,7 @@ public partial class Core
 	public void put_npc_name()
 	{
 		Core.mess_adrs++;
-		int num = (int)(this.mestbl[this.mess_type][Core.mess_adrs] & 255);
+		int num = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
 		num = this.koukan_work[num] + this.koukan_work[num + 1] * 256;
 		// Bit 15 is masked off, so 0x8000 and 0 name the same entry.
 		num &= 32767;
@@ -786,7 +786,7 @@ public partial class Core
 	public void put_human_name()
 	{
 		Core.mess_adrs++;
-		int num = (int)(this.mestbl[this.mess_type][Core.mess_adrs] & 255);
+		int num = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
 		int num2 = Work.memberdata[0][0] & 511;
 		// Operand 0 with member id 256 or 257 reads the name from partydata[688..695] rather than
 		// the menu text; glyph 80 ends it early, at most eight glyphs.
@@ -820,7 +820,7 @@ public partial class Core
 		this.message_stok[this.message_level * 5 + 3] = this.end_mess_adrs;
 		this.message_stok[this.message_level * 5 + 2] = this.mess_type;
 		this.message_level++;
-		num = (int)(Work.memberdata[num][0] & 511);
+		num = Work.memberdata[num][0] & 511;
 		string menuMsg = MsgDataManager.GetMenuMsg(0, num + 1);
 		Core.mess_adrs = 0;
 		this.end_mess_adrs = 0;
@@ -879,7 +879,7 @@ public partial class Core
 	public void waza_name_put()
 	{
 		Core.mess_adrs++;
-		int num = (int)(this.mestbl[this.mess_type][Core.mess_adrs] & 255);
+		int num = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
 		num = this.koukan_work[num];
 		this.message_stok[this.message_level * 5] = Core.mess_adrs + 1;
 		this.message_stok[this.message_level * 5 + 3] = this.end_mess_adrs;
@@ -915,7 +915,7 @@ public partial class Core
 	public void put_item_name()
 	{
 		Core.mess_adrs++;
-		int num = (int)(this.mestbl[this.mess_type][Core.mess_adrs] & 255);
+		int num = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
 		num = this.koukan_work[num];
 		this.message_stok[this.message_level * 5] = Core.mess_adrs + 1;
 		this.message_stok[this.message_level * 5 + 3] = this.end_mess_adrs;
@@ -970,11 +970,11 @@ public partial class Core
 			this.close_wind_sub();
 		}
 		Core.mess_adrs++;
-		this.wind_x = (int)(this.mestbl[this.mess_type][Core.mess_adrs] & 255);
+		this.wind_x = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
 		Core.mess_adrs++;
-		this.wind_y = (int)(this.mestbl[this.mess_type][Core.mess_adrs] & 255);
+		this.wind_y = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
 		Core.mess_adrs++;
-		this.wind_type = (int)(this.mestbl[this.mess_type][Core.mess_adrs] & 127);
+		this.wind_type = this.mestbl[this.mess_type][Core.mess_adrs] & 127;
 		// type_of_wind holds seven entries per type; entries 5 and 6 offset the position.
 		this.wind_x += Core.type_of_wind[(this.wind_type & 255) * 7 + 5];
 		this.wind_y += Core.type_of_wind[(this.wind_type & 255) * 7 + 6];
@@ -986,7 +986,7 @@ public partial class Core
 	{
 		Core.mess_adrs++;
 		Core.mess_adrs++;
-		int num = (int)(this.mestbl[this.mess_type][Core.mess_adrs] & 255);
+		int num = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
 		this.work_b[0] = this.koukan_work[num];
 		this.ten_to_work();
 		int num2;
@@ -1015,7 +1015,7 @@ public partial class Core
 	public void put_10_hidari()
 	{
 		Core.mess_adrs++;
-		int num = (int)(this.mestbl[this.mess_type][Core.mess_adrs] & 255);
+		int num = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
 		this.work_b[0] = this.koukan_work[num];
 		this.ten_to_work();
 		int num2;
@@ -1048,7 +1048,7 @@ public partial class Core
 	{
 		Core.mess_adrs++;
 		Core.mess_adrs++;
-		int num = (int)(this.mestbl[this.mess_type][Core.mess_adrs] & 255);
+		int num = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
 		this.work_b[0] = this.koukan_work[num] + this.koukan_work[num + 1] * 256;
 		this.ten_to_work();
 		int num2 = 1;

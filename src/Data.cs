@@ -4084,11 +4084,11 @@ public class Data
 			no &= 16383;
 		}
 		// The fourth header byte (type * 4 + 3) is not read, so bases must fit in 24 bits.
-		int num2 = (int)(Data.namestr[type * 4] & 255);
-		num2 += (int)(Data.namestr[type * 4 + 1] & 255) * 256;
-		num2 += (int)(Data.namestr[type * 4 + 2] & 255) * 65536;
+		int num2 = Data.namestr[type * 4] & 255;
+		num2 += (Data.namestr[type * 4 + 1] & 255) * 256;
+		num2 += (Data.namestr[type * 4 + 2] & 255) * 65536;
 		// The & 255 on namestr_size has no effect on today's widths, which are all under 256.
-		return num2 + no * (int)(Data.namestr_size[type] & 255);
+		return num2 + no * (Data.namestr_size[type] & 255);
 	}
 	/// <summary>
 	/// Turns the packed value in memberObj[0] into an object number. Bit 15 is ignored. Below 288,
@@ -4150,6 +4150,6 @@ public class Data
 		// sd_tbl is read in pairs, and every other object takes the second value of pair objNo as
 		// its sdpal slot. objNo must be below sd_tbl.Length / 2, or the index falls outside the
 		// table.
-		imageEfx.setPalette(Data.sdpal, (int)(Data.sd_tbl[objNo * 2 + 1] & 255) * 48);
+		imageEfx.setPalette(Data.sdpal, (Data.sd_tbl[objNo * 2 + 1] & 255) * 48);
 	}
 }
