@@ -333,7 +333,7 @@ public partial class Core
 		int num = 0;
 		for (int i = 0; i < 32; i++)
 		{
-			if (Work.partydata[Core.NEWIVENT_AVALON_THRONE + i * 2] == this.work_a[0])
+			if (Work.partydata[Work.PARTY_party_item + i * 2] == this.work_a[0])
 			{
 				num = 1;
 				break;
@@ -375,15 +375,15 @@ public partial class Core
 		this.work_a[0] = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
 		for (int i = 0; i < 32; i++)
 		{
-			if (Work.partydata[Core.NEWIVENT_AVALON_THRONE + i * 2] == this.work_a[0])
+			if (Work.partydata[Work.PARTY_party_item + i * 2] == this.work_a[0])
 			{
 				// Closing the gap shifts later pairs down one slot; the last pair is not cleared.
 				// The loop keeps scanning, so a duplicate id now at slot i is also removed only if
 				// it lands after i.
 				for (int j = i; j < 31; j++)
 				{
-					Work.partydata[Core.NEWIVENT_AVALON_THRONE + j * 2] = Work.partydata[Core.NEWIVENT_AVALON_THRONE + j * 2 + 2];
-					Work.partydata[Core.NEWIVENT_AVALON_THRONE + j * 2 + 1] = Work.partydata[Core.NEWIVENT_AVALON_THRONE + j * 2 + 3];
+					Work.partydata[Work.PARTY_party_item + j * 2] = Work.partydata[Work.PARTY_party_item + j * 2 + 2];
+					Work.partydata[Work.PARTY_party_item + j * 2 + 1] = Work.partydata[Work.PARTY_party_item + j * 2 + 3];
 				}
 				Work.partydata[95] = 255;
 				Work.partydata[96] = 0;
@@ -464,14 +464,14 @@ public partial class Core
 			// A slot with count 0 ends the search and is reused as a new slot; a matching id with
 			// 99 or more skips to the third target, a full bag (no free slot among 32) to the
 			// second, otherwise the first target after adding one.
-			if (Work.partydata[Core.NEWIVENT_AVALON_THRONE + i * 2 + 1] == 0)
+			if (Work.partydata[Work.PARTY_party_item + i * 2 + 1] == 0)
 			{
 				num2 = 1;
 				break;
 			}
-			if (Work.partydata[Core.NEWIVENT_AVALON_THRONE + i * 2] == id)
+			if (Work.partydata[Work.PARTY_party_item + i * 2] == id)
 			{
-				if (Work.partydata[Core.NEWIVENT_AVALON_THRONE + i * 2 + 1] >= 99)
+				if (Work.partydata[Work.PARTY_party_item + i * 2 + 1] >= 99)
 				{
 					num2 = 2;
 				}
@@ -484,8 +484,8 @@ public partial class Core
 		}
 		if (num2 == 1)
 		{
-			Work.partydata[Core.NEWIVENT_AVALON_THRONE + i * 2] = id;
-			Work.partydata[Core.NEWIVENT_AVALON_THRONE + i * 2 + 1]++;
+			Work.partydata[Work.PARTY_party_item + i * 2] = id;
+			Work.partydata[Work.PARTY_party_item + i * 2 + 1]++;
 		}
 		return num2;
 	}
