@@ -33,12 +33,12 @@ public partial class Core
 		// The raw count passes through checkBCRank before adding, and the total saturates at
 		// 65535.
 		num = Work.checkBCRank(num);
-		num += Work.partydata[686];
+		num += Work.partydata[Work.PARTY_battle_count];
 		if (num > 65535)
 		{
 			num = 65535;
 		}
-		Work.partydata[686] = num;
+		Work.partydata[Work.PARTY_battle_count] = num;
 		this.increment_adrs();
 	}
 
@@ -47,13 +47,13 @@ public partial class Core
 		Core.mess_adrs++;
 		int num = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
 		num = this.koukan_work[num];
-		num += Work.partydata[684];
+		num += Work.partydata[Work.PARTY_calender];
 		// Party time saturates at 9999.
 		if (num > 9999)
 		{
 			num = 9999;
 		}
-		Work.partydata[684] = num;
+		Work.partydata[Work.PARTY_calender] = num;
 		this.increment_adrs();
 	}
 
@@ -87,13 +87,13 @@ public partial class Core
 		int num = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
 		Core.mess_adrs++;
 		int num2 = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
-		num2 += Work.partydata[97 + num];
+		num2 += Work.partydata[Work.PARTY_flag_tbl + num];
 		// These party counters saturate at 255; the store command writes without a cap.
 		if (num2 > 255)
 		{
 			num2 = 255;
 		}
-		Work.partydata[97 + num] = num2;
+		Work.partydata[Work.PARTY_flag_tbl + num] = num2;
 		this.increment_adrs();
 	}
 
@@ -103,7 +103,7 @@ public partial class Core
 		int num = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
 		Core.mess_adrs++;
 		int num2 = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
-		Work.partydata[97 + num] = num2;
+		Work.partydata[Work.PARTY_flag_tbl + num] = num2;
 		this.increment_adrs();
 	}
 
@@ -138,7 +138,7 @@ public partial class Core
 		int num = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
 		Core.mess_adrs++;
 		int num2 = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
-		this.koukan_work[num2] = Work.partydata[97 + num];
+		this.koukan_work[num2] = Work.partydata[Work.PARTY_flag_tbl + num];
 		if (num == 55)
 		{
 			// Entry 55 also packs two new-flag values into the low and high nibbles, added on top
@@ -155,7 +155,7 @@ public partial class Core
 		int num = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
 		Core.mess_adrs++;
 		int num2 = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
-		if (Work.partydata[97 + num] >= num2)
+		if (Work.partydata[Work.PARTY_flag_tbl + num] >= num2)
 		{
 			Core.mess_adrs++;
 			Core.mess_adrs++;
@@ -179,12 +179,12 @@ public partial class Core
 		// the cap of 16777215 (24 bits).
 		num2 += this.koukan_work[num + 1] * 256;
 		Debug.Log("add_budget " + num2);
-		num2 = (int)((long)Work.partydata[418] + num2);
+		num2 = (int)((long)Work.partydata[Work.PARTY_budget] + num2);
 		if (num2 > 16777215)
 		{
 			num2 = 16777215;
 		}
-		Work.partydata[418] = num2;
+		Work.partydata[Work.PARTY_budget] = num2;
 		this.increment_adrs();
 	}
 
@@ -196,12 +196,12 @@ public partial class Core
 		num2 += this.koukan_work[num + 1] * 256;
 		num2 += this.koukan_work[num + 2] * 256 * 256;
 		Debug.Log("sub_budget " + num2);
-		num2 = Work.partydata[418] - num2;
+		num2 = Work.partydata[Work.PARTY_budget] - num2;
 		if (num2 < 0)
 		{
 			num2 = 0;
 		}
-		Work.partydata[418] = num2;
+		Work.partydata[Work.PARTY_budget] = num2;
 		this.increment_adrs();
 	}
 
@@ -213,7 +213,7 @@ public partial class Core
 		num2 += this.koukan_work[num + 1] * 256;
 		// Compares in units of 256: the budget divided by 256 against a 16-bit work value; equal
 		// or more skips the first target.
-		num = Work.partydata[418] / 256;
+		num = Work.partydata[Work.PARTY_budget] / 256;
 		if (num >= num2)
 		{
 			Core.mess_adrs++;
@@ -278,20 +278,20 @@ public partial class Core
 
 	public void sub_party_money()
 	{
-		int num = Work.partydata[25];
+		int num = Work.partydata[Work.PARTY_party_money];
 		num -= this.koukan_work[0];
 		num -= this.koukan_work[1] * 256;
 		if (num < 0)
 		{
 			num = 0;
 		}
-		Work.partydata[25] = num;
+		Work.partydata[Work.PARTY_party_money] = num;
 		this.increment_adrs();
 	}
 
 	public void okane_tarirukana()
 	{
-		int num = Work.partydata[25];
+		int num = Work.partydata[Work.PARTY_party_money];
 		num -= this.koukan_work[0];
 		num -= this.koukan_work[1] * 256;
 		if (num < 0)
@@ -343,7 +343,7 @@ public partial class Core
 		{
 			// Bag first, then the eight equipment slots (77..84) of each of partydata[24] members;
 			// the inner break only leaves one member.
-			for (int i = 0; i < Work.partydata[24]; i++)
+			for (int i = 0; i < Work.partydata[Work.PARTY_party_number]; i++)
 			{
 				for (int j = 0; j < 8; j++)
 				{
@@ -795,7 +795,7 @@ public partial class Core
 			num2 = (num = 0);
 			while (num < 8)
 			{
-				int num3 = Work.partydata[688 + num];
+				int num3 = Work.partydata[Work.PARTY_last_emper_na + num];
 				if (num3 == 80)
 				{
 					break;
@@ -839,7 +839,7 @@ public partial class Core
 
 	public void get_takara_okane()
 	{
-		Work.partydata[25] += this.get_gold;
+		Work.partydata[Work.PARTY_party_money] += this.get_gold;
 		this.increment_adrs();
 	}
 
@@ -1097,7 +1097,7 @@ public partial class Core
 	/// </summary>
 	public void budget_put3()
 	{
-		this.work_b[0] = Work.partydata[418];
+		this.work_b[0] = Work.partydata[Work.PARTY_budget];
 		this.ten_to_work2();
 		// num counts the separators still to insert, at display positions 2 and 5 of the eight
 		// digits (after the millions and thousands digits). On insertion i is stepped back so the
