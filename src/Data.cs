@@ -3897,28 +3897,28 @@ public class Data
 		Util.GC();
 		// These reads go into arrays allocated at their declared sizes. A file longer than its
 		// array makes Read throw. A shorter file leaves the rest of the array at its old contents.
-		Stream inputStream = Sys.file[198].jar.getInputStream("name_en.bin");
+		Stream inputStream = Sys.file[Sys.FILE_TABLE].jar.getInputStream("name_en.bin");
 		inputStream.Read(Data.namestr, 0, (int)inputStream.Length);
 		inputStream.Close();
-		inputStream = Sys.file[198].jar.getInputStream("item_mes_en.bin");
+		inputStream = Sys.file[Sys.FILE_TABLE].jar.getInputStream("item_mes_en.bin");
 		// item_mes is the only fixed-name buffer here that is reallocated to the file's length, so
 		// its declared size is only a placeholder until init runs.
 		Data.item_mes = new byte[inputStream.Length];
 		inputStream.Read(Data.item_mes, 0, (int)inputStream.Length);
 		inputStream.Close();
-		inputStream = Sys.file[198].jar.getInputStream("jump_music.bin");
+		inputStream = Sys.file[Sys.FILE_TABLE].jar.getInputStream("jump_music.bin");
 		inputStream.Read(Data.jump_music, 0, (int)inputStream.Length);
 		inputStream.Close();
-		inputStream = Sys.file[198].jar.getInputStream("pcpal.bin");
+		inputStream = Sys.file[Sys.FILE_TABLE].jar.getInputStream("pcpal.bin");
 		inputStream.Read(Data.pcpal, 0, (int)inputStream.Length);
 		inputStream.Close();
-		inputStream = Sys.file[198].jar.getInputStream("sdpal.bin");
+		inputStream = Sys.file[Sys.FILE_TABLE].jar.getInputStream("sdpal.bin");
 		inputStream.Read(Data.sdpal, 0, (int)inputStream.Length);
 		inputStream.Close();
 		// table.bin is a chain of length-prefixed blocks with no names or index. The order of the
 		// assignments below is the file layout, and inserting, removing or reordering one shifts
 		// every later table.
-		inputStream = Sys.file[198].jar.getInputStream("table.bin");
+		inputStream = Sys.file[Sys.FILE_TABLE].jar.getInputStream("table.bin");
 		Data.weapon_data = Data.read(inputStream);
 		Data.armor_data = Data.read(inputStream);
 		Data.shield_data = Data.read(inputStream);
@@ -4004,21 +4004,21 @@ public class Data
 		Data.new_standard_waza_bit = Data.read(inputStream);
 		inputStream.Close();
 		Main.effect.store();
-		inputStream = Sys.file[198].jar.getInputStream("sp_battle.bin");
+		inputStream = Sys.file[Sys.FILE_TABLE].jar.getInputStream("sp_battle.bin");
 		inputStream.Read(Data.sp_battle, 0, (int)inputStream.Length);
 		inputStream.Close();
-		inputStream = Sys.file[198].jar.getInputStream("spmes.bin");
+		inputStream = Sys.file[Sys.FILE_TABLE].jar.getInputStream("spmes.bin");
 		inputStream.Read(Data.spmestbl, 0, (int)inputStream.Length);
 		inputStream.Close();
-		inputStream = Sys.file[198].jar.getInputStream("map_kakikae_tbl.bin");
+		inputStream = Sys.file[Sys.FILE_TABLE].jar.getInputStream("map_kakikae_tbl.bin");
 		inputStream.Read(Data.map_kakikae_tbl, 0, (int)inputStream.Length);
 		inputStream.Close();
-		inputStream = Sys.file[198].jar.getInputStream("ren_anm.bin");
+		inputStream = Sys.file[Sys.FILE_TABLE].jar.getInputStream("ren_anm.bin");
 		inputStream.Read(Data.ren_anm, 0, (int)inputStream.Length);
 		inputStream.Close();
 		// new_contens.bin uses the same length-prefixed block chain as table.bin. Its nine blocks
 		// must be read in this order.
-		inputStream = Sys.file[198].jar.getInputStream("new_contens.bin");
+		inputStream = Sys.file[Sys.FILE_TABLE].jar.getInputStream("new_contens.bin");
 		Data.avalon_map_data = Data.read(inputStream);
 		Data.avalon_tree_table = Data.read(inputStream);
 		Data.avalon_npc_pos = Data.read(inputStream);
