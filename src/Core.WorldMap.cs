@@ -734,7 +734,7 @@ public partial class Core
 	//数値の羅列に変換する
 	public string toNumberStr( int param, int cnt )
 	{
-		string num = "0123456789";
+		string digits = "0123456789";
 		string res = string.Empty;
 
 		// Zero prints "0"; any other value that is not positive prints nothing but padding.
@@ -759,7 +759,7 @@ public partial class Core
 				continue;
 			}
 
-			res = string.Empty + num[param % 10] + res;
+			res = string.Empty + digits[param % 10] + res;
 			param /= 10;
 			--cnt;
 			--work2;

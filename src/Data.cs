@@ -4040,12 +4040,12 @@ public class Data
 	{
 		// The & 255 keeps the low eight bits. At end of stream ReadByte returns -1, and masking
 		// turns that into 255 rather than a negative length.
-		int num = fin.ReadByte() & 255;
-		num += (fin.ReadByte() & 255) * 256;
-		byte[] array = new byte[num];
+		int len = fin.ReadByte() & 255;
+		len += (fin.ReadByte() & 255) * 256;
+		byte[] buf = new byte[len];
 		// The return value of Read is not checked, so a short block leaves its tail as zeros.
-		fin.Read(array, 0, num);
-		return array;
+		fin.Read(buf, 0, len);
+		return buf;
 	}
 	/// <summary>
 	/// Returns the byte offset of entry no of name category type (a NAMESTR_ constant) inside
@@ -4061,20 +4061,20 @@ public class Data
 		if (type == 2)
 		{
 			no &= 32767;
-			int num = no - 288;
-			if (num >= 0)
+			int rel = no - 288;
+			if (rel >= 0)
 			{
-				no = num + 272;
+				no = rel + 272;
 			}
 		}
 		// For classes, numbers from 203 up are folded down to start at 48. For example, 210
 		// becomes 7 + 48 = 55, giving base + 55 * 10. Numbers below 203 are used as they are.
 		if (type == 5)
 		{
-			int num = no - 203;
-			if (num >= 0)
+			int rel = no - 203;
+			if (rel >= 0)
 			{
-				no = num + 48;
+				no = rel + 48;
 			}
 		}
 		// For monsters, only the low 14 bits are kept, so the two flag bits above them never
@@ -4084,11 +4084,11 @@ public class Data
 			no &= 16383;
 		}
 		// The fourth header byte (type * 4 + 3) is not read, so bases must fit in 24 bits.
-		int num2 = Data.namestr[type * 4] & 255;
-		num2 += (Data.namestr[type * 4 + 1] & 255) * 256;
-		num2 += (Data.namestr[type * 4 + 2] & 255) * 65536;
+		int base_ofs = Data.namestr[type * 4] & 255;
+		base_ofs += (Data.namestr[type * 4 + 1] & 255) * 256;
+		base_ofs += (Data.namestr[type * 4 + 2] & 255) * 65536;
 		// The & 255 on namestr_size has no effect on today's widths, which are all under 256.
-		return num2 + no * (Data.namestr_size[type] & 255);
+		return base_ofs + no * (Data.namestr_size[type] & 255);
 	}
 	/// <summary>
 	/// Turns the packed value in memberObj[0] into an object number. Bit 15 is ignored. Below 288,
@@ -4097,13 +4097,13 @@ public class Data
 	/// </summary>
 	public static int get_obj_number(int[] memberObj)
 	{
-		int num = memberObj[0] & 32767;
-		if (num < 288)
+		int no = memberObj[0] & 32767;
+		if (no < 288)
 		{
-			return num >> 3;
+			return no >> 3;
 		}
-		// Subtraction binds tighter than the shift here, so this is (num - 288) >> 3.
-		return (num - 288 >> 3) + 203;
+		// Subtraction binds tighter than the shift here, so this is (no - 288) >> 3.
+		return (no - 288 >> 3) + 203;
 	}
 	/// <summary>
 	/// Maps the class stored in memberObj[2] with the same fold as the class case of get_nameAdd.
@@ -4112,13 +4112,13 @@ public class Data
 	/// </summary>
 	public static int get_class_number(int[] memberObj)
 	{
-		int num = memberObj[2];
-		int num2 = num - 203;
-		if (num2 >= 0)
+		int cls = memberObj[2];
+		int rel = cls - 203;
+		if (rel >= 0)
 		{
-			return num2 + 48;
+			return rel + 48;
 		}
-		return num;
+		return cls;
 	}
 	/// <summary>
 	/// Picks the palette for object objNo, in slots of 48 bytes each. Only the low byte of objNo is

@@ -1165,18 +1165,18 @@ public class RSDebug
 
     private static string getPlayerName(int no)
     {
-        int num = Work.memberdata[no][0] & 32767;
-        if (num == 256)
+        int charaNo = Work.memberdata[no][0] & 32767;
+        if (charaNo == 256)
         {
             return "最終皇帝　男";
         }
-        else if (num == 257)
+        else if (charaNo == 257)
         {
             return "最終皇帝　女";
         }
         else
         {
-            return RSDebug.getName(2, num);
+            return RSDebug.getName(2, charaNo);
         }
     }
 

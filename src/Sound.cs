@@ -161,16 +161,16 @@ public class Sound
             Sound.bgmwait--;
             return;
         }
-        int num = Sound.bgmwork[0];
+        int no = Sound.bgmwork[0];
         Sound.bgmwork[0] = -1;
-        if (num < 0)
+        if (no < 0)
         {
             return;
         }
         bool lp;
         // Numbers 1 to 50 and 110 and up loop unless the last requested BGM is one of the listed
         // numbers; 0 and 51 to 109 never loop.
-        if ((num < 51 && num != 0) || num >= 110)
+        if ((no < 51 && no != 0) || no >= 110)
         {
             lp = (Sound.bgmwork[1] != 2 && Sound.bgmwork[1] != 20 && Sound.bgmwork[1] != 28 && Sound.bgmwork[1] != 37 && Sound.bgmwork[1] != 39 && Sound.bgmwork[1] != 41 && Sound.bgmwork[1] != 42 && Sound.bgmwork[1] != 44 && Sound.bgmwork[1] != 45 && Sound.bgmwork[1] != 46 && Sound.bgmwork[1] != 50);
         }
@@ -180,32 +180,32 @@ public class Sound
         }
         // When play returns 0 the request is put back to retry next frame; any other result
         // records the number in bgmwork[2].
-        if (Sound.play(num, 2, 0, lp) == 0)
+        if (Sound.play(no, 2, 0, lp) == 0)
         {
-            Sound.bgmwork[0] = num;
+            Sound.bgmwork[0] = no;
         }
         else
         {
-            Sound.bgmwork[2] = num;
+            Sound.bgmwork[2] = no;
         }
     }
 
     public static void storeSe()
     {
-        int num = 1;
-        int num2 = Sound.sework[0];
+        int truck_no = 1;
+        int no = Sound.sework[0];
         Sound.sework[0] = -1;
-        if (num2 < 0)
+        if (no < 0)
         {
             return;
         }
         // A new effect replaces the one on truck 1 only when that one is idle or its pri is at
         // least the new one's, so a lower number wins.
-        if (Sound.truck[num].playflg <= 0 || Sound.truck[num].pri >= Sound.sework[1])
+        if (Sound.truck[truck_no].playflg <= 0 || Sound.truck[truck_no].pri >= Sound.sework[1])
         {
-            if (Sound.play(num2, Sound.sework[1], num, false) == 0)
+            if (Sound.play(no, Sound.sework[1], truck_no, false) == 0)
             {
-                Sound.sework[0] = num2;
+                Sound.sework[0] = no;
             }
         }
     }
