@@ -14,14 +14,14 @@ public partial class Core
 	public void flag_add_atai_to_work()
 	{
 		Core.mess_adrs++;
-		int num = this.get_flag_atai(this.mestbl[this.mess_type][Core.mess_adrs] & 255);
+		int value = this.get_flag_atai(this.mestbl[this.mess_type][Core.mess_adrs] & 255);
 		Core.mess_adrs++;
-		num += this.mestbl[this.mess_type][Core.mess_adrs] & 255;
+		value += this.mestbl[this.mess_type][Core.mess_adrs] & 255;
 		Core.mess_adrs++;
-		int num2 = this.mestbl[this.mess_type][Core.mess_adrs];
-		// Results are stored little-endian in two work bytes; num2 + 1 is also written.
-		this.koukan_work[num2] = (num & 255);
-		this.koukan_work[num2 + 1] = num / 256;
+		int work_no = this.mestbl[this.mess_type][Core.mess_adrs];
+		// Results are stored little-endian in two work bytes; work_no + 1 is also written.
+		this.koukan_work[work_no] = (value & 255);
+		this.koukan_work[work_no + 1] = value / 256;
 		this.increment_adrs();
 	}
 
@@ -69,50 +69,50 @@ public partial class Core
 		Core.mess_adrs++;
 		int num = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
 		num = this.koukan_work[num];
-		int num2 = this.get_flag_atai(num);
-		num2++;
+		int value = this.get_flag_atai(num);
+		value++;
 		// Values wrap from 7 back to 0.
-		if (num2 >= 8)
+		if (value >= 8)
 		{
-			num2 = 0;
+			value = 0;
 		}
 		this.work_a[0] = num;
-		this.set_flag_atai(num2);
+		this.set_flag_atai(value);
 		this.increment_adrs();
 	}
 
 	public void flag_work_add()
 	{
 		Core.mess_adrs++;
-		int num = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
+		int flag = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
 		Core.mess_adrs++;
-		int num2 = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
-		num2 += Work.partydata[Work.PARTY_flag_tbl + num];
+		int value = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
+		value += Work.partydata[Work.PARTY_flag_tbl + flag];
 		// These party counters saturate at 255; the store command writes without a cap.
-		if (num2 > 255)
+		if (value > 255)
 		{
-			num2 = 255;
+			value = 255;
 		}
-		Work.partydata[Work.PARTY_flag_tbl + num] = num2;
+		Work.partydata[Work.PARTY_flag_tbl + flag] = value;
 		this.increment_adrs();
 	}
 
 	public void flag_work_store()
 	{
 		Core.mess_adrs++;
-		int num = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
+		int flag = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
 		Core.mess_adrs++;
-		int num2 = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
-		Work.partydata[Work.PARTY_flag_tbl + num] = num2;
+		int value = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
+		Work.partydata[Work.PARTY_flag_tbl + flag] = value;
 		this.increment_adrs();
 	}
 
 	public void flag_atai_to_work()
 	{
 		Core.mess_adrs++;
-		int num = this.get_flag_atai(this.mestbl[this.mess_type][Core.mess_adrs] & 255);
+		int value = this.get_flag_atai(this.mestbl[this.mess_type][Core.mess_adrs] & 255);
 		Core.mess_adrs++;
-		this.koukan_work[this.mestbl[this.mess_type][Core.mess_adrs] & 255] = num;
+		this.koukan_work[this.mestbl[this.mess_type][Core.mess_adrs] & 255] = value;
 		this.increment_adrs();
 	}
 
@@ -135,16 +135,16 @@ public partial class Core
 	public void flag_work_store_koukan()
 	{
 		Core.mess_adrs++;
-		int num = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
+		int flag = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
 		Core.mess_adrs++;
-		int num2 = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
-		this.koukan_work[num2] = Work.partydata[Work.PARTY_flag_tbl + num];
-		if (num == 55)
+		int work_no = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
+		this.koukan_work[work_no] = Work.partydata[Work.PARTY_flag_tbl + flag];
+		if (flag == 55)
 		{
 			// Entry 55 also packs two new-flag values into the low and high nibbles, added on top
 			// of the party value.
-			this.koukan_work[num2] += this.get_new_flag_atai(5);
-			this.koukan_work[num2] += this.get_new_flag_atai(6) << 4;
+			this.koukan_work[work_no] += this.get_new_flag_atai(5);
+			this.koukan_work[work_no] += this.get_new_flag_atai(6) << 4;
 		}
 		this.increment_adrs();
 	}
@@ -154,8 +154,8 @@ public partial class Core
 		Core.mess_adrs++;
 		int num = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
 		Core.mess_adrs++;
-		int num2 = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
-		if (Work.partydata[Work.PARTY_flag_tbl + num] >= num2)
+		int value = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
+		if (Work.partydata[Work.PARTY_flag_tbl + num] >= value)
 		{
 			Core.mess_adrs++;
 			Core.mess_adrs++;
@@ -173,11 +173,11 @@ public partial class Core
 	public void add_budget()
 	{
 		Core.mess_adrs++;
-		int num = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
-		int num2 = this.koukan_work[num];
+		int work_no = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
+		int num2 = this.koukan_work[work_no];
 		// The amount is two bytes here but three in sub_budget. Addition is done in long before
 		// the cap of 16777215 (24 bits).
-		num2 += this.koukan_work[num + 1] * 256;
+		num2 += this.koukan_work[work_no + 1] * 256;
 		Debug.Log("add_budget " + num2);
 		num2 = (int)((long)Work.partydata[Work.PARTY_budget] + num2);
 		if (num2 > 16777215)
@@ -191,10 +191,10 @@ public partial class Core
 	public void sub_budget()
 	{
 		Core.mess_adrs++;
-		int num = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
-		int num2 = this.koukan_work[num];
-		num2 += this.koukan_work[num + 1] * 256;
-		num2 += this.koukan_work[num + 2] * 256 * 256;
+		int work_no = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
+		int num2 = this.koukan_work[work_no];
+		num2 += this.koukan_work[work_no + 1] * 256;
+		num2 += this.koukan_work[work_no + 2] * 256 * 256;
 		Debug.Log("sub_budget " + num2);
 		num2 = Work.partydata[Work.PARTY_budget] - num2;
 		if (num2 < 0)
@@ -237,14 +237,14 @@ public partial class Core
 		int num2 = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
 		// Subtraction is floored at 0; addition and multiplication write two bytes, dropping
 		// anything above 65535.
-		int num3 = this.koukan_work[num] - this.koukan_work[num2];
-		if (num3 < 0)
+		int result = this.koukan_work[num] - this.koukan_work[num2];
+		if (result < 0)
 		{
-			num3 = 0;
+			result = 0;
 		}
 		Core.mess_adrs++;
 		num = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
-		this.koukan_work[num] = num3;
+		this.koukan_work[num] = result;
 		this.increment_adrs();
 	}
 
@@ -254,11 +254,11 @@ public partial class Core
 		int num = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
 		Core.mess_adrs++;
 		int num2 = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
-		int num3 = this.koukan_work[num] + this.koukan_work[num2];
+		int result = this.koukan_work[num] + this.koukan_work[num2];
 		Core.mess_adrs++;
 		num = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
-		this.koukan_work[num] = (num3 & 255);
-		this.koukan_work[num + 1] = num3 / 256;
+		this.koukan_work[num] = (result & 255);
+		this.koukan_work[num + 1] = result / 256;
 		this.increment_adrs();
 	}
 
@@ -268,24 +268,24 @@ public partial class Core
 		int num = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
 		Core.mess_adrs++;
 		int num2 = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
-		int num3 = this.koukan_work[num] * this.koukan_work[num2];
+		int result = this.koukan_work[num] * this.koukan_work[num2];
 		Core.mess_adrs++;
 		num = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
-		this.koukan_work[num] = (num3 & 255);
-		this.koukan_work[num + 1] = num3 / 256;
+		this.koukan_work[num] = (result & 255);
+		this.koukan_work[num + 1] = result / 256;
 		this.increment_adrs();
 	}
 
 	public void sub_party_money()
 	{
-		int num = Work.partydata[Work.PARTY_party_money];
-		num -= this.koukan_work[0];
-		num -= this.koukan_work[1] * 256;
-		if (num < 0)
+		int money = Work.partydata[Work.PARTY_party_money];
+		money -= this.koukan_work[0];
+		money -= this.koukan_work[1] * 256;
+		if (money < 0)
 		{
-			num = 0;
+			money = 0;
 		}
-		Work.partydata[Work.PARTY_party_money] = num;
+		Work.partydata[Work.PARTY_party_money] = money;
 		this.increment_adrs();
 	}
 
@@ -395,14 +395,14 @@ public partial class Core
 	public void work_inc()
 	{ 
 		Core.mess_adrs++;
-		int num = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
-		int num2 = this.koukan_work[num] + 1;
+		int work_no = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
+		int value = this.koukan_work[work_no] + 1;
 		// Saturates at 255.
-		if (num2 > 255)
+		if (value > 255)
 		{
-			num2 = 255;
+			value = 255;
 		}
-		this.koukan_work[num] = num2;
+		this.koukan_work[work_no] = value;
 		this.increment_adrs();
 	}
 
@@ -434,12 +434,12 @@ public partial class Core
 		int num = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
 		this.work_a[0] = this.koukan_work[num];
 		RecordAssist.ItemFlagCheck(this.work_a[0]);
-		int num2 = this.get_item_add(this.work_a[0]);
-		if (num2 == 0)
+		int result = this.get_item_add(this.work_a[0]);
+		if (result == 0)
 		{
 			Core.mess_adrs += 2;
 		}
-		else if (num2 == 2)
+		else if (result == 2)
 		{
 			Core.mess_adrs += 4;
 		}
@@ -457,7 +457,7 @@ public partial class Core
 	// 2 99 are held already.
 	public int get_item_add(int id)
 	{
-		int num2 = 0;
+		int result = 0;
 		int i;
 		for (i = 0; i < 32; i++)
 		{
@@ -466,28 +466,28 @@ public partial class Core
 			// second, otherwise the first target after adding one.
 			if (Work.partydata[Work.PARTY_party_item + i * 2 + 1] == 0)
 			{
-				num2 = 1;
+				result = 1;
 				break;
 			}
 			if (Work.partydata[Work.PARTY_party_item + i * 2] == id)
 			{
 				if (Work.partydata[Work.PARTY_party_item + i * 2 + 1] >= 99)
 				{
-					num2 = 2;
+					result = 2;
 				}
 				else
 				{
-					num2 = 1;
+					result = 1;
 				}
 				break;
 			}
 		}
-		if (num2 == 1)
+		if (result == 1)
 		{
 			Work.partydata[Work.PARTY_party_item + i * 2] = id;
 			Work.partydata[Work.PARTY_party_item + i * 2 + 1]++;
 		}
-		return num2;
+		return result;
 	}
 
 	public void jump_of_sepa()
@@ -511,17 +511,17 @@ public partial class Core
 
 	public void call_of_sepa()
 	{
-		int num = this.select_now;
-		if (num == 255)
+		int choice = this.select_now;
+		if (choice == 255)
 		{
-			num = this.select_count - 1;
+			choice = this.select_count - 1;
 		}
 		// Reads the chosen event number from a table of two-byte entries after the opcode without
 		// moving mess_adrs, then skips the whole table (select_count entries). A select_now of 255
 		// means the last choice.
-		int num2 = Core.mess_adrs + num * 2 + 1;
-		this.ivent_no[0] = this.mestbl[this.mess_type][num2] & 255;
-		this.ivent_no[1] = this.mestbl[this.mess_type][num2 + 1] & 255;
+		int adrs = Core.mess_adrs + choice * 2 + 1;
+		this.ivent_no[0] = this.mestbl[this.mess_type][adrs] & 255;
+		this.ivent_no[1] = this.mestbl[this.mess_type][adrs + 1] & 255;
 		this.ivent_sw = 1;
 		Core.mess_adrs += this.select_count * 2 + 1;
 	}
@@ -560,28 +560,28 @@ public partial class Core
 		int num = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
 		Core.mess_adrs++;
 		num = this.koukan_work[num + 1] * 256 + this.koukan_work[num];
-		int num2;
+		int value;
 		// Ranges 61440.. address member data and 62976.. party data; lower values log and take the
 		// "no match" path. A negative getter result also counts as no match.
 		if (num >= 61440 && num < 62976)
 		{
-			num2 = this.memberdata_get(num - 61440);
+			value = this.memberdata_get(num - 61440);
 		}
 		else if (num >= 62976)
 		{
-			num2 = this.partydata_get(num - 62976);
+			value = this.partydata_get(num - 62976);
 		}
 		else
 		{
 			Debug.Log("chara_pat_sep !!!!!!!! " + Convert.ToString((long)(8257536 + num), 16));
-			num2 = -1;
+			value = -1;
 		}
-		if (num2 < 0)
+		if (value < 0)
 		{
 			Core.mess_adrs++;
 			Core.mess_adrs++;
 		}
-		else if (num2 != (this.mestbl[this.mess_type][Core.mess_adrs] & 255))
+		else if (value != (this.mestbl[this.mess_type][Core.mess_adrs] & 255))
 		{
 			Core.mess_adrs++;
 			Core.mess_adrs++;
@@ -689,19 +689,19 @@ public partial class Core
 	{
 		Core.mess_adrs++;
 		this.work_a[0] = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
-		int num = this.get_flag_atai(this.work_a[0]);
+		int value = this.get_flag_atai(this.work_a[0]);
 		Core.mess_adrs++;
-		int num2 = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
+		int operand = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
 		// Bit 7 chooses OR, otherwise AND, with the low nibble; flags hold four bits.
-		if ((num2 & 128) != 0)
+		if ((operand & 128) != 0)
 		{
-			num |= (num2 & 15);
+			value |= (operand & 15);
 		}
 		else
 		{
-			num &= (num2 & 15);
+			value &= (operand & 15);
 		}
-		this.set_flag_atai(num);
+		this.set_flag_atai(value);
 		this.increment_adrs();
 	}
 
@@ -732,11 +732,11 @@ public partial class Core
 	{
 		Core.mess_adrs++;
 		this.work_a[0] = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
-		int num = this.get_flag_atai(this.work_a[0]);
-		if (num < 15)
+		int value = this.get_flag_atai(this.work_a[0]);
+		if (value < 15)
 		{
-			num++;
-			this.set_flag_atai(num);
+			value++;
+			this.set_flag_atai(value);
 		}
 		this.increment_adrs();
 	}
@@ -745,11 +745,11 @@ public partial class Core
 	{
 		Core.mess_adrs++;
 		this.work_a[0] = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
-		int num = this.get_flag_atai(this.work_a[0]);
-		if (num > 0)
+		int value = this.get_flag_atai(this.work_a[0]);
+		if (value > 0)
 		{
-			num--;
-			this.set_flag_atai(num);
+			value--;
+			this.set_flag_atai(value);
 		}
 		this.increment_adrs();
 	}
@@ -772,12 +772,12 @@ public partial class Core
 		{
 			// Characters are mapped to font indexes; index 80 acts as the terminator, and a
 			// character missing from fonttbl is stored as -1.
-			int num2 = Window.fonttbl.IndexOf(menuMsg.Substring(i, 1));
-			if (num2 == 80)
+			int glyph = Window.fonttbl.IndexOf(menuMsg.Substring(i, 1));
+			if (glyph == 80)
 			{
 				break;
 			}
-			this.HumanName[i] = num2;
+			this.HumanName[i] = glyph;
 			this.end_mess_adrs++;
 		}
 		this.mess_type = 1;
@@ -849,17 +849,17 @@ public partial class Core
 		this.work_b[0] = this.get_gold;
 		this.ten_to_work();
 		int num;
-		int num2 = num = 0;
+		int len = num = 0;
 		while (num < 5)
 		{
-			int num3 = this.hanyou_work[num];
+			int glyph = this.hanyou_work[num];
 			// A glyph above 256 is stored as two bytes, high byte first; values up to 256 take one
 			// byte. This is the layout mess_type 2 text is read from.
-			if (num3 > 256)
+			if (glyph > 256)
 			{
-				this.name_work[num2++] = (byte)(num3 / 256);
+				this.name_work[len++] = (byte)(glyph / 256);
 			}
-			this.name_work[num2++] = (byte)(num3 & 255);
+			this.name_work[len++] = (byte)(glyph & 255);
 			num++;
 		}
 		// Every put_* command pushes a frame (resume address one past its operand, end address,
@@ -871,7 +871,7 @@ public partial class Core
 		this.message_stok[this.message_level * 5 + 2] = this.mess_type;
 		this.message_level++;
 		Core.mess_adrs = 0;
-		this.end_mess_adrs = num2;
+		this.end_mess_adrs = len;
 		this.mess_type = 2;
 	}
 
@@ -888,25 +888,25 @@ public partial class Core
 		string menuMsg = MsgDataManager.GetMenuMsg(13, num + 1);
 		Core.mess_adrs = 0;
 		this.end_mess_adrs = 0;
-		int num2 = 0;
+		int len = 0;
 		num = 0;
 		while (num < menuMsg.Length)
 		{
-			int num3 = Window.fonttbl.IndexOf(menuMsg.Substring(num, 1));
-			if (num3 == 80)
+			int glyph = Window.fonttbl.IndexOf(menuMsg.Substring(num, 1));
+			if (glyph == 80)
 			{
 				break;
 			}
-			this.HumanName[num2] = num3;
+			this.HumanName[len] = glyph;
 			// Indexes of 256 or more are split into a lead code ((index >> 8) + 31) and a low
 			// byte, so a name can take more slots than characters, and end_mess_adrs counts slots.
-			if (num3 >> 8 >= 1)
+			if (glyph >> 8 >= 1)
 			{
-				this.HumanName[num2] = (num3 >> 8) + 31;
-				this.HumanName[++num2] = (num3 & 255);
+				this.HumanName[len] = (glyph >> 8) + 31;
+				this.HumanName[++len] = (glyph & 255);
 			}
-			num2++;
-			this.end_mess_adrs = num2;
+			len++;
+			this.end_mess_adrs = len;
 			num++;
 		}
 		this.mess_type = 1;
@@ -924,23 +924,23 @@ public partial class Core
 		string menuMsg = MsgDataManager.GetMenuMsg(6, num + 1);
 		Core.mess_adrs = 0;
 		this.end_mess_adrs = 0;
-		int num2 = 0;
+		int len = 0;
 		num = 0;
 		while (num < menuMsg.Length)
 		{
-			int num3 = Window.fonttbl.IndexOf(menuMsg.Substring(num, 1));
-			if (num3 == 80)
+			int glyph = Window.fonttbl.IndexOf(menuMsg.Substring(num, 1));
+			if (glyph == 80)
 			{
 				break;
 			}
-			this.HumanName[num2] = num3;
-			if (num3 >> 8 >= 1)
+			this.HumanName[len] = glyph;
+			if (glyph >> 8 >= 1)
 			{
-				this.HumanName[num2] = (num3 >> 8) + 31;
-				this.HumanName[++num2] = (num3 & 255);
+				this.HumanName[len] = (glyph >> 8) + 31;
+				this.HumanName[++len] = (glyph & 255);
 			}
-			num2++;
-			this.end_mess_adrs = num2;
+			len++;
+			this.end_mess_adrs = len;
 			num++;
 		}
 		this.mess_type = 1;
@@ -986,21 +986,21 @@ public partial class Core
 	{
 		Core.mess_adrs++;
 		Core.mess_adrs++;
-		int num = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
-		this.work_b[0] = this.koukan_work[num];
+		int work_no = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
+		this.work_b[0] = this.koukan_work[work_no];
 		this.ten_to_work();
 		int num2;
-		int num3 = num2 = 0;
+		int len = num2 = 0;
 		while (num2 < 3)
 		{
 			// Only the last three digits (indexes 2..4) are shown, so values above 999 lose their
 			// upper digits.
-			int num4 = this.hanyou_work[num2 + 2];
-			if (num4 > 256)
+			int glyph = this.hanyou_work[num2 + 2];
+			if (glyph > 256)
 			{
-				this.name_work[num3++] = (byte)(num4 / 256);
+				this.name_work[len++] = (byte)(glyph / 256);
 			}
-			this.name_work[num3++] = (byte)(num4 & 255);
+			this.name_work[len++] = (byte)(glyph & 255);
 			num2++;
 		}
 		this.message_stok[this.message_level * 5] = Core.mess_adrs + 1;
@@ -1008,30 +1008,30 @@ public partial class Core
 		this.message_stok[this.message_level * 5 + 2] = this.mess_type;
 		this.message_level++;
 		Core.mess_adrs = 0;
-		this.end_mess_adrs = num3;
+		this.end_mess_adrs = len;
 		this.mess_type = 2;
 	}
 
 	public void put_10_hidari()
 	{
 		Core.mess_adrs++;
-		int num = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
-		this.work_b[0] = this.koukan_work[num];
+		int work_no = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
+		this.work_b[0] = this.koukan_work[work_no];
 		this.ten_to_work();
 		int num2;
-		int num3 = num2 = 0;
+		int len = num2 = 0;
 		while (num2 < 3)
 		{
-			int num4 = this.hanyou_work[num2 + 2];
+			int glyph = this.hanyou_work[num2 + 2];
 			// Unlike ten_put, blank glyph 173 is skipped here, shortening the text rather than
 			// keeping width.
-			if (num4 != 173)
+			if (glyph != 173)
 			{
-				if (num4 > 256)
+				if (glyph > 256)
 				{
-					this.name_work[num3++] = (byte)(num4 / 256);
+					this.name_work[len++] = (byte)(glyph / 256);
 				}
-				this.name_work[num3++] = (byte)(num4 & 255);
+				this.name_work[len++] = (byte)(glyph & 255);
 			}
 			num2++;
 		}
@@ -1040,7 +1040,7 @@ public partial class Core
 		this.message_stok[this.message_level * 5 + 2] = this.mess_type;
 		this.message_level++;
 		Core.mess_adrs = 0;
-		this.end_mess_adrs = num3;
+		this.end_mess_adrs = len;
 		this.mess_type = 2;
 	}
 
@@ -1048,36 +1048,36 @@ public partial class Core
 	{
 		Core.mess_adrs++;
 		Core.mess_adrs++;
-		int num = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
-		this.work_b[0] = this.koukan_work[num] + this.koukan_work[num + 1] * 256;
+		int work_no = this.mestbl[this.mess_type][Core.mess_adrs] & 255;
+		this.work_b[0] = this.koukan_work[work_no] + this.koukan_work[work_no + 1] * 256;
 		this.ten_to_work();
-		int num2 = 1;
-		int num3;
-		int i = num3 = 0;
+		int sep_left = 1;
+		int len;
+		int i = len = 0;
 		while (i < 5)
 		{
 			// One separator before index 2, i.e. between the thousands and hundreds digits;
 			// skipped when nothing or only blanks (173) precede it. Blanks themselves are dropped,
 			// so the number is left-aligned.
-			if (num2 == 1 && i == 2)
+			if (sep_left == 1 && i == 2)
 			{
-				if (num3 > 0 && this.name_work[num3 - 1] != 173)
+				if (len > 0 && this.name_work[len - 1] != 173)
 				{
-					this.name_work[num3++] = 139;
+					this.name_work[len++] = 139;
 				}
 				i--;
-				num2--;
+				sep_left--;
 			}
 			else
 			{
-				int num4 = this.hanyou_work[i];
-				if (num4 != 173)
+				int glyph = this.hanyou_work[i];
+				if (glyph != 173)
 				{
-					if (num4 > 256)
+					if (glyph > 256)
 					{
-						this.name_work[num3++] = (byte)(num4 / 256);
+						this.name_work[len++] = (byte)(glyph / 256);
 					}
-					this.name_work[num3++] = (byte)(num4 & 255);
+					this.name_work[len++] = (byte)(glyph & 255);
 				}
 			}
 			i++;
@@ -1087,7 +1087,7 @@ public partial class Core
 		this.message_stok[this.message_level * 5 + 2] = this.mess_type;
 		this.message_level++;
 		Core.mess_adrs = 0;
-		this.end_mess_adrs = num3;
+		this.end_mess_adrs = len;
 		this.mess_type = 2;
 	}
 
@@ -1099,34 +1099,34 @@ public partial class Core
 	{
 		this.work_b[0] = Work.partydata[Work.PARTY_budget];
 		this.ten_to_work2();
-		// num counts the separators still to insert, at display positions 2 and 5 of the eight
+		// sep_left counts the separators still to insert, at display positions 2 and 5 of the eight
 		// digits (after the millions and thousands digits). On insertion i is stepped back so the
 		// same digit is then emitted.
-		int num = 2;
-		int num2;
-		int i = num2 = 0;
+		int sep_left = 2;
+		int len;
+		int i = len = 0;
 		while (i < 8)
 		{
-			if ((num == 2 && i == 2) || (num == 1 && i == 5))
+			if ((sep_left == 2 && i == 2) || (sep_left == 1 && i == 5))
 			{
 				// A separator (139) is written only after a real digit, never after a blank, so
-				// 5000 shows no stray comma. Reading name_work[num2 - 1] at num2 == 0 cannot occur
+				// 5000 shows no stray comma. Reading name_work[len - 1] at len == 0 cannot occur
 				// because two digits are always written first.
-				if (this.name_work[num2 - 1] != 173)
+				if (this.name_work[len - 1] != 173)
 				{
-					this.name_work[num2++] = 139;
+					this.name_work[len++] = 139;
 				}
 				i--;
-				num--;
+				sep_left--;
 			}
 			else
 			{
-				int num3 = this.hanyou_work[i];
-				if (num3 > 256)
+				int glyph = this.hanyou_work[i];
+				if (glyph > 256)
 				{
-					this.name_work[num2++] = (byte)(num3 / 256);
+					this.name_work[len++] = (byte)(glyph / 256);
 				}
-				this.name_work[num2++] = (byte)(num3 & 255);
+				this.name_work[len++] = (byte)(glyph & 255);
 			}
 			i++;
 		}
@@ -1135,7 +1135,7 @@ public partial class Core
 		this.message_stok[this.message_level * 5 + 2] = this.mess_type;
 		this.message_level++;
 		Core.mess_adrs = 0;
-		this.end_mess_adrs = num2;
+		this.end_mess_adrs = len;
 		this.mess_type = 2;
 	}
 
