@@ -419,8 +419,8 @@ change_speed();
 
 		Work.io[(0x11)]= 0x00;//バックグラウンドスクロール
 		Work.io[(0x11)]= 0x00;// 0 w
-		Work.io[EXEVT_sen_fade_out]= 0x00;
-		Work.io[EXEVT_sen_fade_out]= 0x00;// 0 w
+		Work.io[Work.IO_BG3VOFS]= 0x00;
+		Work.io[Work.IO_BG3VOFS]= 0x00;// 0 w
 
 		Work.io[(0x023)]=0xee;//maskwindow
 		Work.io[(0x024)]=0x03;
@@ -428,8 +428,8 @@ change_speed();
 		Work.io[(0x025)]=(byte)0xee;//maskwindow
 		Work.io[(0x026)]=(byte)0x01;
 
-		Work.io[PEOPLE_MAX]=(byte)0x01;
-		Work.io[battle_in_sound]=(byte)0x00;
+		Work.io[Work.IO_WH2]=(byte)0x01;
+		Work.io[Work.IO_WH1]=(byte)0x00;
 		Work.io[(0x029)]=0x00;
 		Work.io[(0x02f)]=0;
 		Work.io[(0x02b)]=NEWIVENT_DEBUG;
@@ -469,11 +469,11 @@ change_speed();
 
 		Work.io[(0x11)]= 0x00;//バックグラウンドスクロール
 		Work.io[(0x11)]= 0x00;// 0 w
-		Work.io[EXEVT_sen_fade_out]= 0x00;
-		Work.io[EXEVT_sen_fade_out]= 0x00;// 0 w
+		Work.io[Work.IO_BG3VOFS]= 0x00;
+		Work.io[Work.IO_BG3VOFS]= 0x00;// 0 w
 
-		Work.io[EXEVT_wakare_fade_out]=0x00;
-		Work.io[EXEVT_wakare_fade_out]=0x00;
+		Work.io[Work.IO_BG4HOFS]=0x00;
+		Work.io[Work.IO_BG4HOFS]=0x00;
 		Work.io[0x14]=0x00;
 		Work.io[0x14]=0x00;
 		Work.io[0x15]=0x00;
@@ -495,14 +495,14 @@ change_speed();
 		Work.io[(0x20)]=0x00;
 		Work.io[(0x20)]=0x00;
 
-		Work.io[NEWIVENT_AVALON_THRONE]=0x00;
+		Work.io[Work.IO_CGADD]=0x00;
 
 		Work.io[(0x23)]=0x00;
 		Work.io[(0x24)]=0x03;
 		Work.io[(0x25)]=0x00;
 		Work.io[(0x26)]=0x00;
-		Work.io[battle_in_sound]=0x00;
-		Work.io[PEOPLE_MAX]=0x00;
+		Work.io[Work.IO_WH1]=0x00;
+		Work.io[Work.IO_WH2]=0x00;
 		Work.io[(0x29)]=0x00;
 		Work.io[(0x2a)]=0x00;
 		Work.io[(0x2b)]=0x00;
@@ -513,8 +513,8 @@ change_speed();
 		Work.io[(0x2c)]=0x1f;
 		Work.io[(0x2d)]=0x1f;
 
-		Work.io[NEWIVENT_TSUIOKU_TO_C]=NEWIVENT_JOUSAN;
-		Work.io[NEWIVENT_TSUIOKU_TO_D]=0x00;
+		Work.io[Work.IO_COLDATA]=NEWIVENT_JOUSAN;
+		Work.io[Work.IO_SETINI]=0x00;
 		Work.io[(0x49)]=NEWIVENT_DEBUG;
 		Work.io[(0x4a)]=0x00;
 		Work.io[(0x4b)]=0x00;
@@ -1044,9 +1044,9 @@ public void velsatec_routine()
 	{
 		Work.io[44]=0;
 		Work.io[45]=0;
-		Work.io[NEWIVENT_AVALON_THRONE]=0;
-		Work.io[NEWIVENT_AVALON_CROWN]=0;
-		Work.io[NEWIVENT_AVALON_CROWN]=0;
+		Work.io[Work.IO_CGADD]=0;
+		Work.io[Work.IO_CGDATA]=0;
+		Work.io[Work.IO_CGDATA]=0;
 		Work.io[0]=1;
 	}
 

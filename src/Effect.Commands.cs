@@ -1249,7 +1249,7 @@ public partial class Effect {
 
             case 98: // pro_com_tm - Tehjimp sound
                 if (EFEDBG) { debugstr[0] = "pro_com_tm"; debugval = 1; }
-                Work.io[t_trident] = efe_anm[ptr + 1] & 255;
+                Work.io[Work.IO_TM] = efe_anm[ptr + 1] & 255;
                 ptr += 2;
                 tbl[tblofs] = ptr;
                 return 0;

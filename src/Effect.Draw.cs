@@ -80,7 +80,7 @@ public partial class Effect
 
 		m_mesh_priority++;
 
-		if( ( Work.io[t_glaive] & 0x1 ) == 0 ) drawWindow( 0 );
+		if( ( Work.io[Work.IO_TS] & 0x1 ) == 0 ) drawWindow( 0 );
 		
 		m_mesh_priority++;
 		drawObject(t_axe);
@@ -438,9 +438,9 @@ public partial class Effect
 		m_blend_mode = 0;
 		
 		if( bg == 3 ) {
-			if( Work.io[ t_glaive ] == 4 && Work.io[ 48 ] == 2 && Work.io[ 49 ] == 66 )
+			if( Work.io[ Work.IO_TS ] == 4 && Work.io[ 48 ] == 2 && Work.io[ 49 ] == 66 )
 				return 0;
-			if( Work.io[ t_glaive ] == 4 && Work.io[ 48 ] == 2 && Work.io[ 49 ] == 80 )
+			if( Work.io[ Work.IO_TS ] == 4 && Work.io[ 48 ] == 2 && Work.io[ 49 ] == 80 )
 				return 0;
 			
 			if( ( Work.io[ 49 ] & 0x04 ) != 0 ) {
