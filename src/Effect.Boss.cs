@@ -87,7 +87,7 @@ bg2_laster_set( ) {
 	wlaster[ 21 ] = 0;
 
 	Work.dma[6].param=0x42;
-	Work.dma[6].b_idx=oppo_type;
+	Work.dma[6].b_idx=Work.IO_BG2VOFS;
 	Work.dma[6].a_adr=wlaster;
 	Work.dma[6].a_idx=0;
 	Work.dma[6].a_adr2=laster_buf;
@@ -96,7 +96,7 @@ bg2_laster_set( ) {
 	hdmaswi |= 0x40;     
 
 	Work.dma[5].param=0x42;
-	Work.dma[5].b_idx=pro_len;
+	Work.dma[5].b_idx=Work.IO_BG2HOFS;
 	Work.dma[5].a_adr=wlaster;
 	Work.dma[5].a_idx=0;
 	Work.dma[5].a_adr2=laster_buf;

@@ -395,10 +395,10 @@ public partial class Effect
 			a2 = 14;
 			cmag0 = cmag1 = 240;
 		} else if(bg == 2) {
-			a1 = pro_len;
-			a2 = oppo_type;
+			a1 = Work.IO_BG2HOFS;
+			a2 = Work.IO_BG2VOFS;
 		} else {
-			a1 = oppo_value;
+			a1 = Work.IO_BG3HOFS;
 			a2 = 18;
 			
 			if((Work.io[9] & 0x01) != 0)	cmag0 = 512;
@@ -870,7 +870,7 @@ public partial class Effect
 		if(flg == 1) {
 			if(((hdmaswi & t_axe) != 0)
 				 && (Work.dma[5].param == 0x42)
-		  		 && (Work.dma[5].b_idx == oppo_value)) {
+		  		 && (Work.dma[5].b_idx == Work.IO_BG3HOFS)) {
 				lsc  = Work.dma[5].a_adr;
 				n    = Work.dma[5].a_idx;
 				lsc2 = Work.dma[5].a_adr2;
