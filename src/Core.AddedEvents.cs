@@ -406,7 +406,7 @@ public partial class Core{
 				flag=true;
 			}
 			for(iii=0;iii<32;iii++){
-				if(Work.partydata[NEWIVENT_AVALON_THRONE+iii*2]==NEWIVENT_7f2){
+				if(Work.partydata[Work.PARTY_party_item+iii*2]==NEWIVENT_7f2){
 					flag=true;
 				}
 			}
@@ -573,8 +573,8 @@ public partial class Core{
 		case 229://主人公達の衣装を変更fade_out
 		    k=Work.partydata[24];
 		    for(j=0;j<k;j++){
-		        if(Work.memberdata[j][EXEVT_sen_fade_out]==0){
-		            Work.memberdata[j][EXEVT_sen_fade_out]=1;
+		        if(Work.memberdata[j][Work.MEMBER_lp]==0){
+		            Work.memberdata[j][Work.MEMBER_lp]=1;
 		            Work.memberdata[j][7]=0x3f;
 		        }
 		    }

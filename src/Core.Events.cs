@@ -760,7 +760,7 @@ public partial class Core{
 		
 		if(Work.partydata[418] > 0xffffff)Work.partydata[418] = 0xffffff;
 		
-		Work.partydata[MAP_ADJ_Y] = 10000;
+		Work.partydata[Work.PARTY_party_money] = 10000;
 		
 		// Message 2062 is shown after the gold is added, with the amount left in koukan_work[0].
 		work_a[0] = 2062;
