@@ -575,7 +575,7 @@ public partial class Core{
 		    for(j=0;j<k;j++){
 		        if(Work.memberdata[j][Work.MEMBER_lp]==0){
 		            Work.memberdata[j][Work.MEMBER_lp]=1;
-		            Work.memberdata[j][7]=0x3f;
+		            Work.memberdata[j][Work.MEMBER_status3]=0x3f;
 		        }
 		    }
 		    break;
