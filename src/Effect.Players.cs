@@ -105,13 +105,13 @@ public partial class Effect
         Sys.memset(this.p_obj_no, 0, 6);
         Sys.memset(this.p_pat_no, 2, 6);
         Sys.memset(this.p_pal_no, 0, 6);
-        this.party_cou = (int)Main.battle.mbox[96];
+        this.party_cou = Main.battle.mbox[96];
         for (int i = 0; i < this.party_cou; i++)
         {
-            this.p_pal_no[i] = (int)Main.battle.mbox[96 + i * 5 + 1];
-            this.p_obj_no[i] = (int)Main.battle.mbox[96 + i * 5 + 2];
-            this.p_hv[i * 2] = (int)(Main.battle.mbox[96 + i * 5 + 4]) * 8;
-            this.p_hv[i * 2 + 1] = (int)(Main.battle.mbox[96 + i * 5 + 5]) * 8;
+            this.p_pal_no[i] = Main.battle.mbox[96 + i * 5 + 1];
+            this.p_obj_no[i] = Main.battle.mbox[96 + i * 5 + 2];
+            this.p_hv[i * 2] = Main.battle.mbox[96 + i * 5 + 4] * 8;
+            this.p_hv[i * 2 + 1] = Main.battle.mbox[96 + i * 5 + 5] * 8;
         }
         this.pl_oam_init();
     }
@@ -122,7 +122,7 @@ public partial class Effect
     /// </summary>
     private void pl_oam_init()
     {
-        int party_cou = (int)Main.battle.mbox[96];
+        int party_cou = Main.battle.mbox[96];
         for (int i = 0; i < party_cou; i++)
         {
             int num = 332 + i * 4 * 9;
@@ -551,7 +551,7 @@ public partial class Effect
         }
         for (int i = 0; i < 5; i++)
         {
-            if ((int)Main.battle.mbox[0] != i && (this.p_sta[i * 2] & 244) == 0 && (this.p_pos[i] & 16) == 0)
+            if (Main.battle.mbox[0] != i && (this.p_sta[i * 2] & 244) == 0 && (this.p_pos[i] & 16) == 0)
             {
                 this.p_hv[i * 2] += num;
                 this.objbuf[332 + i * 9 * 4] = this.p_hv[i * 2];
@@ -590,7 +590,7 @@ public partial class Effect
         }
         for (int i = 0; i < 5; i++)
         {
-            if ((int)Main.battle.mbox[0] != i && (this.p_sta[i * 2] & 244) == 0 && (this.p_pos[i] & 16) == 0)
+            if (Main.battle.mbox[0] != i && (this.p_sta[i * 2] & 244) == 0 && (this.p_pos[i] & 16) == 0)
             {
                 this.p_hv[i * 2] -= num;
                 this.objbuf[332 + i * 9 * 4] = this.p_hv[i * 2];
@@ -915,11 +915,11 @@ public partial class Effect
         {
             return;
         }
-        for (int i = 0; i < (int)Main.battle.mbox[10]; i++)
+        for (int i = 0; i < Main.battle.mbox[10]; i++)
         {
             if ((Main.battle.mbox[i * 8 + 11] & 128) == 0)
             {
-                this.dam_pro_make_pla(i, (int)Main.battle.mbox[i * 8 + 11]);
+                this.dam_pro_make_pla(i, Main.battle.mbox[i * 8 + 11]);
             }
         }
     }
@@ -934,7 +934,7 @@ public partial class Effect
         int num = 0;
         if (Main.battle.tag != 7)
         {
-            int num2 = (int)Main.battle.mbox[n * 8 + 12] & 65533;
+            int num2 = Main.battle.mbox[n * 8 + 12] & 65533;
             if (num2 == 0)
             {
                 num = 1;
@@ -1429,10 +1429,10 @@ public partial class Effect
     {
         if (Main.battle.mbox[0] == byte.MaxValue)
         {
-            this.tmp_a = (int)Main.battle.mbox[10];
+            this.tmp_a = Main.battle.mbox[10];
             return;
         }
-        int num = (int)Main.battle.mbox[10];
+        int num = Main.battle.mbox[10];
         this.tmp_a = num + 1;
         num *= 8;
         Main.battle.mbox[num + 11] = Main.battle.mbox[0];
