@@ -49,7 +49,7 @@ public partial class Core
       // checks cells in map order, so the list comes out sorted by address.
       for (int index = 0; index < 16382; index += 4)
       {
-        if (((int) this.map_tenkai_data[index + 2] & 64) != 0)
+        if ((this.map_tenkai_data[index + 2] & 64) != 0)
           this.map_ivent_adrs[count++] = index;
       }
       this.map_ivent_adrs[count] = 65535;
@@ -97,8 +97,8 @@ public partial class Core
       this.init_window_work();
     }
     this.renzoku_ivent = Sys.getWord(Data.ren_anm, no * 4 + 1);
-    this.renzoku_chara = (int) Data.ren_anm[no * 4 + 3] & (int) byte.MaxValue;
-    int word = Sys.getWord(Data.ren_anm, 32 + ((int) Data.ren_anm[no * 4] & (int) byte.MaxValue) * 2);
+    this.renzoku_chara = Data.ren_anm[no * 4 + 3] & (int) byte.MaxValue;
+    int word = Sys.getWord(Data.ren_anm, 32 + (Data.ren_anm[no * 4] & (int) byte.MaxValue) * 2);
     this.renzoku_d_adrs = word;
     this.renzoku_cnt = 0;
     this.renzoku_sw = 1;
@@ -167,30 +167,30 @@ public partial class Core
       // bytes that follow get read as commands.
       while (true)
       {
-        int command = (int) Data.ren_anm[adrs] & (int) byte.MaxValue;
+        int command = Data.ren_anm[adrs] & (int) byte.MaxValue;
         if (command == 128)
           break;
         switch (command)
         {
           case 129:
-            this.main_x = (int) Data.ren_anm[adrs + 1] & (int) byte.MaxValue;
-            this.main_y = (int) Data.ren_anm[adrs + 2] & (int) byte.MaxValue;
+            this.main_x = Data.ren_anm[adrs + 1] & (int) byte.MaxValue;
+            this.main_y = Data.ren_anm[adrs + 2] & (int) byte.MaxValue;
             adrs += 3;
             break;
           case 130:
-            this.renzoku_wait = (int) Data.ren_anm[adrs + 1] & (int) byte.MaxValue;
+            this.renzoku_wait = Data.ren_anm[adrs + 1] & (int) byte.MaxValue;
             adrs += 2;
             break;
           case 132:
-            this.renzoku_chara = (int) Data.ren_anm[adrs + 1] & (int) byte.MaxValue;
+            this.renzoku_chara = Data.ren_anm[adrs + 1] & (int) byte.MaxValue;
             adrs += 2;
             break;
           case 134:
-            this.sound_effect((int) Data.ren_anm[adrs + 1] & (int) byte.MaxValue);
+            this.sound_effect(Data.ren_anm[adrs + 1] & (int) byte.MaxValue);
             adrs += 2;
             break;
           case 135:
-            this.man_direction = (int) Data.ren_anm[adrs + 1] & (int) byte.MaxValue;
+            this.man_direction = Data.ren_anm[adrs + 1] & (int) byte.MaxValue;
             adrs += 2;
             break;
           // The event number is split into its low byte and high byte, and ivent_sw 4 asks for
@@ -206,9 +206,9 @@ public partial class Core
           default:
             this.work_b[0] = Sys.getSigned(Data.ren_anm, adrs);
             this.work_b[1] = Sys.getSigned(Data.ren_anm, adrs + 1);
-            this.work_c[0] = (int) Data.ren_anm[adrs + 2] & (int) byte.MaxValue;
-            this.work_c[1] = (int) Data.ren_anm[adrs + 3] & (int) byte.MaxValue;
-            this.work_d[0] = (int) Data.ren_anm[adrs + 4] & (int) byte.MaxValue;
+            this.work_c[0] = Data.ren_anm[adrs + 2] & (int) byte.MaxValue;
+            this.work_c[1] = Data.ren_anm[adrs + 3] & (int) byte.MaxValue;
+            this.work_d[0] = Data.ren_anm[adrs + 4] & (int) byte.MaxValue;
             adrs += 5;
             this.put_renzoku();
             break;
@@ -334,14 +334,14 @@ public partial class Core
   public void restore_data_to_map (int no)
   {
     int ofs = no * 7;
-    this.work_a[0] = ((int) Data.map_kakikae_tbl[ofs] & (int) byte.MaxValue) * 4;
-    this.work_a[0] += ((int) Data.map_kakikae_tbl[ofs + 1] & 63) * 256;
-    this.work_a[2] = (int) Data.map_kakikae_tbl[ofs + 1] & (int) byte.MaxValue & 64;
+    this.work_a[0] = (Data.map_kakikae_tbl[ofs] & (int) byte.MaxValue) * 4;
+    this.work_a[0] += (Data.map_kakikae_tbl[ofs + 1] & 63) * 256;
+    this.work_a[2] = Data.map_kakikae_tbl[ofs + 1] & (int) byte.MaxValue & 64;
     byte[] mapData = this.work_a[2] != 0 ? this.map_tenkai_data2 : this.map_tenkai_data;
-    this.work_b[0] = (int) Data.map_kakikae_tbl[ofs + 2] & (int) byte.MaxValue;
-    this.work_b[1] = (int) Data.map_kakikae_tbl[ofs + 3] & (int) byte.MaxValue;
-    int src = ((int) Data.map_kakikae_tbl[ofs + 4] & (int) byte.MaxValue) + ((int) Data.map_kakikae_tbl[ofs + 5] & (int) byte.MaxValue) * 256;
-    int soundNo = (int) Data.map_kakikae_tbl[ofs + 6] & (int) byte.MaxValue;
+    this.work_b[0] = Data.map_kakikae_tbl[ofs + 2] & (int) byte.MaxValue;
+    this.work_b[1] = Data.map_kakikae_tbl[ofs + 3] & (int) byte.MaxValue;
+    int src = (Data.map_kakikae_tbl[ofs + 4] & (int) byte.MaxValue) + (Data.map_kakikae_tbl[ofs + 5] & (int) byte.MaxValue) * 256;
+    int soundNo = Data.map_kakikae_tbl[ofs + 6] & (int) byte.MaxValue;
     if (soundNo != (int) byte.MaxValue)
     {
       Work.sound[1] = soundNo;
@@ -355,11 +355,11 @@ public partial class Core
       {
         // Each row of the block steps 256 bytes, which is one map row.
         int dst = row * 256 + col * 4 + this.work_a[0];
-        int chara = (int) Data.map_kakikae_tbl[src] & (int) byte.MaxValue;
+        int chara = Data.map_kakikae_tbl[src] & (int) byte.MaxValue;
         // The character's low 3 bits are doubled and its high 5 bits are scaled by 4 to build the
         // tile index. Byte 3 keeps the raw character.
         int tile = (chara & 7) * 2 | (chara & 248) * 4;
-        int value = tile | (chara & 224) + 32 << 5 | ((int) Data.map_kakikae_tbl[src + 1] & (int) byte.MaxValue) * 256;
+        int value = tile | (chara & 224) + 32 << 5 | (Data.map_kakikae_tbl[src + 1] & (int) byte.MaxValue) * 256;
         mapData[dst] = (byte) (value & (int) byte.MaxValue);
         mapData[dst + 1] = (byte) (value / 256 & (int) byte.MaxValue);
         mapData[dst + 3] = (byte) chara;
@@ -533,20 +533,20 @@ public partial class Core
   {
     for (int index = 0; index < 4; ++index)
     {
-      if (((int) Work.partydata[4 + index * 5] & 4095) == (int) Work.partydata[0] && (int) Work.partydata[4 + index * 5 + 2] == (int) Work.partydata[2])
+      if ((Work.partydata[4 + index * 5] & 4095) == Work.partydata[0] && Work.partydata[4 + index * 5 + 2] == Work.partydata[2])
       {
         this.vehicle_flag = index + 1;
-        this.vehicle_obj_no = (int) Work.partydata[4 + index * 5 + 4];
+        this.vehicle_obj_no = Work.partydata[4 + index * 5 + 4];
         this.man_original_id = 32;
         break;
       }
     }
     this.load_start_flag = 1;
     this.work_k_l = 0;
-    this.work_b[0] = (int) Work.partydata[0];
-    this.work_c[0] = (int) Work.partydata[2];
+    this.work_b[0] = Work.partydata[0];
+    this.work_c[0] = Work.partydata[2];
     this.ivent_sw = 3;
-    this.man_id = (int) Work.partydata[817];
+    this.man_id = Work.partydata[817];
     this.jump_by_work();
   }
 
@@ -569,8 +569,8 @@ public partial class Core
     Work.partydata[2] = (this.man_map_adrs & (int) byte.MaxValue) / 4;
     Work.partydata[2] |= this.man_map_adrs & 16128;
     Work.partydata[0] |= (this.man_direction & 3) * 4096;
-    this.work_b[0] = (int) Work.partydata[0];
-    this.work_c[0] = (int) Work.partydata[2];
+    this.work_b[0] = Work.partydata[0];
+    this.work_c[0] = Work.partydata[2];
     this.jump_here_on();
   }
 
@@ -583,7 +583,7 @@ public partial class Core
     // 1408-1414 override that choice.
     if (page == 0 || this.work_a[0] >= 1408)
     {
-      int music = (int) Data.jump_music[this.work_a[0] & (int) byte.MaxValue] & (int) byte.MaxValue;
+      int music = Data.jump_music[this.work_a[0] & (int) byte.MaxValue] & (int) byte.MaxValue;
       switch (this.work_a[0])
       {
         case 1408:
@@ -607,7 +607,7 @@ public partial class Core
           break;
       }
       // The music is only restarted when it differs from the track stored in partydata[679].
-      if (music != (int) Work.partydata[679])
+      if (music != Work.partydata[679])
       {
         Work.partydata[679] = music;
         Work.sound[2] = 0;
@@ -624,10 +624,10 @@ public partial class Core
     // back here.
     Work.partydata[680] = Work.partydata[0];
     BgMap.m_jump_id = this.work_a[0];
-    this.work_b[0] = (int) Data.jump_data[this.work_a[0] * 4] & (int) byte.MaxValue;
-    this.work_b[0] += ((int) Data.jump_data[this.work_a[0] * 4 + 1] & (int) byte.MaxValue) * 256;
-    this.work_c[0] = (int) Data.jump_data[this.work_a[0] * 4 + 2] & (int) byte.MaxValue;
-    this.work_c[0] += ((int) Data.jump_data[this.work_a[0] * 4 + 3] & (int) byte.MaxValue) * 256;
+    this.work_b[0] = Data.jump_data[this.work_a[0] * 4] & (int) byte.MaxValue;
+    this.work_b[0] += (Data.jump_data[this.work_a[0] * 4 + 1] & (int) byte.MaxValue) * 256;
+    this.work_c[0] = Data.jump_data[this.work_a[0] * 4 + 2] & (int) byte.MaxValue;
+    this.work_c[0] += (Data.jump_data[this.work_a[0] * 4 + 3] & (int) byte.MaxValue) * 256;
     if (this.work_a[0] == 1294)
       this.work_c[0] += 256;
     if (this.work_a[0] == 1321)

@@ -26,8 +26,8 @@ public partial class Effect
       int index2 = this.mon_put_data[index1 * 8 + 4];
       // mon_size stores two bytes per type (width, height); masking with 255 reads them as
       // unsigned.
-      this.mon_put_data[index1 * 8 + 2] = (int) Data.mon_size[index2 * 2] & (int) byte.MaxValue;
-      this.mon_put_data[index1 * 8 + 3] = (int) Data.mon_size[index2 * 2 + 1] & (int) byte.MaxValue;
+      this.mon_put_data[index1 * 8 + 2] = Data.mon_size[index2 * 2] & (int) byte.MaxValue;
+      this.mon_put_data[index1 * 8 + 3] = Data.mon_size[index2 * 2 + 1] & (int) byte.MaxValue;
       this.mon_put_data[index1 * 8 + 7] = 0;
       // Terminate any sprite left from an earlier fight before replacing it.
       if (this.m_monster[index1] != null)
@@ -230,7 +230,7 @@ public partial class Effect
     this.effectno = no;
     // Each effect number has a 2-byte entry in the efe_anm index holding that effect's script
     // offset.
-    int adr = (int) Sys.getWord(this.efe_anm, no * 2);
+    int adr = Sys.getWord(this.efe_anm, no * 2);
     if (this.proc[this.procstg][0] == 0)
     {
       Debug.Log((object) ("effectno=" + (object) this.effectno));
@@ -253,7 +253,7 @@ public partial class Effect
       this.yout_adr = 240;
       // Script header: one byte with the process count, then 8 bytes per process (a word address
       // and six bytes), copied into 15-int slots of pro_adr.
-      int index1 = (int) this.efe_anm[adr] & (int) byte.MaxValue;
+      int index1 = this.efe_anm[adr] & (int) byte.MaxValue;
       int num1;
       this.pro_lp = num1 = index1;
       this.pro_c = num1;
@@ -263,19 +263,19 @@ public partial class Effect
         // The last slot of each process keeps the acting battler from mbox[0] at the moment the
         // effect starts.
         this.pro_adr[index2 * 15 + 14] = Main.battle.mbox[0];
-        this.pro_adr[index2 * 15] = (int) Sys.getWord(this.efe_anm, num2);
+        this.pro_adr[index2 * 15] = Sys.getWord(this.efe_anm, num2);
         int num3 = num2 + 2;
-        this.pro_adr[index2 * 15 + 2] = (int) this.efe_anm[num3] & (int) byte.MaxValue;
+        this.pro_adr[index2 * 15 + 2] = this.efe_anm[num3] & (int) byte.MaxValue;
         int num4 = num3 + 1;
-        this.pro_adr[index2 * 15 + 3] = (int) this.efe_anm[num4] & (int) byte.MaxValue;
+        this.pro_adr[index2 * 15 + 3] = this.efe_anm[num4] & (int) byte.MaxValue;
         int num5 = num4 + 1;
-        this.pro_adr[index2 * 15 + 4] = (int) this.efe_anm[num5] & (int) byte.MaxValue;
+        this.pro_adr[index2 * 15 + 4] = this.efe_anm[num5] & (int) byte.MaxValue;
         int num6 = num5 + 1;
-        this.pro_adr[index2 * 15 + 5] = (int) this.efe_anm[num6] & (int) byte.MaxValue;
+        this.pro_adr[index2 * 15 + 5] = this.efe_anm[num6] & (int) byte.MaxValue;
         int num7 = num6 + 1;
-        this.pro_adr[index2 * 15 + 6] = (int) this.efe_anm[num7] & (int) byte.MaxValue;
+        this.pro_adr[index2 * 15 + 6] = this.efe_anm[num7] & (int) byte.MaxValue;
         int num9 = num7 + 1;
-        this.pro_adr[index2 * 15 + 7] = (int) this.efe_anm[num9] & (int) byte.MaxValue;
+        this.pro_adr[index2 * 15 + 7] = this.efe_anm[num9] & (int) byte.MaxValue;
         num2 = num9 + 1;
         // Slots 8 to 13 are runtime state and must start at zero on every new effect.
         this.pro_adr[index2 * 15 + 8] = 0;
@@ -404,7 +404,7 @@ public partial class Effect
     {
       Debug.Log((object) (" : " + this.debugstr[0]));
       for (int index = 0; index < this.debugval; ++index)
-        Debug.Log((object) (" " + (object) ((int) this.efe_anm[this.debugofs + index + 1] & (int) byte.MaxValue)));
+        Debug.Log((object) (" " + (object) (this.efe_anm[this.debugofs + index + 1] & (int) byte.MaxValue)));
       Debug.Log((object) (" " + this.debugstr[1] + " " + (object) tbl[tblofs + 9] + " " + System.Convert.ToString(tbl[tblofs + 2], 16) + "\n"));
     }
     return num;
