@@ -97,8 +97,8 @@ public partial class Core
       this.init_window_work();
     }
     this.renzoku_ivent = Sys.getWord(Data.ren_anm, no * 4 + 1);
-    this.renzoku_chara = Data.ren_anm[no * 4 + 3] & (int) byte.MaxValue;
-    int word = Sys.getWord(Data.ren_anm, 32 + (Data.ren_anm[no * 4] & (int) byte.MaxValue) * 2);
+    this.renzoku_chara = Data.ren_anm[no * 4 + 3] & 255;
+    int word = Sys.getWord(Data.ren_anm, 32 + (Data.ren_anm[no * 4] & 255) * 2);
     this.renzoku_d_adrs = word;
     this.renzoku_cnt = 0;
     this.renzoku_sw = 1;
@@ -167,36 +167,36 @@ public partial class Core
       // bytes that follow get read as commands.
       while (true)
       {
-        int command = Data.ren_anm[adrs] & (int) byte.MaxValue;
+        int command = Data.ren_anm[adrs] & 255;
         if (command == 128)
           break;
         switch (command)
         {
           case 129:
-            this.main_x = Data.ren_anm[adrs + 1] & (int) byte.MaxValue;
-            this.main_y = Data.ren_anm[adrs + 2] & (int) byte.MaxValue;
+            this.main_x = Data.ren_anm[adrs + 1] & 255;
+            this.main_y = Data.ren_anm[adrs + 2] & 255;
             adrs += 3;
             break;
           case 130:
-            this.renzoku_wait = Data.ren_anm[adrs + 1] & (int) byte.MaxValue;
+            this.renzoku_wait = Data.ren_anm[adrs + 1] & 255;
             adrs += 2;
             break;
           case 132:
-            this.renzoku_chara = Data.ren_anm[adrs + 1] & (int) byte.MaxValue;
+            this.renzoku_chara = Data.ren_anm[adrs + 1] & 255;
             adrs += 2;
             break;
           case 134:
-            this.sound_effect(Data.ren_anm[adrs + 1] & (int) byte.MaxValue);
+            this.sound_effect(Data.ren_anm[adrs + 1] & 255);
             adrs += 2;
             break;
           case 135:
-            this.man_direction = Data.ren_anm[adrs + 1] & (int) byte.MaxValue;
+            this.man_direction = Data.ren_anm[adrs + 1] & 255;
             adrs += 2;
             break;
           // The event number is split into its low byte and high byte, and ivent_sw 4 asks for
           // that event to run.
           case 133:
-            this.ivent_no[0] = this.renzoku_ivent & (int) byte.MaxValue;
+            this.ivent_no[0] = this.renzoku_ivent & 255;
             this.ivent_no[1] = this.renzoku_ivent / 256;
             this.ivent_sw = 4;
             ++adrs;
@@ -206,9 +206,9 @@ public partial class Core
           default:
             this.work_b[0] = Sys.getSigned(Data.ren_anm, adrs);
             this.work_b[1] = Sys.getSigned(Data.ren_anm, adrs + 1);
-            this.work_c[0] = Data.ren_anm[adrs + 2] & (int) byte.MaxValue;
-            this.work_c[1] = Data.ren_anm[adrs + 3] & (int) byte.MaxValue;
-            this.work_d[0] = Data.ren_anm[adrs + 4] & (int) byte.MaxValue;
+            this.work_c[0] = Data.ren_anm[adrs + 2] & 255;
+            this.work_c[1] = Data.ren_anm[adrs + 3] & 255;
+            this.work_d[0] = Data.ren_anm[adrs + 4] & 255;
             adrs += 5;
             this.put_renzoku();
             break;
@@ -334,15 +334,15 @@ public partial class Core
   public void restore_data_to_map (int no)
   {
     int ofs = no * 7;
-    this.work_a[0] = (Data.map_kakikae_tbl[ofs] & (int) byte.MaxValue) * 4;
+    this.work_a[0] = (Data.map_kakikae_tbl[ofs] & 255) * 4;
     this.work_a[0] += (Data.map_kakikae_tbl[ofs + 1] & 63) * 256;
-    this.work_a[2] = Data.map_kakikae_tbl[ofs + 1] & (int) byte.MaxValue & 64;
+    this.work_a[2] = Data.map_kakikae_tbl[ofs + 1] & 255 & 64;
     byte[] mapData = this.work_a[2] != 0 ? this.map_tenkai_data2 : this.map_tenkai_data;
-    this.work_b[0] = Data.map_kakikae_tbl[ofs + 2] & (int) byte.MaxValue;
-    this.work_b[1] = Data.map_kakikae_tbl[ofs + 3] & (int) byte.MaxValue;
-    int src = (Data.map_kakikae_tbl[ofs + 4] & (int) byte.MaxValue) + (Data.map_kakikae_tbl[ofs + 5] & (int) byte.MaxValue) * 256;
-    int soundNo = Data.map_kakikae_tbl[ofs + 6] & (int) byte.MaxValue;
-    if (soundNo != (int) byte.MaxValue)
+    this.work_b[0] = Data.map_kakikae_tbl[ofs + 2] & 255;
+    this.work_b[1] = Data.map_kakikae_tbl[ofs + 3] & 255;
+    int src = (Data.map_kakikae_tbl[ofs + 4] & 255) + (Data.map_kakikae_tbl[ofs + 5] & 255) * 256;
+    int soundNo = Data.map_kakikae_tbl[ofs + 6] & 255;
+    if (soundNo != 255)
     {
       Work.sound[1] = soundNo;
       Work.sound[2] = 128;
@@ -355,13 +355,13 @@ public partial class Core
       {
         // Each row of the block steps 256 bytes, which is one map row.
         int dst = row * 256 + col * 4 + this.work_a[0];
-        int chara = Data.map_kakikae_tbl[src] & (int) byte.MaxValue;
+        int chara = Data.map_kakikae_tbl[src] & 255;
         // The character's low 3 bits are doubled and its high 5 bits are scaled by 4 to build the
         // tile index. Byte 3 keeps the raw character.
         int tile = (chara & 7) * 2 | (chara & 248) * 4;
-        int value = tile | (chara & 224) + 32 << 5 | (Data.map_kakikae_tbl[src + 1] & (int) byte.MaxValue) * 256;
-        mapData[dst] = (byte) (value & (int) byte.MaxValue);
-        mapData[dst + 1] = (byte) (value / 256 & (int) byte.MaxValue);
+        int value = tile | (chara & 224) + 32 << 5 | (Data.map_kakikae_tbl[src + 1] & 255) * 256;
+        mapData[dst] = (byte) (value & 255);
+        mapData[dst + 1] = (byte) (value / 256 & 255);
         mapData[dst + 3] = (byte) chara;
         src += 2;
         this.set_map_attributeXX(dst);
@@ -430,7 +430,7 @@ public partial class Core
     this.set_ve_and_pos();
     // Bits 12-13 hold the direction. Flipping bit 12 swaps 0 with 1 and 2 with 3.
     this.work_b[0] ^= 4096;
-    int x = this.work_c[0] & (int) byte.MaxValue;
+    int x = this.work_c[0] & 255;
     int y = this.work_c[0] / 256;
     if ((this.work_b[0] & 12288) == 0)
       ++y;
@@ -458,7 +458,7 @@ public partial class Core
   {
     this.set_ve_and_pos();
     this.work_b[0] ^= 4096;
-    int x = this.work_c[0] & (int) byte.MaxValue;
+    int x = this.work_c[0] & 255;
     int y = this.work_c[0] / 256;
     ++x;
     --y;
@@ -472,7 +472,7 @@ public partial class Core
   {
     this.set_ve_and_pos();
     this.work_b[0] ^= 4096;
-    int x = this.work_c[0] & (int) byte.MaxValue;
+    int x = this.work_c[0] & 255;
     int y = this.work_c[0] / 256;
     --x;
     --y;
@@ -486,7 +486,7 @@ public partial class Core
   {
     this.set_ve_and_pos();
     this.work_b[0] ^= 4096;
-    int x = this.work_c[0] & (int) byte.MaxValue;
+    int x = this.work_c[0] & 255;
     int y = this.work_c[0] / 256;
     --x;
     ++y;
@@ -500,7 +500,7 @@ public partial class Core
   {
     this.set_ve_and_pos();
     this.work_b[0] ^= 4096;
-    int x = this.work_c[0] & (int) byte.MaxValue;
+    int x = this.work_c[0] & 255;
     int y = this.work_c[0] / 256;
     ++x;
     ++y;
@@ -566,7 +566,7 @@ public partial class Core
     this.human_key = 0;
     // The cell address goes back to packed form: x is (adrs&255)/4 and the y row bits are
     // adrs&16128, so they end up as x in the low byte and y in the high byte.
-    Work.partydata[2] = (this.man_map_adrs & (int) byte.MaxValue) / 4;
+    Work.partydata[2] = (this.man_map_adrs & 255) / 4;
     Work.partydata[2] |= this.man_map_adrs & 16128;
     Work.partydata[0] |= (this.man_direction & 3) * 4096;
     this.work_b[0] = Work.partydata[0];
@@ -583,7 +583,7 @@ public partial class Core
     // 1408-1414 override that choice.
     if (page == 0 || this.work_a[0] >= 1408)
     {
-      int music = Data.jump_music[this.work_a[0] & (int) byte.MaxValue] & (int) byte.MaxValue;
+      int music = Data.jump_music[this.work_a[0] & 255] & 255;
       switch (this.work_a[0])
       {
         case 1408:
@@ -624,10 +624,10 @@ public partial class Core
     // back here.
     Work.partydata[680] = Work.partydata[0];
     BgMap.m_jump_id = this.work_a[0];
-    this.work_b[0] = Data.jump_data[this.work_a[0] * 4] & (int) byte.MaxValue;
-    this.work_b[0] += (Data.jump_data[this.work_a[0] * 4 + 1] & (int) byte.MaxValue) * 256;
-    this.work_c[0] = Data.jump_data[this.work_a[0] * 4 + 2] & (int) byte.MaxValue;
-    this.work_c[0] += (Data.jump_data[this.work_a[0] * 4 + 3] & (int) byte.MaxValue) * 256;
+    this.work_b[0] = Data.jump_data[this.work_a[0] * 4] & 255;
+    this.work_b[0] += (Data.jump_data[this.work_a[0] * 4 + 1] & 255) * 256;
+    this.work_c[0] = Data.jump_data[this.work_a[0] * 4 + 2] & 255;
+    this.work_c[0] += (Data.jump_data[this.work_a[0] * 4 + 3] & 255) * 256;
     if (this.work_a[0] == 1294)
       this.work_c[0] += 256;
     if (this.work_a[0] == 1321)
@@ -635,7 +635,7 @@ public partial class Core
     // 53247 clears the direction bits 12-13 before the current direction goes in.
     Work.partydata[680] &= 53247;
     Work.partydata[680] |= this.man_direction << 12 & 12288;
-    Work.partydata[682] = (this.man_map_adrs & (int) byte.MaxValue) / 4;
+    Work.partydata[682] = (this.man_map_adrs & 255) / 4;
     Work.partydata[682] |= this.man_map_adrs & 16128;
     this.jump_by_work();
   }
@@ -664,7 +664,7 @@ public partial class Core
   {
     if (this.load_start_flag == 0)
     {
-      Work.partydata[888] = (int) byte.MaxValue;
+      Work.partydata[888] = 255;
       Work.partydata[912] = 0;
       Work.partydata[913] = 0;
     }
@@ -692,7 +692,7 @@ public partial class Core
     {
       if (this.people[index].people_obj_no == 230)
       {
-        if (this.people[index].people_condition != (int) byte.MaxValue)
+        if (this.people[index].people_condition != 255)
         {
           int peopleCondition = this.people[index].people_condition;
           this.people[index].people_condition = peopleCondition | 64;

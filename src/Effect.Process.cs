@@ -26,8 +26,8 @@ public partial class Effect
       int index2 = this.mon_put_data[index1 * 8 + 4];
       // mon_size stores two bytes per type (width, height); masking with 255 reads them as
       // unsigned.
-      this.mon_put_data[index1 * 8 + 2] = Data.mon_size[index2 * 2] & (int) byte.MaxValue;
-      this.mon_put_data[index1 * 8 + 3] = Data.mon_size[index2 * 2 + 1] & (int) byte.MaxValue;
+      this.mon_put_data[index1 * 8 + 2] = Data.mon_size[index2 * 2] & 255;
+      this.mon_put_data[index1 * 8 + 3] = Data.mon_size[index2 * 2 + 1] & 255;
       this.mon_put_data[index1 * 8 + 7] = 0;
       // Terminate any sprite left from an earlier fight before replacing it.
       if (this.m_monster[index1] != null)
@@ -98,9 +98,9 @@ public partial class Effect
         this.proc[this.procstg][1] = 14;
       }
       this.kagenzan_direct = 1;
-      this.kagenzan_direct_col[0] = (int) byte.MaxValue;
-      this.kagenzan_direct_col[1] = (int) byte.MaxValue;
-      this.kagenzan_direct_col[2] = (int) byte.MaxValue;
+      this.kagenzan_direct_col[0] = 255;
+      this.kagenzan_direct_col[1] = 255;
+      this.kagenzan_direct_col[2] = 255;
       // Alpha of the full-screen white overlay follows the counter.
       this.kagenzan_direct_col[3] = this.proc[this.procstg][1];
     }
@@ -110,7 +110,7 @@ public partial class Effect
       if (this.proc[this.procstg][1] <= 0)
       {
         ++this.proc[this.procstg][0];
-        this.proc[this.procstg][1] = (int) byte.MaxValue;
+        this.proc[this.procstg][1] = 255;
         this.sound_call(196);
       }
     }
@@ -120,7 +120,7 @@ public partial class Effect
       if (this.proc[this.procstg][1] <= 0)
       {
         ++this.proc[this.procstg][0];
-        this.proc[this.procstg][1] = (int) byte.MaxValue;
+        this.proc[this.procstg][1] = 255;
         this.sound_call(196);
       }
       this.kagenzan_direct_col[3] = this.proc[this.procstg][1];
@@ -167,7 +167,7 @@ public partial class Effect
           if (this.boss_put_flg3 >= 0)
           {
             Sys.setDisplay(Sys.img_g[1]);
-            Sys.setColor(0, (int) byte.MaxValue, 0);
+            Sys.setColor(0, 255, 0);
             // Green fills the buffer and is then made the transparent colour, so the masked parts
             // of the sprite show through.
             Sys.fillRect(0, 0, 240, 240);
@@ -178,7 +178,7 @@ public partial class Effect
             for (int dx1_1 = 0; dx1_1 < 16; ++dx1_1)
               Sys.cur_disp.drawImage(Sys.file[193].img, (dx1_1 & 3) * 64, dx1_1 / 4 * 64, num3, 0, 64, 64);
             Sys.setDisplay();
-            Sys.img[1].setTransparentColor(DGraphics.getColorOfRGB(0, (int) byte.MaxValue, 0));
+            Sys.img[1].setTransparentColor(DGraphics.getColorOfRGB(0, 255, 0));
             Sys.img[1].setTransparentEnabled(true);
           }
           else
@@ -217,7 +217,7 @@ public partial class Effect
   private int action()
   {
     // An action number of 255 means there is nothing to play, so the effect finishes at once.
-    if (Main.battle.mbox[5] == (int) byte.MaxValue)
+    if (Main.battle.mbox[5] == 255)
       return 1;
     // Script offset by tag: 0 for tags 1 and 7, 215 for tag 2, 301 otherwise, added to the action
     // number in mbox[5].
@@ -253,7 +253,7 @@ public partial class Effect
       this.yout_adr = 240;
       // Script header: one byte with the process count, then 8 bytes per process (a word address
       // and six bytes), copied into 15-int slots of pro_adr.
-      int index1 = this.efe_anm[adr] & (int) byte.MaxValue;
+      int index1 = this.efe_anm[adr] & 255;
       int num1;
       this.pro_lp = num1 = index1;
       this.pro_c = num1;
@@ -265,17 +265,17 @@ public partial class Effect
         this.pro_adr[index2 * 15 + 14] = Main.battle.mbox[0];
         this.pro_adr[index2 * 15] = Sys.getWord(this.efe_anm, num2);
         int num3 = num2 + 2;
-        this.pro_adr[index2 * 15 + 2] = this.efe_anm[num3] & (int) byte.MaxValue;
+        this.pro_adr[index2 * 15 + 2] = this.efe_anm[num3] & 255;
         int num4 = num3 + 1;
-        this.pro_adr[index2 * 15 + 3] = this.efe_anm[num4] & (int) byte.MaxValue;
+        this.pro_adr[index2 * 15 + 3] = this.efe_anm[num4] & 255;
         int num5 = num4 + 1;
-        this.pro_adr[index2 * 15 + 4] = this.efe_anm[num5] & (int) byte.MaxValue;
+        this.pro_adr[index2 * 15 + 4] = this.efe_anm[num5] & 255;
         int num6 = num5 + 1;
-        this.pro_adr[index2 * 15 + 5] = this.efe_anm[num6] & (int) byte.MaxValue;
+        this.pro_adr[index2 * 15 + 5] = this.efe_anm[num6] & 255;
         int num7 = num6 + 1;
-        this.pro_adr[index2 * 15 + 6] = this.efe_anm[num7] & (int) byte.MaxValue;
+        this.pro_adr[index2 * 15 + 6] = this.efe_anm[num7] & 255;
         int num9 = num7 + 1;
-        this.pro_adr[index2 * 15 + 7] = this.efe_anm[num9] & (int) byte.MaxValue;
+        this.pro_adr[index2 * 15 + 7] = this.efe_anm[num9] & 255;
         num2 = num9 + 1;
         // Slots 8 to 13 are runtime state and must start at zero on every new effect.
         this.pro_adr[index2 * 15 + 8] = 0;
@@ -404,7 +404,7 @@ public partial class Effect
     {
       Debug.Log((object) (" : " + this.debugstr[0]));
       for (int index = 0; index < this.debugval; ++index)
-        Debug.Log((object) (" " + (object) (this.efe_anm[this.debugofs + index + 1] & (int) byte.MaxValue)));
+        Debug.Log((object) (" " + (object) (this.efe_anm[this.debugofs + index + 1] & 255)));
       Debug.Log((object) (" " + this.debugstr[1] + " " + (object) tbl[tblofs + 9] + " " + System.Convert.ToString(tbl[tblofs + 2], 16) + "\n"));
     }
     return num;
