@@ -694,8 +694,7 @@ public partial class Core
       {
         if (this.people[index].people_condition != 255)
         {
-          int peopleCondition = this.people[index].people_condition;
-          this.people[index].people_condition = peopleCondition | 64;
+          this.people[index].people_condition |= 64;
         }
       }
     }
