@@ -399,134 +399,134 @@ change_speed();
 
 	public void set_bg_1()
 	{
-		Work.io[(0x001)]= 3;//X_PAR1U256x64
-		Work.io[(0x005)]=(byte)0x79;//OCP_WINAREA1|OSC_JIKUKASEN
+		Work.io[Work.IO_OBJSEL]= 3;//X_PAR1U256x64
+		Work.io[Work.IO_BGMODE]=(byte)0x79;//OCP_WINAREA1|OSC_JIKUKASEN
 
-		Work.io[(0x00a)]=(byte)0x30;//ONT_BG_OSC
-		Work.io[(0x00b)]=(byte)0;
+		Work.io[Work.IO_BG4SC]=(byte)0x30;//ONT_BG_OSC
+		Work.io[Work.IO_BG12NBA]=(byte)0;
 
-		Work.io[(0x00c)]=(byte)3;
+		Work.io[Work.IO_BG34NBA]=(byte)3;
 		// Each scroll register is written twice, low then high, in the two-write style used here;
 		// the later write is the value that takes effect.
-		Work.io[(0x00d)]= 12;//OBJ1
-		Work.io[(0x00d)]= 0;// 0 w
-		Work.io[(0x00e)]= 12;//OBJ2
-		Work.io[(0x00e)]= 0;// 0 w
-		Work.io[(0x00f)]= 12;//BG1
-		Work.io[(0x00f)]= 0;// 0 w
-		Work.io[(0x010)]= 12;//BG2
-		Work.io[(0x010)]= 0;// 0 w
+		Work.io[Work.IO_BG1HOFS]= 12;//OBJ1
+		Work.io[Work.IO_BG1HOFS]= 0;// 0 w
+		Work.io[Work.IO_BG1VOFS]= 12;//OBJ2
+		Work.io[Work.IO_BG1VOFS]= 0;// 0 w
+		Work.io[Work.IO_BG2HOFS]= 12;//BG1
+		Work.io[Work.IO_BG2HOFS]= 0;// 0 w
+		Work.io[Work.IO_BG2VOFS]= 12;//BG2
+		Work.io[Work.IO_BG2VOFS]= 0;// 0 w
 
-		Work.io[(0x11)]= 0x00;//バックグラウンドスクロール
-		Work.io[(0x11)]= 0x00;// 0 w
+		Work.io[Work.IO_BG3HOFS]= 0x00;//バックグラウンドスクロール
+		Work.io[Work.IO_BG3HOFS]= 0x00;// 0 w
 		Work.io[Work.IO_BG3VOFS]= 0x00;
 		Work.io[Work.IO_BG3VOFS]= 0x00;// 0 w
 
-		Work.io[(0x023)]=0xee;//maskwindow
-		Work.io[(0x024)]=0x03;
+		Work.io[Work.IO_W12SEL]=0xee;//maskwindow
+		Work.io[Work.IO_W34SEL]=0x03;
 
-		Work.io[(0x025)]=(byte)0xee;//maskwindow
-		Work.io[(0x026)]=(byte)0x01;
+		Work.io[Work.IO_WOBJSEL]=(byte)0xee;//maskwindow
+		Work.io[Work.IO_WH0]=(byte)0x01;
 
 		Work.io[Work.IO_WH2]=(byte)0x01;
 		Work.io[Work.IO_WH1]=(byte)0x00;
-		Work.io[(0x029)]=0x00;
-		Work.io[(0x02f)]=0;
-		Work.io[(0x02b)]=NEWIVENT_DEBUG;
-		Work.io[(0x02a)]=0x0f;
-		Work.io[(0x02c)]=0x17;
-		Work.io[(0x02e)]=0x17;
-		Work.io[(0x02d)]=0;
-		Work.io[(0x030)]=(byte)0x00;
+		Work.io[Work.IO_WH3]=0x00;
+		Work.io[Work.IO_TSW]=0;
+		Work.io[Work.IO_WOBJLOG]=NEWIVENT_DEBUG;
+		Work.io[Work.IO_WBGLOG]=0x0f;
+		Work.io[Work.IO_TM]=0x17;
+		Work.io[Work.IO_TMW]=0x17;
+		Work.io[Work.IO_TS]=0;
+		Work.io[Work.IO_CGSWSEL]=(byte)0x00;
 	}
 
 	public void register_init()
 	{
-		Work.io[(0x001)]=0x63;//X_PAR1U256x64
-		Work.io[(0x002)]=0x00;//X_PAR2U128x128
-		Work.io[(0x003)]=0x00;//CHR_MODE
+		Work.io[Work.IO_OBJSEL]=0x63;//X_PAR1U256x64
+		Work.io[Work.IO_OAMADDL]=0x00;//X_PAR2U128x128
+		Work.io[Work.IO_OAMADDH]=0x00;//CHR_MODE
 
-		Work.io[(0x005)]=9;//OCP_WINAREA1|OSC_JIKUKASEN
-		Work.io[(0x006)]=0;//OVW_COL
+		Work.io[Work.IO_BGMODE]=9;//OCP_WINAREA1|OSC_JIKUKASEN
+		Work.io[Work.IO_MOZAIKU]=0;//OVW_COL
 
-		Work.io[(0x007)]=0;//PAL_MOJI_OVW
-		Work.io[(0x008)]=0;
+		Work.io[Work.IO_BG1SC]=0;//PAL_MOJI_OVW
+		Work.io[Work.IO_BG2SC]=0;
 
-		Work.io[(0x009)]=0;//ON_OSC
-		Work.io[(0x00a)]=0;//ONT_BG_OSC
-		Work.io[(0x00b)]=0;//ONT_OBJ
+		Work.io[Work.IO_BG3SC]=0;//ON_OSC
+		Work.io[Work.IO_BG4SC]=0;//ONT_BG_OSC
+		Work.io[Work.IO_BG12NBA]=0;//ONT_OBJ
 
-		Work.io[(0x00c)]=0x00;//画面サイズ(768*224)
+		Work.io[Work.IO_BG34NBA]=0x00;//画面サイズ(768*224)
 
-		Work.io[(0x00d)]= 12;//OBJ1
-		Work.io[(0x00d)]= 0;// 0 w
-		Work.io[(0x00e)]= 12;//OBJ2
-		Work.io[(0x00e)]= 0;// 0 w
-		Work.io[(0x00f)]= 12;//BG1
-		Work.io[(0x00f)]= 0;// 0 w
-		Work.io[(0x010)]= 12;//BG2
-		Work.io[(0x010)]= 0;// 0 w
+		Work.io[Work.IO_BG1HOFS]= 12;//OBJ1
+		Work.io[Work.IO_BG1HOFS]= 0;// 0 w
+		Work.io[Work.IO_BG1VOFS]= 12;//OBJ2
+		Work.io[Work.IO_BG1VOFS]= 0;// 0 w
+		Work.io[Work.IO_BG2HOFS]= 12;//BG1
+		Work.io[Work.IO_BG2HOFS]= 0;// 0 w
+		Work.io[Work.IO_BG2VOFS]= 12;//BG2
+		Work.io[Work.IO_BG2VOFS]= 0;// 0 w
 
-		Work.io[(0x11)]= 0x00;//バックグラウンドスクロール
-		Work.io[(0x11)]= 0x00;// 0 w
+		Work.io[Work.IO_BG3HOFS]= 0x00;//バックグラウンドスクロール
+		Work.io[Work.IO_BG3HOFS]= 0x00;// 0 w
 		Work.io[Work.IO_BG3VOFS]= 0x00;
 		Work.io[Work.IO_BG3VOFS]= 0x00;// 0 w
 
 		Work.io[Work.IO_BG4HOFS]=0x00;
 		Work.io[Work.IO_BG4HOFS]=0x00;
-		Work.io[0x14]=0x00;
-		Work.io[0x14]=0x00;
-		Work.io[0x15]=0x00;
-		Work.io[0x16]=0x00;
+		Work.io[Work.IO_BG4VOFS]=0x00;
+		Work.io[Work.IO_BG4VOFS]=0x00;
+		Work.io[Work.IO_VMAINC]=0x00;
+		Work.io[Work.IO_VMADDL]=0x00;
 
-		Work.io[(0x17)]=0x00;
-		Work.io[(0x1a)]=0x00;//ウィンドウ指定
-		Work.io[(0x1b)]=0x00;//ウィンドウ指定
-		Work.io[(0x1b)]=0x01;//ウィンドウ指定
-		Work.io[(0x1c)]=0x00;//ウィンドウ指定
-		Work.io[(0x1c)]=0x00;//ウィンドウ指定
+		Work.io[Work.IO_VMADDH]=0x00;
+		Work.io[Work.IO_M7SEL]=0x00;//ウィンドウ指定
+		Work.io[Work.IO_M7A]=0x00;//ウィンドウ指定
+		Work.io[Work.IO_M7A]=0x01;//ウィンドウ指定
+		Work.io[Work.IO_M7B]=0x00;//ウィンドウ指定
+		Work.io[Work.IO_M7B]=0x00;//ウィンドウ指定
 
-		Work.io[(0x1d)]=0x00;
-		Work.io[(0x1d)]=0x00;
-		Work.io[(0x1e)]=0x00;
-		Work.io[(0x1e)]=0x01;
-		Work.io[(0x1f)]=0x00;
-		Work.io[(0x1f)]=0x00;
-		Work.io[(0x20)]=0x00;
-		Work.io[(0x20)]=0x00;
+		Work.io[Work.IO_M7C]=0x00;
+		Work.io[Work.IO_M7C]=0x00;
+		Work.io[Work.IO_M7D]=0x00;
+		Work.io[Work.IO_M7D]=0x01;
+		Work.io[Work.IO_M7X]=0x00;
+		Work.io[Work.IO_M7X]=0x00;
+		Work.io[Work.IO_M7Y]=0x00;
+		Work.io[Work.IO_M7Y]=0x00;
 
 		Work.io[Work.IO_CGADD]=0x00;
 
-		Work.io[(0x23)]=0x00;
-		Work.io[(0x24)]=0x03;
-		Work.io[(0x25)]=0x00;
-		Work.io[(0x26)]=0x00;
+		Work.io[Work.IO_W12SEL]=0x00;
+		Work.io[Work.IO_W34SEL]=0x03;
+		Work.io[Work.IO_WOBJSEL]=0x00;
+		Work.io[Work.IO_WH0]=0x00;
 		Work.io[Work.IO_WH1]=0x00;
 		Work.io[Work.IO_WH2]=0x00;
-		Work.io[(0x29)]=0x00;
-		Work.io[(0x2a)]=0x00;
-		Work.io[(0x2b)]=0x00;
-		Work.io[(0x2e)]=0x00;
-		Work.io[(0x2f)]=0x00;
-		Work.io[(0x30)]=0x00;
-		Work.io[(0x31)]=0x00;
-		Work.io[(0x2c)]=0x1f;
-		Work.io[(0x2d)]=0x1f;
+		Work.io[Work.IO_WH3]=0x00;
+		Work.io[Work.IO_WBGLOG]=0x00;
+		Work.io[Work.IO_WOBJLOG]=0x00;
+		Work.io[Work.IO_TMW]=0x00;
+		Work.io[Work.IO_TSW]=0x00;
+		Work.io[Work.IO_CGSWSEL]=0x00;
+		Work.io[Work.IO_CGADDSUB]=0x00;
+		Work.io[Work.IO_TM]=0x1f;
+		Work.io[Work.IO_TS]=0x1f;
 
 		Work.io[Work.IO_COLDATA]=NEWIVENT_JOUSAN;
 		Work.io[Work.IO_SETINI]=0x00;
-		Work.io[(0x49)]=NEWIVENT_DEBUG;
-		Work.io[(0x4a)]=0x00;
-		Work.io[(0x4b)]=0x00;
-		Work.io[(0x4c)]=0x00;
-		Work.io[(0x4d)]=0x00;
-		Work.io[(0x4e)]=0x00;
-		Work.io[(0x4f)]=0x00;
-		Work.io[(0x50)]=0x00;
-		Work.io[(0x51)]=0x00;
-		Work.io[(0x52)]=0x00;
-		Work.io[(0x53)]=0x00;
-		Work.io[(0x54)]=0x00;
+		Work.io[Work.IO_WRIO]=NEWIVENT_DEBUG;
+		Work.io[Work.IO_WRMPYA]=0x00;
+		Work.io[Work.IO_WRMPYB]=0x00;
+		Work.io[Work.IO_WRDIVL]=0x00;
+		Work.io[Work.IO_WRDIVH]=0x00;
+		Work.io[Work.IO_WRDIVB]=0x00;
+		Work.io[Work.IO_HTIMEL]=0x00;
+		Work.io[Work.IO_HTIMEH]=0x00;
+		Work.io[Work.IO_VTIMEL]=0x00;
+		Work.io[Work.IO_VTIMEH]=0x00;
+		Work.io[Work.IO_MDMAEN]=0x00;
+		Work.io[Work.IO_HDMAEN]=0x00;
 
 	}
 
@@ -539,10 +539,10 @@ change_speed();
     mdma_sw=0;
 
 	// Scroll registers are set from map scroll plus shake offsets before input is read.
-	Work.io[14]=map_scrol_v+shake_bg_y;
-	Work.io[16]=map_scrol_v2+shake_bg_y;
-	Work.io[13]=map_scrol_h+shake_bg_x;
-	Work.io[15]=map_scrol_h2+shake_bg_x;
+	Work.io[Work.IO_BG1VOFS]=map_scrol_v+shake_bg_y;
+	Work.io[Work.IO_BG2VOFS]=map_scrol_v2+shake_bg_y;
+	Work.io[Work.IO_BG1HOFS]=map_scrol_h+shake_bg_x;
+	Work.io[Work.IO_BG2HOFS]=map_scrol_h2+shake_bg_x;
 
 
 	get_joy();
@@ -1042,12 +1042,12 @@ public void velsatec_routine()
 
 	public void pal_off()
 	{
-		Work.io[44]=0;
-		Work.io[45]=0;
+		Work.io[Work.IO_TM]=0;
+		Work.io[Work.IO_TS]=0;
 		Work.io[Work.IO_CGADD]=0;
 		Work.io[Work.IO_CGDATA]=0;
 		Work.io[Work.IO_CGDATA]=0;
-		Work.io[0]=1;
+		Work.io[Work.IO_INIDISP]=1;
 	}
 
 	/// <summary>

@@ -352,10 +352,10 @@ public partial class Effect
 		{
 			bgimg[i].dest();
 		}
-		Work.io[5] = 9;
-		Work.io[6] = 0;
+		Work.io[Work.IO_BGMODE] = 9;
+		Work.io[Work.IO_MOZAIKU] = 0;
 		mozaic_old = 0;
-		Work.io[9] = 92;
+		Work.io[Work.IO_BG3SC] = 92;
 		nmiswi = 0;
 		hdmaswi = 0;
 		eveswi = 0;
@@ -555,7 +555,7 @@ public partial class Effect
 			{
 				pose = 0;
 				bg3_trn();
-				Work.io[9] = 88;
+				Work.io[Work.IO_BG3SC] = 88;
 				scr3_buf_clear(0);
 				obj_bat_conv();
 			}
@@ -733,7 +733,7 @@ public partial class Effect
 				col_trn(13, 3);
 				scr3_buf_clear(0);
 				obj_bat_back();
-				Work.io[9] = 92;
+				Work.io[Work.IO_BG3SC] = 92;
 			}
 		}
 		return num;
@@ -1057,7 +1057,7 @@ public partial class Effect
 		if ((Main.battle.event_flag & 0x80) != 0)
 		{
 			special_bat |= 1;
-			Work.io[44] = 21;
+			Work.io[Work.IO_TM] = 21;
 		}
 		if ((Main.battle.event_flag & 0x20) != 0)
 		{
@@ -1066,9 +1066,9 @@ public partial class Effect
 		if ((Main.battle.event_flag & 0x200) != 0)
 		{
 			special_bat |= 4;
-			Work.io[45] = 1;
-			Work.io[48] = 2;
-			Work.io[49] = 66;
+			Work.io[Work.IO_TS] = 1;
+			Work.io[Work.IO_CGSWSEL] = 2;
+			Work.io[Work.IO_CGADDSUB] = 66;
 		}
 		if ((Main.battle.event_flag & 0x400) != 0)
 		{
@@ -1245,8 +1245,8 @@ public partial class Effect
 
 	public void last_butai()
 	{
-		Work.io[48] = 0;
-		Work.io[49] = 0;
+		Work.io[Work.IO_CGSWSEL] = 0;
+		Work.io[Work.IO_CGADDSUB] = 0;
 		special_bat &= -5;
 		event_pal2 = 0;
 		eveswi = 64;

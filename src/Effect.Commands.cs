@@ -998,8 +998,8 @@ public partial class Effect {
                 a = efe_anm[ptr + 1] & 255;
                 // Only bits 0-1 of the operand go into the first register and only bit 3 into the
                 // second.
-                Work.io[9] = 88 | (a & 3);
-                Work.io[5] = 1 | (a & 8);
+                Work.io[Work.IO_BG3SC] = 88 | (a & 3);
+                Work.io[Work.IO_BGMODE] = 1 | (a & 8);
                 ptr += 2;
                 tbl[tblofs] = ptr;
                 return 0;

@@ -50,8 +50,8 @@ public partial class Effect
 		if( g == 0 && mon_mozaic <= 0 ) {
             render_bg( m_btl_bg );
 			
-			if ((Work.io[6] & 1) != 0 && (Work.io[6] & 0xf0) != 0) {
-				x = Work.io[6] / oppo_type + 1;
+			if ((Work.io[Work.IO_MOZAIKU] & 1) != 0 && (Work.io[Work.IO_MOZAIKU] & 0xf0) != 0) {
+				x = Work.io[Work.IO_MOZAIKU] / oppo_type + 1;
 				
 				if (x < 3) x = 3;
 				
@@ -351,7 +351,7 @@ public partial class Effect
 		}
 		
 		// The mosaic register is saved so the next frame can compare against it.
-		mozaic_old = Work.io[6];
+		mozaic_old = Work.io[Work.IO_MOZAIKU];
 	}
 
 	/***************************************************
@@ -401,8 +401,8 @@ public partial class Effect
 			a1 = Work.IO_BG3HOFS;
 			a2 = 18;
 			
-			if((Work.io[9] & 0x01) != 0)	cmag0 = 512;
-			if((Work.io[9] & 0x02) != 0)	cmag1 = 512;
+			if((Work.io[Work.IO_BG3SC] & 0x01) != 0)	cmag0 = 512;
+			if((Work.io[Work.IO_BG3SC] & 0x02) != 0)	cmag1 = 512;
 		}
 		
 		for(a = 4; a < 8; ++a) {
@@ -438,13 +438,13 @@ public partial class Effect
 		m_blend_mode = 0;
 		
 		if( bg == 3 ) {
-			if( Work.io[ Work.IO_TS ] == 4 && Work.io[ 48 ] == 2 && Work.io[ 49 ] == 66 )
+			if( Work.io[ Work.IO_TS ] == 4 && Work.io[ Work.IO_CGSWSEL ] == 2 && Work.io[ Work.IO_CGADDSUB ] == 66 )
 				return 0;
-			if( Work.io[ Work.IO_TS ] == 4 && Work.io[ 48 ] == 2 && Work.io[ 49 ] == 80 )
+			if( Work.io[ Work.IO_TS ] == 4 && Work.io[ Work.IO_CGSWSEL ] == 2 && Work.io[ Work.IO_CGADDSUB ] == 80 )
 				return 0;
 			
-			if( ( Work.io[ 49 ] & 0x04 ) != 0 ) {
-				if( ( Work.io[ 49 ] & 0x40 ) != 0 ) {
+			if( ( Work.io[ Work.IO_CGADDSUB ] & 0x04 ) != 0 ) {
+				if( ( Work.io[ Work.IO_CGADDSUB ] & 0x40 ) != 0 ) {
 					Sys.setAlpha( 128 );
 					m_color.a = 128;
 				} else {
@@ -849,7 +849,7 @@ public partial class Effect
 		
 		// The window is drawn only when the window-enable bit is set and channel 4 feeds the
 		// window register from window_data.
-		if((Work.io[36] & 0x02) == 0)  return 0;
+		if((Work.io[Work.IO_W34SEL] & 0x02) == 0)  return 0;
 		if((hdmaswi & oppo_type) == 0)  return 0;
 		
 		if(Work.dma[4].b_idx != 38)  return 0;
@@ -876,8 +876,8 @@ public partial class Effect
 				lsc2 = Work.dma[5].a_adr2;
 			}
 
-			if( ( Work.io[ 49 ] & 0x04 ) != 0 ) {
-				if( ( Work.io[ 49 ] & 0x40 ) != 0 ) {
+			if( ( Work.io[ Work.IO_CGADDSUB ] & 0x04 ) != 0 ) {
+				if( ( Work.io[ Work.IO_CGADDSUB ] & 0x40 ) != 0 ) {
 					Sys.setAlpha( 128 );
 					m_color.a = 128;
 				} else {
@@ -932,7 +932,7 @@ public partial class Effect
 				g = i;
 				j = 1;
 			} else if(a == 239 || i != g || e != g2 || f != hk2) {
-				if( ( Work.io[36] & 0x1 ) != 0 ) {
+				if( ( Work.io[Work.IO_W34SEL] & 0x1 ) != 0 ) {
 					// A left edge of 255 means the line has no window. In inside mode only the
 					// span between the edges gets drawn. In outside mode the two sides get drawn,
 					// or the full line when there is no window.
@@ -1009,8 +1009,8 @@ public partial class Effect
 	{
 		int a, b, c, d, e, f;
 
-		if( flg == 1 && ( Work.io[ 49 ] & 0x04 ) != 0 ) {
-			if( ( Work.io[ 49 ] & 0x40 ) != 0 )
+		if( flg == 1 && ( Work.io[ Work.IO_CGADDSUB ] & 0x04 ) != 0 ) {
+			if( ( Work.io[ Work.IO_CGADDSUB ] & 0x40 ) != 0 )
 				Sys.setAlpha( 128 );
 			else
 				Sys.cur_disp.setRenderMode( 1, 255, 255 );

@@ -335,16 +335,16 @@ public partial class Effect
     this.pla_top_cls();
     this.pl_hv_set();
     this.lamp_clear();
-    Work.io[5] = 9;
-    Work.io[44] = 23;
-    Work.io[50] = 224;
+    Work.io[Work.IO_BGMODE] = 9;
+    Work.io[Work.IO_TM] = 23;
+    Work.io[Work.IO_COLDATA] = 224;
     this.yout_adr = 240;
     this.cenrep_x = 0;
     this.cenrep_y = 0;
     if ((this.special_bat & 4) != 0)
       this.bg2_kagenzan();
     else
-      Work.io[48] = Work.io[49] = 0;
+      Work.io[Work.IO_CGSWSEL] = Work.io[Work.IO_CGADDSUB] = 0;
     this.scr3_mask = -1;
     return 1;
   }

@@ -5,9 +5,9 @@ public partial class Effect
 {
 	private void window_set0(int[] tbl, int tblofs, int n)
 	{
-		Work.io[36] = n;
-		Work.io[46] = 4;
-		Work.io[47] = 0;
+		Work.io[Work.IO_W34SEL] = n;
+		Work.io[Work.IO_TMW] = 4;
+		Work.io[Work.IO_TSW] = 0;
 		this.center_calc_pla_mon_check(tbl[tblofs + 0xe]);
 		tbl[tblofs + 9] = this.center_x;
 		tbl[tblofs + 10] = this.center_y;
@@ -138,8 +138,8 @@ public partial class Effect
 	{
 		this.scr3_buf_clear(0);
 		this.obj_put();
-		Work.io[36] = 0;
-		Work.io[46] = 0;
+		Work.io[Work.IO_W34SEL] = 0;
+		Work.io[Work.IO_TMW] = 0;
 		this.ts_wor = 19;
 		this.cgswsel_wor = 0;
 		this.cgaddsub_wor = 0;
@@ -879,7 +879,7 @@ public partial class Effect
 
 	private void mozaiku()
 	{
-		Work.io[6] = this.tmpw_a;
+		Work.io[Work.IO_MOZAIKU] = this.tmpw_a;
 	}
 
 	private void kaminari(int[] tbl, int tblofs)
@@ -1210,9 +1210,9 @@ public partial class Effect
 		if (this.proc[this.procstg][0] == 0)
 		{
 			this.scr3_buf_clear(74);
-			Work.io[36] = 2;
-			Work.io[46] = 4;
-			Work.io[47] = 0;
+			Work.io[Work.IO_W34SEL] = 2;
+			Work.io[Work.IO_TMW] = 4;
+			Work.io[Work.IO_TSW] = 0;
 			this.center_calc_pla_mon_check(tbl[tblofs + 14]);
 			this.window_data[0] = 248;
 			this.window_data[3] = 248;
