@@ -103,7 +103,7 @@ bg2_laster_set( ) {
 	hdmaswi |= 0x20;
 
 	Work.dma[4].param=0x42;
-	Work.dma[4].b_idx=0x0e;
+	Work.dma[4].b_idx=Work.IO_BG1VOFS;
 	Work.dma[4].a_adr=wlaster;
 	Work.dma[4].a_idx=0;
 	Work.dma[4].a_adr2=laster_buf;

@@ -391,15 +391,15 @@ public partial class Effect
 		
 		/* init hdma register */
 		if(bg == 1) {
-			a1 = 13;
-			a2 = 14;
+			a1 = Work.IO_BG1HOFS;
+			a2 = Work.IO_BG1VOFS;
 			cmag0 = cmag1 = 240;
 		} else if(bg == 2) {
 			a1 = Work.IO_BG2HOFS;
 			a2 = Work.IO_BG2VOFS;
 		} else {
 			a1 = Work.IO_BG3HOFS;
-			a2 = 18;
+			a2 = Work.IO_BG3VOFS;
 			
 			if((Work.io[Work.IO_BG3SC] & 0x01) != 0)	cmag0 = 512;
 			if((Work.io[Work.IO_BG3SC] & 0x02) != 0)	cmag1 = 512;
@@ -852,7 +852,7 @@ public partial class Effect
 		if((Work.io[Work.IO_W34SEL] & 0x02) == 0)  return 0;
 		if((hdmaswi & oppo_type) == 0)  return 0;
 		
-		if(Work.dma[4].b_idx != 38)  return 0;
+		if(Work.dma[4].b_idx != Work.IO_WH0)  return 0;
 		if(Work.dma[4].a_adr != window_data)  return 0;
 
 		/* init hdma register */

@@ -42,7 +42,7 @@ public partial class Effect
         this.wlaster[4] = 0;
         this.wlaster[5] = 0;
         Work.dma[4].param = 66;
-        Work.dma[4].b_idx = 17;
+        Work.dma[4].b_idx = Work.IO_BG3HOFS;
         Work.dma[4].a_adr = this.wlaster;
         Work.dma[4].a_idx = 0;
         Work.dma[4].a_adr2 = this.wlaster;

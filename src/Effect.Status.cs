@@ -1088,7 +1088,7 @@ public partial class Effect
         }
         event_base[t_glaive] = 0;
         Work.dma[6].param = 66;
-        Work.dma[6].b_idx = 14;
+        Work.dma[6].b_idx = Work.IO_BG1VOFS;
         Work.dma[6].a_adr = event_base;
         Work.dma[6].a_idx = 0;
         Work.dma[6].a_adr2 = event_buf;
@@ -1106,7 +1106,7 @@ public partial class Effect
         }
         event_base2[t_glaive] = 0;
         Work.dma[7].param = 66;
-        Work.dma[7].b_idx = 13;
+        Work.dma[7].b_idx = Work.IO_BG1HOFS;
         Work.dma[7].a_adr = event_base2;
         Work.dma[7].a_idx = 0;
         Work.dma[7].a_adr2 = event_buf2;
@@ -1127,7 +1127,7 @@ public partial class Effect
         }
         event_base[36] = 0;
         Work.dma[6].param = 66;
-        Work.dma[6].b_idx = 13;
+        Work.dma[6].b_idx = Work.IO_BG1HOFS;
         Work.dma[6].a_adr = event_base;
         Work.dma[6].a_idx = 0;
         Work.dma[6].a_adr2 = event_buf2;
@@ -1153,7 +1153,7 @@ public partial class Effect
         event_base[exec_number] = 6;
         event_base[13] = 8;
         Work.dma[6].param = 66;
-        Work.dma[6].b_idx = 13;
+        Work.dma[6].b_idx = Work.IO_BG1HOFS;
         Work.dma[6].a_adr = event_base;
         Work.dma[6].a_idx = 0;
         Work.dma[6].a_adr2 = event_buf;
@@ -1176,7 +1176,7 @@ public partial class Effect
         event_base[7] = 4;
         event_base[exec_number] = 8;
         Work.dma[6].param = 66;
-        Work.dma[6].b_idx = 13;
+        Work.dma[6].b_idx = Work.IO_BG1HOFS;
         Work.dma[6].a_adr = event_base;
         Work.dma[6].a_idx = 0;
         Work.dma[6].a_adr2 = event_buf;
@@ -1193,7 +1193,7 @@ public partial class Effect
         }
         event_base[t_glaive] = 0;
         Work.dma[6].param = 66;
-        Work.dma[6].b_idx = 13;
+        Work.dma[6].b_idx = Work.IO_BG1HOFS;
         Work.dma[6].a_adr = event_base;
         Work.dma[6].a_idx = 0;
         Work.dma[6].a_adr2 = event_buf;

@@ -24,7 +24,7 @@ public partial class Effect
 			this.window_data[242 + i + 1] = this.tmpw_a / 256;
 		}
 		Work.dma[4].param = 1;
-		Work.dma[4].b_idx = 38;
+		Work.dma[4].b_idx = Work.IO_WH0;
 		Work.dma[4].a_adr = this.window_data;
 		Work.dma[4].a_idx = 0;
 		this.hdmaswi |= 16;
@@ -579,7 +579,7 @@ public partial class Effect
 			this.window_data[10] = 16;
 			this.window_data[12] = 0;
 			Work.dma[4].param = 66;
-			Work.dma[4].b_idx = 13;
+			Work.dma[4].b_idx = Work.IO_BG1HOFS;
 			Work.dma[4].a_adr = this.window_data;
 			Work.dma[4].a_idx = 0;
 			Work.dma[4].a_adr2 = this.window_data;
@@ -669,7 +669,7 @@ public partial class Effect
 			}
 			this.laster_dma[21] = 0;
 			Work.dma[4].param = 66;
-			Work.dma[4].b_idx = 16;
+			Work.dma[4].b_idx = Work.IO_BG2VOFS;
 			Work.dma[4].a_adr = this.laster_dma;
 			Work.dma[4].a_idx = 0;
 			Work.dma[4].a_adr2 = this.laster_buf;
@@ -977,7 +977,7 @@ public partial class Effect
 	{
 		this.quick_data_init_loop_sub();
 		Work.dma[4].param = 66;
-		Work.dma[4].b_idx = 17;
+		Work.dma[4].b_idx = Work.IO_BG3HOFS;
 		Work.dma[4].a_adr = this.wlaster;
 		Work.dma[4].a_idx = 0;
 		Work.dma[4].a_adr2 = this.wlaster;
@@ -988,7 +988,7 @@ public partial class Effect
 	{
 		this.quick_data_init_loop_sub();
 		Work.dma[5].param = 66;
-		Work.dma[5].b_idx = 17;
+		Work.dma[5].b_idx = Work.IO_BG3HOFS;
 		Work.dma[5].a_adr = this.wlaster;
 		Work.dma[5].a_idx = 0;
 		Work.dma[5].a_adr2 = this.wlaster;
@@ -1089,7 +1089,7 @@ public partial class Effect
 	{
 		this.bg1_vlas_init_sub();
 		Work.dma[5].param = 66;
-		Work.dma[5].b_idx = 14;
+		Work.dma[5].b_idx = Work.IO_BG1VOFS;
 		Work.dma[5].a_adr = this.wlaster;
 		Work.dma[5].a_idx = 92;
 		Work.dma[5].a_adr2 = this.wlaster;
@@ -1100,7 +1100,7 @@ public partial class Effect
 	{
 		this.bg1_vlas_init_sub();
 		Work.dma[4].param = 66;
-		Work.dma[4].b_idx = 16;
+		Work.dma[4].b_idx = Work.IO_BG2VOFS;
 		Work.dma[4].a_adr = this.wlaster;
 		Work.dma[4].a_idx = 92;
 		Work.dma[4].a_adr2 = this.wlaster;
@@ -1146,7 +1146,7 @@ public partial class Effect
 		this.laster_dma[6] = 0;
 		this.laster_dma[7] = 0;
 		Work.dma[5].param = 66;
-		Work.dma[5].b_idx = 18;
+		Work.dma[5].b_idx = Work.IO_BG3VOFS;
 		Work.dma[5].a_adr = this.laster_dma;
 		Work.dma[5].a_idx = 0;
 		Work.dma[5].a_adr2 = this.laster_buf;
@@ -1226,7 +1226,7 @@ public partial class Effect
 				this.window_data[7 + i] = 65535;
 			}
 			Work.dma[4].param = 64;
-			Work.dma[4].b_idx = 17;
+			Work.dma[4].b_idx = Work.IO_BG3HOFS;
 			Work.dma[4].a_adr = this.window_data;
 			Work.dma[4].a_idx = 0;
 			Work.dma[4].a_adr2 = this.window_data;
@@ -1307,7 +1307,7 @@ public partial class Effect
 		// Entry +2 of the last record is skipped; +3 holds the 0 that ends the table.
 		this.wlaster[(this.tmp_a + this.tmp_b) * 3 + 3] = 0;
 		Work.dma[4].param = 66;
-		Work.dma[4].b_idx = 14;
+		Work.dma[4].b_idx = Work.IO_BG1VOFS;
 		Work.dma[4].a_adr = this.wlaster;
 		Work.dma[4].a_idx = 0;
 		Work.dma[4].a_adr2 = this.wlaster;
