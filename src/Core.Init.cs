@@ -11,7 +11,7 @@ public partial class Core {
 	public void init() {
 		if (storedata == 0) {
 			Util.GC();
-			Stream stream = Sys.file[198].jar.getInputStream("move_data_tbl.bin");
+			Stream stream = Sys.file[Sys.FILE_TABLE].jar.getInputStream("move_data_tbl.bin");
 			// A single Read call may return fewer bytes than requested, so reading repeats until
 			// move_data_tbl is full or the stream ends.
 			int readTotal = 0;

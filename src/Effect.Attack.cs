@@ -431,22 +431,22 @@ public partial class Effect
 	/// </summary>
 	public void store()
 	{
-		System.IO.Stream s = Sys.file[198].jar.getInputStream("jcar.bin");
+		System.IO.Stream s = Sys.file[Sys.FILE_TABLE].jar.getInputStream("jcar.bin");
 		s.Read(jcar, 0, jcar.Length);
 		s.Close();
-		s = Sys.file[198].jar.getInputStream("bg3.bin");
+		s = Sys.file[Sys.FILE_TABLE].jar.getInputStream("bg3.bin");
 		s.Read(bg3, 0, bg3.Length);
 		s.Close();
-		s = Sys.file[198].jar.getInputStream("efe_anm.bin");
+		s = Sys.file[Sys.FILE_TABLE].jar.getInputStream("efe_anm.bin");
 		s.Read(efe_anm, 0, efe_anm.Length);
 		s.Close();
-		s = Sys.file[198].jar.getInputStream("efe_prs.bin");
+		s = Sys.file[Sys.FILE_TABLE].jar.getInputStream("efe_prs.bin");
 		s.Read(efe_prs, 0, efe_prs.Length);
 		s.Close();
-		s = Sys.file[198].jar.getInputStream("efe_cel.bin");
+		s = Sys.file[Sys.FILE_TABLE].jar.getInputStream("efe_cel.bin");
 		s.Read(efe_cel, 0, efe_cel.Length);
 		s.Close();
-		s = Sys.file[198].jar.getInputStream("efe_col.bin");
+		s = Sys.file[Sys.FILE_TABLE].jar.getInputStream("efe_col.bin");
 		s.Read(efe_col, 0, efe_col.Length);
 		s.Close();
 		s = Util.fopen("battle.bin");
