@@ -231,13 +231,9 @@ public class Image
                     // next byte read here is the one that follows the image data.
                     LZWDecoder decode = new LZWDecoder(b.BaseStream);
                     m_px = decode.DecodeImageData(m_width, m_height, pixel_bits);
-                    // The loop ends after the first image whatever byte follows it, so only the
-                    // first image frame is kept.
-                    byte last = b.ReadByte();
-                    if (last == 0x3b)
-                    {
-                        isEnd = true;
-                    }
+                    // The byte that follows the image is read, and the loop ends whatever it is,
+                    // so only the first image frame is kept.
+                    b.ReadByte();
                     isEnd = true;
                     break;
                 // 終わり
