@@ -752,9 +752,9 @@ public partial class Core{
 		
 		koukan_work[0] = ivent_no[1];
 		
-		// The gold added is the parameter multiplied by 999999999 and then capped at 0xffffff by
-		// the next lines, so any nonzero parameter fills gold to the cap.
-		work_d[0] = work_a[0] * 999999999;
+		// The gold added is the parameter in units of 10000, as in the tsuioku chest (Core.AddedEvents),
+		// capped at 0xffffff.
+		work_d[0] = work_a[0] * 10000;
 		
 		Work.partydata[418] += work_d[0];
 		

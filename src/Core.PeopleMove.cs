@@ -507,6 +507,7 @@ partial class Core
 			{
 				y2 |= 2048;
 			}
+			spr_work_tbl[s_size] = y2;
 			spr_work_tbl[s_size+2] = n+1;
 			s_size+=5;
 		}
@@ -1086,10 +1087,10 @@ partial class Core
 	
 		if( (Sys.getRand()&1) !=0 )
 		{
-			work = work_b[ 1 ];
-			if( work == 0 )
+			work = work_c[ 1 ];
+			if( work_b[ 1 ] == 0 )
 			{
-				work = work_c[ 1 ];
+				work = work_c[ 0 ];
 			}
 			else if( (Sys.getRand()&64) != 0 )
 			{
@@ -1098,10 +1099,10 @@ partial class Core
 		}
 		else
 		{
-			work = work_b[ 0 ];
-			if( work == 0 )
+			work = work_c[ 0 ];
+			if( work_b[ 0 ] == 0 )
 			{
-				work = work_c[ 0 ];
+				work = work_c[ 1 ];
 			}
 			else if( (Sys.getRand()&64) != 0 )
 			{

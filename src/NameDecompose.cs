@@ -142,7 +142,8 @@ class NameDecompose
             nd.name += "_";
         }
 
-        // Unknown flags are ignored; the last of R, L, B, U, C wins.
+        // Unknown flags are ignored; the last of R, L, C sets the horizontal anchor, of B, U the
+        // vertical one.
         for (int i = useCnt; i < icntMax; i++)
         {
             switch (conts[i])
@@ -157,10 +158,10 @@ class NameDecompose
                 nd.basePointLR = 0;
                 break;
             case "B":
-                nd.basePointLR = 2;
+                nd.basePointUCB = 2;
                 break;
             case "U":
-                nd.basePointLR = 3;
+                nd.basePointUCB = 3;
                 break;
             case "C":
                 nd.basePointLR = 4;

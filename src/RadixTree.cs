@@ -59,8 +59,7 @@ public class RadixTree<T> {
   }
 
   /// <summary>
-  /// A missing key, or one that is only a branch point, leaves the result null, which a
-  /// reference-type T returns as null.
+  /// A missing key, or one that is only a branch point, returns default(T).
   /// </summary>
   public T find( string key ) {
     findVisitor v = new findVisitor();
@@ -356,8 +355,7 @@ public class RadixTree<T> {
 
   public class Visitor {
     /// <summary>
-    /// Null until a subclass sets it in visit; each caller's cast depends on the value its visitor
-    /// stores.
+    /// Null until a subclass sets it; each caller's cast depends on the value its visitor stores.
     /// </summary>
     public object result;
 
@@ -371,6 +369,10 @@ public class RadixTree<T> {
   }
 
   private class findVisitor : Visitor {
+    public findVisitor() {
+      result = default(T);
+    }
+
     public override void visit( string key, RadixTreeNode<T> parent, RadixTreeNode<T> node ) {
       if( node.isReal() ) {
         result = node.getValue();
@@ -379,9 +381,13 @@ public class RadixTree<T> {
   }
 
   private class deleteVisitor : Visitor {
+    public deleteVisitor() {
+      result = false;
+    }
+
     /// <summary>
-    /// A real node with no children is removed from its parent, and a parent left with one child
-    /// and no key of its own merges with that child. A node with one child absorbs it, and one with
+    /// A real node with no children is removed from its parent, and a parent other than the root
+    /// left with one child and no key of its own merges with that child. A node with one child absorbs it, and one with
     /// several children only stops being a key.
     /// </summary>
     public override void visit( string key, RadixTreeNode<T> parent, RadixTreeNode<T> node ) {
@@ -394,7 +400,7 @@ public class RadixTree<T> {
               break;
             }
           }
-          if( ( parent.getChildern().Count == 1 ) && !parent.isReal() ) {
+          if( ( parent.getChildern().Count == 1 ) && !parent.isReal() && ( parent.getKey() != string.Empty ) ) {
             mergeNodes( parent, parent.getChildern()[ 0 ] );
           }
         } else if( node.getChildern().Count == 1 ) {

@@ -1264,8 +1264,8 @@ public class Util {
 			height = val;
 		}
 		
-		// This searches upward for the largest size that fits inside the bounds. The measured size
-		// goes out through vec, but the return value is always 128.
+		// This searches upward for the largest size that fits inside the bounds; its measured size
+		// goes out through vec.
 		int i = 1;
 		while (true) {
 			s.fontSize = i;
@@ -1279,7 +1279,7 @@ public class Util {
 			}
 			i++;
 		}
-		return 128;
+		return size;
 	}
 
 	public static void p(object msg) {

@@ -122,5 +122,8 @@ public class DebugTests
 		Assert.Null(SpriteStudioManager.GetSpriteStudio("2_a/wallpaper_01_Control"));
 		Harness.Type("click 85 120");
 		Assert.NotNull(SpriteStudioManager.GetSpriteStudio("2_a/wallpaper_01_Control"));
+		// An area name's layout flags: B anchors the text at the bottom, R at the right.
+		NameData name = (NameData)typeof(NameData).Assembly.GetType("NameDecompose").GetMethod("decompose").Invoke(null, new object[] { "mtxt_cmd_215_B_R" });
+		Assert.Equal((1, 2), ((int)name.basePointLR, (int)name.basePointUCB));
 	}
 }

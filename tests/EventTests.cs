@@ -56,6 +56,12 @@ public class EventTests
 		Assert.Equal(2, Work.partydata[Work.PARTY_party_item + 1]);
 		Assert.Equal(1, Main.core.get_takara_flag(0));
 		Assert.False(Talk());
+		// A gold chest's parameter counts in 10000s.
+		int gold = Work.partydata[Work.PARTY_budget];
+		Main.core.ivent_no[1] = 3;
+		Main.core.takara_gold_ivent();
+		Assert.Equal(gold + 30000, Work.partydata[Work.PARTY_budget]);
+		Harness.Type("Circle", "wait 10");
 
 		Harness.Walk(31, 34);
 		Harness.Step("Down");	// the exit to the second map

@@ -18,6 +18,20 @@ public class MapTests
 		Assert.True(Main.map.m_bg_map.isWall(23, 30));
 		// Core rewrote the chest's cell from the chip attributes Map gave it: still solid.
 		Assert.True(Main.map.m_bg_map.isWall(35, 26));
+
+		// A person approaching (yotte mode 16, range 8) on the hero's row, 5 cells right, steps
+		// left toward him, or aside on one draw in four; never by its distance.
+		Core.People fighter = Main.core.people[2];
+		fighter.yotte_mode[1] = 8;
+		int left = 0;
+		for (int i = 0; i < 64; i++) {
+			fighter.yotte_mode[0] = 16;
+			fighter.people_map_adrs = Main.core.man_map_adrs + 20;
+			Main.core.curse_move(2);
+			Assert.InRange(fighter.people_move_tbl_num, 1, 2);
+			if (fighter.people_move_tbl_num == 2) left++;
+		}
+		Assert.True(left > 32);
 	}
 
 	[Fact]
