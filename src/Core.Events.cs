@@ -752,8 +752,8 @@ public partial class Core{
 		
 		koukan_work[0] = ivent_no[1];
 		
-		// The gold added is the parameter in units of 10000, as in the tsuioku chest (Core.AddedEvents),
-		// capped at 0xffffff.
+		// The gold added is the parameter in units of 10000, as in the tsuioku chest
+		// (Core.AddedEvents), capped at 0xffffff.
 		work_d[0] = work_a[0] * 10000;
 		
 		Work.partydata[418] += work_d[0];

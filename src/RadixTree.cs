@@ -387,8 +387,8 @@ public class RadixTree<T> {
 
     /// <summary>
     /// A real node with no children is removed from its parent, and a parent other than the root
-    /// left with one child and no key of its own merges with that child. A node with one child absorbs it, and one with
-    /// several children only stops being a key.
+    /// left with one child and no key of its own merges with that child. A node with one child
+    /// absorbs it, and one with several children only stops being a key.
     /// </summary>
     public override void visit( string key, RadixTreeNode<T> parent, RadixTreeNode<T> node ) {
       result = node.isReal();
